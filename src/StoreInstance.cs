@@ -1,0 +1,17 @@
+using UnityEngine;
+using Com.Scheduler;
+/// <summary>
+/// Has no behaviour of its own.
+/// </summary>
+public class StoreInstance : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}

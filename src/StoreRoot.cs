@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Instances out the store prefab to persist
+/// the store between scene loads in order to eliminate
+/// the initial startup time.
+/// </summary>
+public class StoreRoot : MonoBehaviour {
+
+	private ResourceRequest request;
+	private DateTime start_time;
+	private bool initialized = false;
+	private bool loaded = false;
+
+	private static StoreRoot _instance;
+
+
+	/// <summary>
+	/// If no instance exists, one is created on a new object. Awake then keeps that object across
+	/// scene loads.
+	/// </summary>
+	public static StoreRoot Instance {
+		get {
+			if (_instance == null) {
+				GameObject obj = new GameObject("StoreInstancer (self-instantiated)");
+				_instance = obj.AddComponent<StoreRoot>();
+			}
+			return _instance;
+		}
+	}
+
+	void Awake () {
+		DontDestroyOnLoad(this.gameObject);
+	}
+	
+	void Start () {
+		if (loaded) {
+			return;
+		}
+		start_time = DateTime.UtcNow;
+
+        request = Resources.LoadAsync("prefabs/StoreRoot");
+    }
+	
+	void Update () {
+		// Update only runs after Start has set the request. The flag makes sure the prefab is
+		// instantiated just once.
+		if (!request.isDone || initialized) {
+			return;
+		}
+		initialized = true;
+		GameObject obj = Instantiate(request.asset) as GameObject;
+		obj.name = "Store (instanced)";
+		DontDestroyOnLoad(obj);
+
+		// Disabled once the store exists, since there is nothing left to poll.
+		enabled = false;
+		loaded = true;
+	}
+}
