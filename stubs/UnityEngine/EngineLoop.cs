@@ -61,6 +61,7 @@ namespace UnityEngine
             pendingLevel = null;
             Time.Reset();
             Application.Reset();
+            Screen.Reset();
             PlayerPrefs.Reload();
             Resources.ClearCache();
         }

@@ -1,72 +1,14 @@
-using System;
-
+// Stand-in for Unity's immediate-mode GUI: nothing is drawn; colour and skin are plain state.
 namespace UnityEngine
 {
-    /// <summary>
-    /// Unity's immediate-mode GUI. Nothing is drawn: the colour and skin are kept as plain state.
-    /// </summary>
     public static class GUI
     {
-        private static readonly object Gate = new object();
-        private static Color currentColor = Color.white;
-        private static GUISkin currentSkin;
+        public static Color color { get; set; } = Color.white;
 
-        /// <summary>
-        /// The tint for what is drawn next; white to begin with.
-        /// </summary>
-        public static Color color
-        {
-            get
-            {
-                lock (Gate)
-                {
-                    return currentColor;
-                }
-            }
-            set
-            {
-                lock (Gate)
-                {
-                    currentColor = value;
-                }
-            }
-        }
+        public static GUISkin skin { get; set; }
 
-        public static GUISkin skin
-        {
-            get
-            {
-                lock (Gate)
-                {
-                    return currentSkin;
-                }
-            }
-            set
-            {
-                lock (Gate)
-                {
-                    currentSkin = value;
-                }
-            }
-        }
-
-        /// <summary>
-        /// A box with text at position: nothing is drawn.
-        /// </summary>
         public static void Box(Rect position, string text)
         {
-        }
-
-        /// <summary>
-        /// Back to white and no skin.
-        /// </summary>
-        public static void ResetState()
-        {
-            lock (Gate)
-            {
-                currentColor = Color.white;
-                currentSkin = null;
-            }
         }
     }
 }

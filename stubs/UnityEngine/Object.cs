@@ -31,14 +31,10 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
+        /// <summary>Reference identity; a destroyed object also equals null, as in Unity.</summary>
         public override bool Equals(object other)
         {
-            Object o = other as Object;
-            if (other != null && o == null)
-            {
-                return false;
-            }
-            return this == o;
+            return other == null ? destroyed : ReferenceEquals(this, other);
         }
 
         public override int GetHashCode()
@@ -96,6 +92,7 @@ namespace UnityEngine
             EngineLoop.DestroyNow(obj);
         }
 
+        /// <summary>Keeps the object through level loads while it is a root object, as Unity 4 does.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -105,7 +102,7 @@ namespace UnityEngine
             }
             if (go != null)
             {
-                go.transform.root.gameObject.keptOnLoad = true;
+                go.keptOnLoad = true;
             }
         }
 
