@@ -27,12 +27,13 @@ public class CenterOnChildSpritePadding : MonoBehaviour
 		offset.localScale = new Vector3(1,1,1);
 		offset.localPosition = new Vector3(0,0,0);
 		
-		for(int i = 0; i < transform.childCount; i++)
+		// A reparented child leaves this transform, so the index only moves past the offset.
+		for(int i = 0; i < transform.childCount; )
 		{
 			Transform child = transform.GetChild(i);
 			
 			// The loop skips the freshly created offset so it is never parented to itself.
-			if(offset == child)	continue; // You can't set the parent of a parent to the child of its own child. All happy infinities will turn to negative one, and the Magic candy will go away forever.
+			if(offset == child)	{ i++; continue; } // You can't set the parent of a parent to the child of its own child. All happy infinities will turn to negative one, and the Magic candy will go away forever.
 			
 			child.parent = offset;
 		}
@@ -53,7 +54,7 @@ public class CenterOnChildSpritePadding : MonoBehaviour
 			// offset moves by b and this transform by -b, so the sprite's world position is
 			// unchanged.
 			b =  -(sprite.pivotOffset.y * sprite.cachedTransform.localScale.y) + sprite.cachedTransform.localScale.y / 2.0f;
-			offsetPos = new Vector3(offsetPos.x,b,offsetPos.y);
+			offsetPos = new Vector3(offsetPos.x,b,offsetPos.z);
 		}
 		Vector3 objPos = new Vector3(offsetPos.x, -b, offsetPos.z);
 		offset.localPosition = offsetPos;

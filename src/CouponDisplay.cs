@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using pririto.storage.utils;
-using pririto.events;
 
 [System.Serializable]
 public class SerializedKeyValuePair<TKey, TValue> {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.pririto.common;
 using pririto.plugins;
-using Com.Scheduleone.Economy;
 using Com.EpixCode.Util.Events;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Wellezo.Core.Util;
-using Com.HitItRich.EventTracker;
 
 /// <summary>
 /// Results panel with a continue button and, when timed sales are on, one buyable respin per set.

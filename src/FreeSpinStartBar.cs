@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using Wellezo.Core.Util;
 
 public class FreeSpinStartBar : MonoBehaviour
 {

@@ -1,9 +1,5 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using Com.HitItRich.EventTracker;
-using Com.Scheduler;
-using Wellezo.Core.Util;
-using com.wellezo.sg.u3d.monetization.KingOfDiamonds;
 
 /// <summary>
 /// Holds only references to the status bar widgets; it has no behaviour of its own.

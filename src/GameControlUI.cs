@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Wellezo;
-using Wellezo.Zdk;
 
 /// <summary>
 /// Scene controller for slot-machine UI; it reacts to NotificationCenter events registered in

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using FollowModel;
-using FullInspector;
 
 public class MachineStateManager : MonoSingleton<MachineStateManager>
 {
@@ -173,7 +171,7 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 		NotificationCenter.DefaultCenter.RemoveObserver(this, "OnHighRollerChange");
 	}
 
-	void OnDataReady(P31.Notification notification)
+	void OnDataReady(Notification notification)
 	{
 		if (machinesCreated)
 		{
@@ -181,7 +179,7 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 		}
 	}
 
-	void OnHighRollerChange(P31.Notification notification)
+	void OnHighRollerChange(Notification notification)
 	{
 		bool hrMode = HighRollerManager.isEnabled;
 		foreach (KeyValuePair<string, List<MachineDisplayRoot>> mastDispRoot in machineButtons)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.Scheduler;
 
 /// <summary>
 /// Runs the out-of-credits sequence: Show opens the out-of-credits message, and when the store

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using pririto.events;
 using pririto.storage;
 using pririto.net;
 using pririto.bslots;

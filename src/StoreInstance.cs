@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.Scheduler;
 /// <summary>
 /// Has no behaviour of its own.
 /// </summary>

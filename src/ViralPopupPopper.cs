@@ -1,5 +1,4 @@
 using UnityEngine;
-using Prime31;
 
 /* 
 * This script controls whether or not the Pinterest/Facebook popup will show.

@@ -1,0 +1,143 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J62 layout widgets and J64 show/hide widgets, through their Unity messages.</summary>
+    public class WidgetTests : EngineTest
+    {
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go;
+        }
+
+        [Fact]
+        public void CenterableGrid_SpreadsActiveChildrenAroundTheCentre()
+        {
+            GameObject root = new GameObject("grid");
+            for (int i = 0; i < 5; i++)
+            {
+                Child(root, "item" + i);
+            }
+            root.transform.GetChild(4).gameObject.SetActive(false);
+            root.AddComponent<UICenterableGrid>().cellWidth = 100f;
+            EngineLoop.Frames(2);
+            float[] xs = new float[4];
+            for (int i = 0; i < 4; i++)
+            {
+                xs[i] = root.transform.GetChild(i).localPosition.x;
+            }
+            Assert.Equal(new[] { 50f, -50f, 150f, -150f }, xs);
+        }
+
+        [Fact]
+        public void RadialGrid_PerfectCircleTurnsChildrenInEqualSteps()
+        {
+            GameObject root = new GameObject("radial");
+            for (int i = 0; i < 4; i++)
+            {
+                Child(root, "item" + i);
+            }
+            root.AddComponent<UIRadialGrid>().perfectCircle = true;
+            EngineLoop.Frame();
+            Assert.Equal(90f, root.transform.GetChild(0).localEulerAngles.z, 3);
+            Assert.Equal(270f, root.transform.GetChild(2).localEulerAngles.z, 3);
+        }
+
+        [Fact]
+        public void CenterOnChildSpritePadding_MovesEveryChildUnderTheOffsetAndKeepsDepth()
+        {
+            GameObject root = new GameObject("button");
+            root.transform.localPosition = new Vector3(3f, 7f, 5f);
+            GameObject spriteObject = Child(root, "sprite");
+            spriteObject.transform.localScale = new Vector3(40f, 20f, 1f);
+            Child(root, "label");
+            Child(root, "icon");
+            CenterOnChildSpritePadding padding = root.AddComponent<CenterOnChildSpritePadding>();
+            padding.sprite = spriteObject.AddComponent<UISprite>();
+            EngineLoop.Frame();
+            Transform offset = root.transform.Find("offset");
+            Assert.Equal(1, root.transform.childCount);
+            Assert.Equal(3, offset.childCount);
+            Assert.Equal(5f, offset.localPosition.z);
+            Assert.Equal(-offset.localPosition.y, root.transform.localPosition.y);
+        }
+
+        [Fact]
+        public void DropDownButtonList_FitsTheBackgroundToTheLastActiveButton()
+        {
+            GameObject root = new GameObject("dropdown");
+            GameObject tableObject = Child(root, "table");
+            UITable table = tableObject.AddComponent<UITable>();
+            table.columns = 1;
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject button = Child(tableObject, "button" + i);
+                button.AddComponent<BoxCollider>().size = new Vector3(100f, 40f, 1f);
+                Child(button, "background").AddComponent<UISprite>().transform.localScale = new Vector3(100f, 40f, 1f);
+            }
+            tableObject.transform.GetChild(2).gameObject.SetActive(false);
+            root.SetActive(false);
+            DropDownButtonList list = root.AddComponent<DropDownButtonList>();
+            list.table = table;
+            list.background = Child(root, "bg");
+            list.scaleNode = Child(root, "scaleNode");
+            root.SetActive(true);
+            EngineLoop.Frames(4);
+            Assert.Equal(-40f, tableObject.transform.GetChild(1).localPosition.y - tableObject.transform.GetChild(0).localPosition.y, 3);
+            float lastButtonY = tableObject.transform.GetChild(1).localPosition.y;
+            Assert.Equal(System.Math.Abs(lastButtonY) + 20f + 40f, list.background.transform.localScale.y, 3);
+        }
+
+        [Fact]
+        public void HideSelfAfterTweens_HidesAfterTheLongestTween()
+        {
+            GameObject popup = new GameObject("popup");
+            popup.SetActive(false);
+            TweenAlpha tween = Child(popup, "fade").AddComponent<TweenAlpha>();
+            tween.duration = 2f;
+            popup.AddComponent<HideSelfAfterTweens>();
+            popup.SetActive(true);
+            EngineLoop.Frames(30);
+            Assert.True(popup.activeSelf);
+            EngineLoop.Frames(11);
+            Assert.False(popup.activeSelf);
+        }
+
+        [Fact]
+        public void OnDisableResetTween_PutsChildTweensBackAtTheirStart()
+        {
+            GameObject panel = new GameObject("panel");
+            panel.AddComponent<OnDisableResetTween>();
+            TweenPosition slide = Child(panel, "slide").AddComponent<TweenPosition>();
+            slide.to = new Vector3(100f, 0f, 0f);
+            EngineLoop.Frames(10);
+            Assert.True(slide.transform.localPosition.x > 10f);
+            panel.SetActive(false);
+            Assert.Equal(0f, slide.transform.localPosition.x);
+            Assert.True(slide.enabled);
+        }
+
+        [Fact]
+        public void ActivePartners_FollowOrOpposeTheObjectsState()
+        {
+            GameObject partner = new GameObject("partner");
+            GameObject opposite = new GameObject("opposite");
+            GameObject owner = new GameObject("owner");
+            owner.SetActive(false);
+            owner.AddComponent<ActivePartners>().partners = new[] { partner };
+            ActivePartners inverse = owner.AddComponent<ActivePartners>();
+            inverse.partners = new[] { opposite };
+            inverse.useOppositeStates = true;
+            partner.SetActive(false);
+            owner.SetActive(true);
+            Assert.True(partner.activeSelf);
+            Assert.False(opposite.activeSelf);
+            owner.SetActive(false);
+            Assert.False(partner.activeSelf);
+            Assert.True(opposite.activeSelf);
+        }
+    }
+}
