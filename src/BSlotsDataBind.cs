@@ -29,6 +29,11 @@ public class BSlotsDataBind : MonoBehaviour
 		bindData();
 	}
 	
+	private void OnDataReady () 
+	{
+		bindData();
+	}
+	
 	private void bindData() 
 	{
 		// Before startApp creates the data handler, the label keeps its previous text.

@@ -1,12 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using pririto.storage.utils;
-
-[System.Serializable]
-public class SerializedKeyValuePair<TKey, TValue> {
-	public TKey Key;
-	public TValue Value;
-}
+using pririto.storage;
 
 /// <summary>
 /// Shows one coupon at a time from the CouponInfo children of couponsRoot, and redeems or closes

@@ -86,7 +86,6 @@ public class DailyTreasureManager : FrameSkipper
         get
         {
             if (SlotsApp.getGame() == SlotsApp.GameNames.SlotsRomance) return true;
-            if (SlotsApp.getGame() == SlotsApp.GameNames.ElPatron) return true;
             return false;
         }
     }

@@ -514,7 +514,7 @@ public class DebugTweakPanel : MonoBehaviour
 	
 	public void ResetMachineLevels ()
 	{
-		MachineLeveling ml = InstantiatorManager.GetInstanceOfType ("MachineLeveling") as MachineLeveling;
+		MachineLeveling ml = InstantiatorManager.GetInstanceOfType ("MachineLeveling", false, null) as MachineLeveling;
 		if (ml != null) {
 			ml.resetAllMachines ();
 		}
@@ -522,7 +522,7 @@ public class DebugTweakPanel : MonoBehaviour
 	
 	public void IncreaseMachineLevel ()
 	{
-        MachineLeveling ml = InstantiatorManager.GetInstanceOfType ("MachineLeveling") as MachineLeveling;
+        MachineLeveling ml = InstantiatorManager.GetInstanceOfType ("MachineLeveling", false, null) as MachineLeveling;
 		if (ml) {
 			ml.increaseMachineLevel ();
 		}
@@ -530,7 +530,7 @@ public class DebugTweakPanel : MonoBehaviour
 	
 	public void DecreaseMachineLevel ()
 	{
-		MachineLeveling ml = InstantiatorManager.GetInstanceOfType ("MachineLeveling") as MachineLeveling;
+		MachineLeveling ml = InstantiatorManager.GetInstanceOfType ("MachineLeveling", false, null) as MachineLeveling;
 		if (ml) {
 			ml.decreaseMachineLevel ();
 		}

@@ -320,6 +320,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		{
 			InitMachineLeveling();
 			slotsEngine = MonoSingletonSelfGenerating<SlotsEngine>.Instance;
+			InitMenu();
 		}
 
 		// register for carousel instance
@@ -398,6 +399,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		{
 			InitMachineLeveling();
 			slotsEngine = MonoSingletonSelfGenerating<SlotsEngine>.Instance;
+			InitMenu();
 		}
 
 		if (Game.currentScene == Game.GameScenes.mainMenu)

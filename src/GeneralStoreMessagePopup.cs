@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public enum PromptType {
+    None,
     OK,
     CLOSE,
     OK_CLOSE

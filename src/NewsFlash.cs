@@ -10,7 +10,7 @@ public static class NewsFlash
 
   public static void DataReady()
   {
-    var newsFlash = App.Storage.getKnobs().getNewsFlashConfiguration();
+    var newsFlash = SlotsApp.Data.getKnobs().getNewsFlashConfiguration();
     if (newsFlash == null)
     {
       return;

@@ -107,7 +107,7 @@ public class PlayerScore : MonoBehaviour
 		displayCredits = amt;
 	}
 
-	public void AddCredits(decimal num, float updateDelay, bool tournamentMode = false, bool postNotification = true)
+	public void AddCredits(decimal num, float updateDelay = 0f, bool tournamentMode = false, bool postNotification = true)
 	{
 		// Tournament credits go only to the tournament score and never touch the player's balance
 		// or analytics.
@@ -494,7 +494,7 @@ public class PlayerScore : MonoBehaviour
 		App.Player.SaveState();
 	}
 
-	public IEnumerator UpdateExperienceUI(float delay)
+	public IEnumerator UpdateExperienceUI(float delay = 0f)
 	{
 		yield return new WaitForSeconds(delay);		// Call .1f to update early during machine play
 		MonoSingleton<GameControlUI>.Instance.expSliderEffect.StartEffect ();

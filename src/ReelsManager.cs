@@ -893,7 +893,7 @@ public class ReelsManager : MonoSingleton<ReelsManager>
 	}
 
 	// symbol is a name of a sprite. ie: "SYMBOL05"
-	public void SwapSymbol(int reel, int row, string symbol, bool animated)
+	public void SwapSymbol(int reel, int row, string symbol, bool animated = false)
 	{
 		reels[reel].GetSymbolStrip().SwapSymbol(row, symbol, animated);
 	}

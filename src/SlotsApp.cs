@@ -84,7 +84,7 @@ public class SlotsApp : App
 
 	public static SlotsApp GetMainGameComponent () 
 	{
-		return objectContainer.GetComponent<SlotsApp>();
+		return App.ObjectContainer.GetComponent<SlotsApp>();
 	} 
 
 	public override bool LogServer { get { return true; } }

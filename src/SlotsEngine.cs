@@ -388,7 +388,7 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
             App.Tracker.track(Events.LOCATION_BONUS_SPIN + " " + LevelManager.CurrentLevel.levelName, parameters, false);
         }
 
-        if (UISavedLayoutsManager.currentLayoutType == UISavedLayoutsManager.LayoutType.Landscape)
+        if (UISavedLayoutsManager.currentLayoutType == UISavedLayoutType.Landscape)
         {
             App.Tracker.track(Events.PLAY_LANDSCAPE, "Amount", 1);
         }
@@ -795,7 +795,7 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
         {
             PlayerScore.Instance.AddCredits(
                 machine.finalCreditPayout,
-                isSilent: !MonoSingleton<GameControlUI>.Instance.WaitForCoinsToUpdateStats);
+                postNotification: MonoSingleton<GameControlUI>.Instance.WaitForCoinsToUpdateStats);
 
             if (MonoSingleton<GameControlUI>.Instance.WaitForCoinsToUpdateStats && MonoSingleton<GameControlUI>.Instance.scoreParticle != null)
             {
@@ -934,7 +934,7 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
     {
         try {
             // For these two games, ads are held back until the coupon check passes.
-            if (SlotsApp.getGame() == SlotsApp.GameNames.LilWayneSlots || SlotsApp.getGame() == SlotsApp.GameNames.JackPotFrenzy) {
+            if (SlotsApp.getGame() == SlotsApp.GameNames.LilWayneSlots) {
                 if (!CouponsHandler.Instance.HasExpiredFTBCoupon(2)) {
                     return;
                 }
@@ -1041,7 +1041,7 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
             // The current total is paid before ClaimJackpot, which is assumed to reset it.
             PlayerScore.Instance.AddCredits(
                 Game.jackpot.currentJackpotTotal(),
-                isSilent: false);
+                postNotification: true);
             Game.jackpot.ClaimJackpot();
         }
     }

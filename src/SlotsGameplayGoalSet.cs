@@ -76,7 +76,7 @@ public class SlotsGameplayGoalSet : GoalSet
 		};
 		AddGoal(new GoalInfo("goal_subscribe_by_email", GoalType.Action, 2, 30, 0, 0, null, "1", 1, false, GoalUIType.DefaultButton, null, conditions, string.Empty, false));
 		// The heavenly gate goal is added only for these two games.
-		if (SlotsApp.getGame() == SlotsApp.GameNames.FVCAllGames || SlotsApp.getGame() == SlotsApp.GameNames.SlotsHeaven)
+		if (SlotsApp.getGame() == SlotsApp.GameNames.SlotsHeaven)
 		{
 			int[] rewards = new int[9]
 			{

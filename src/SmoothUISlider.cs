@@ -123,7 +123,7 @@ public class SmoothUISlider : MonoBehaviour
 
         // The first fill runs from the current position to 1; later fills are full sweeps and use
         // sliderTime.
-        float tweenTime = Mathf.Max(Mathf.Abs(1.0f - this.sliderValue) * this.sliderTime, this.minimumTime);
+        float tweenTime = Mathf.Max(Mathf.Abs(1.0f - this.previousSliderValue) * this.sliderTime, this.minimumTime);
 
         if (this.chain != null)
         {

@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 
 [Serializable]
-public class SerializableIAP : SerializableKeyValuePair<string, SpecialPurchaseHandler>
+public class SerializableIAP : pririto.storage.SerializedKeyValuePair<string, SpecialPurchaseHandler>
 {
 }
 

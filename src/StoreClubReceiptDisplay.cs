@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.Scheduler;
 
 /// <summary>
 /// Counts club points up, then queues itself with the store window manager; the collect button

@@ -73,7 +73,7 @@ public class TimedSalesHandler : MonoSingletonSelfGenerating<TimedSalesHandler> 
 		}
 		//create sale of correct type
 		SalesHandler.Instance.ForceTimedSaleWithPricePoint(saleType, price);
-		Purchase p = PackagesManager.GetPackageByIndex("credits", SalesHandler.Instance.GetCurrentSale().packageIndex);
+		pririto.storage.JsonDictionary p = PackagesManager.GetPackageByIndex("credits", SalesHandler.Instance.GetCurrentSale().packageIndex);
 		
 		App.Purchases.Purchase(p.getString("id", string.Empty));
 	}

@@ -222,7 +222,7 @@ public class TournamentGamePanel : MonoBehaviour
 		
 		// From the main menu the machine starts directly; inside a machine the current level has
 		// to go through a transition.
-		if (Game.currentScene == Game.Scene.MainMenu)
+		if (Game.currentScene == Game.GameScenes.mainMenu)
 		{
 			MachineStateManager.LaunchBYOCMachine (machineNameList[index]);
 		}

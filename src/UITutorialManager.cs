@@ -145,7 +145,7 @@ public class UITutorialManager : MonoSingleton<UITutorialManager> {
 	void OnSpinEnded () {
 		if (!hasShownChangeBetMessage) {
 			// Only plain spins without a pending token count toward the streak.
-			if(SlotsEngine.Instance.machine.spinType == SlotMachine.SpinType.NORMAL && SlotsEngine.Instance.machine.NextToken() == SpinRequest.GalviliaToken.NO_TOKEN){
+			if(SlotsEngine.Instance.machine.spinType == SlotMachine.SpinType.NORMAL && SlotsEngine.Instance.machine.NextToken() == SlotMachine.SpinType.NONE){
 				spinsWithoutBetChange++;
 			}
 			
@@ -158,7 +158,7 @@ public class UITutorialManager : MonoSingleton<UITutorialManager> {
 			// Queued only when a higher bet exists, no feature is pending, bets are unlocked and
 			// the machine is not Werewolf.
 			if (spinsWithoutBetChange >= totalSpinsWithoutBetChange && Economy.getBetCount() > 1 && previousBetChange < Economy.getBet(Economy.getBetCount() - 1) &&
-			    !SlotsEngine.Instance.machine.freespinFeatureTriggered && !SlotsEngine.Instance.machine.minigameFeatureTriggered && SlotsEngine.Instance.machine.NextToken() == SpinRequest.GalviliaToken.NO_TOKEN 
+			    !SlotsEngine.Instance.machine.freespinFeatureTriggered && !SlotsEngine.Instance.machine.minigameFeatureTriggered && SlotsEngine.Instance.machine.NextToken() == SlotMachine.SpinType.NONE 
 			    && SlotsEngine.Instance.machine.spinType == SlotMachine.SpinType.NORMAL && !SlotsEngine.Instance.betSelectionLocked && SlotsEngine.Instance.machine.type != SlotMachine.MachineType.Werewolf) {
 				hasShownChangeBetMessage = true;
 				// Saved so the hint appears once per install.

@@ -125,7 +125,7 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (vt.IsArray)
+            if (vt.IsArray && vt.GetArrayRank() == 1)
             {
                 Array source = (Array)value;
                 Array array = Array.CreateInstance(vt.GetElementType(), source.Length);
@@ -159,6 +159,10 @@ namespace UnityEngine
             if (vt.IsValueType)
             {
                 return true;
+            }
+            if (vt.IsArray)
+            {
+                return false;
             }
             if (vt.IsSerializable && !typeof(Delegate).IsAssignableFrom(vt) && !(value is IDictionary))
             {

@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Game.Tests
+namespace GameTests
 {
     /// <summary>
     /// Base of every test: a clean engine (all objects dropped, a fresh persistent data folder,
@@ -27,6 +28,44 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             Directory.Delete(dataFolder, true);
+        }
+
+        /// <summary>The app container as the start builds it, run until the app has started.</summary>
+        protected static SlotsApp StartApp()
+        {
+            GameObject container = new GameObject("App");
+            SlotsApp app = container.AddComponent<SlotsApp>();
+            Assert.True(EngineLoop.RunUntil(() => App.appStarted, 10));
+            return app;
+        }
+
+        /// <summary>Records the notifications it observes, with the frame each came in.</summary>
+        protected class NotificationRecorder : MonoBehaviour
+        {
+            public readonly List<string> received = new List<string>();
+            public readonly List<int> frames = new List<int>();
+
+            public static NotificationRecorder Observe(params string[] names)
+            {
+                NotificationRecorder recorder = new GameObject("recorder").AddComponent<NotificationRecorder>();
+                foreach (string name in names)
+                {
+                    NotificationCenter.DefaultCenter.AddObserver(recorder, name);
+                }
+                return recorder;
+            }
+
+            private void Record(string name)
+            {
+                received.Add(name);
+                frames.Add(Time.frameCount);
+            }
+
+            private void OnDataReady() { Record("OnDataReady"); }
+            private void OnServerSync() { Record("OnServerSync"); }
+            private void UpdatePlayerStats() { Record("UpdatePlayerStats"); }
+            private void ShowOutOfCredits() { Record("ShowOutOfCredits"); }
+            private void OnLevelUp() { Record("OnLevelUp"); }
         }
     }
 }

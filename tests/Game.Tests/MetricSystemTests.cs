@@ -1,6 +1,6 @@
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     /// <summary>J6: short number text.</summary>
     public class MetricSystemTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     /// <summary>J62 layout widgets and J64 show/hide widgets, through their Unity messages.</summary>
     public class WidgetTests : EngineTest

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using pririto.storage;
 using MiniJSON;
 
-using pririto.common;
 using UnityEngine;
 
 namespace pririto.bslots {

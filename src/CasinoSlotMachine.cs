@@ -1,0 +1,26 @@
+/// <summary>
+/// Counts wins in a row; from a streak of two, the reel numberOfReels - winningStreak spins all
+/// wild (the second-last reel for a streak of two on five reels).
+/// </summary>
+public class CasinoSlotMachine : SlotMachine
+{
+	public int winningStreak = 0;
+
+	protected override void SpinReels()
+	{
+		base.SpinReels();
+		int wildReel = numberOfReels - winningStreak;
+		if (winningStreak > 1 && wildReel >= 0)
+		{
+			for (int row = 0; row < numberOfRows; row++)
+			{
+				grid[wildReel, row] = SYMBOL_WILD;
+			}
+		}
+	}
+
+	protected override void OnPayout()
+	{
+		winningStreak = finalCreditPayout > 0 ? winningStreak + 1 : 0;
+	}
+}
