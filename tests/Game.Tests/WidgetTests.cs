@@ -1,9 +1,11 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J62 layout widgets and J64 show/hide widgets, through their Unity messages.</summary>
+    /// <summary>J62 layout widgets, J63 sliders and counters, J64 show/hide widgets, through their Unity messages.</summary>
     public class WidgetTests : EngineTest
     {
         private static GameObject Child(GameObject parent, string name)
@@ -138,6 +140,55 @@ namespace GameTests
             owner.SetActive(false);
             Assert.False(partner.activeSelf);
             Assert.True(opposite.activeSelf);
+        }
+    
+
+        private class SliderListener : MonoBehaviour
+        {
+            public readonly List<string> received = new List<string>();
+
+            private void OnMaxUpReached() { received.Add("OnMaxUpReached"); }
+            private void OnProgressTweenComplete() { received.Add("OnProgressTweenComplete"); }
+        }
+
+        [Fact]
+        public void SmoothUISlider_FillsFromWhereItIsThenWrapsToItsValue()
+        {
+            GameObject bar = new GameObject("bar");
+            SmoothUISlider smooth = bar.AddComponent<SmoothUISlider>();
+            SliderParticleEffect effect = Child(bar, "sparks").AddComponent<SliderParticleEffect>();
+            effect.particles = effect.gameObject.AddComponent<ParticleSystem>();
+            // Set as the view would set the serialized field.
+            typeof(SmoothUISlider).GetField("sliderParticleEffect", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(smooth, effect);
+            SliderListener listener = new GameObject("listener").AddComponent<SliderListener>();
+            smooth.SetSliderValue(0.3f, 0, listener.gameObject);
+            EngineLoop.Frames(25);
+            Assert.Equal(new[] { "OnProgressTweenComplete" }, listener.received);
+            Assert.Equal(0.3f, bar.GetComponent<UISlider>().sliderValue, 3);
+            listener.received.Clear();
+            smooth.SetSliderValue(0.5f, 1);
+            EngineLoop.Frames(24);
+            Assert.Empty(listener.received);
+            EngineLoop.Frames(30);
+            Assert.Equal(new[] { "OnMaxUpReached", "OnProgressTweenComplete" }, listener.received);
+            Assert.Equal(0.5f, bar.GetComponent<UISlider>().sliderValue, 3);
+        }
+
+        [Fact]
+        public void CountUpLabel_CountsToItsTargetOverItsDuration()
+        {
+            GameObject counter = new GameObject("counter");
+            counter.SetActive(false);
+            UILabel label = counter.AddComponent<UILabel>();
+            CountUpLabel countUp = counter.AddComponent<CountUpLabel>();
+            countUp.targetValue = 1000m;
+            countUp.prefixString = "$";
+            counter.SetActive(true);
+            EngineLoop.Frames(20);
+            decimal halfway = decimal.Parse(label.text.Substring(1).Replace(",", ""));
+            Assert.InRange(halfway, 300m, 700m);
+            EngineLoop.Frames(25);
+            Assert.Equal("$1,000", label.text);
         }
     }
 }
