@@ -123,6 +123,7 @@ public class App : MonoBehaviour
 		Config = AppConfig.Load();
 		StoreConfig = StoreConfig.Load();
 		Tracker = new Tracker();
+		UIButtonLogManager.Init(Tracker);
 		ApiRequester = new ApiRequester();
 		Storage = new StorageManager();
 		foreach (KeyValuePair<string, Type> path in DataPaths)

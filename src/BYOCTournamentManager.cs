@@ -482,9 +482,9 @@ public class BYOCTournament
 
 		BYOCBot extra = null;
 		foreach (BYOCBot bot in botList) {
-			// Only behaviors below 4 spend here, and all their queued plays run at once. Among the
-			// rest, the lowest scorer is kept as a candidate for removal.
-			if (bot.behavior < 4) {
+			// Every bot still in play spends here, and all its queued plays run at once. Among the
+			// dropped-out bots, the lowest scorer is kept as a candidate for removal.
+			if (bot.behavior != 4) {
 				incPrize(bot.runBot(botDropOutChance));
 			} else if (extra == null || extra.score > bot.score) {
 				extra = bot;

@@ -88,7 +88,7 @@ public class BetPopupList : MonoBehaviour
 	{
 		if (debugLog) Debug.Log("BetPopupList - USER PRESSED "+item);
 		int selIndex = betPopupList.GetSelectedIndex();
-		if (selIndex < -1)
+		if (selIndex < 0)
 		{
 			Debug.LogError("Selection not found in bet list: "+item);
 		}

@@ -135,8 +135,7 @@ public class BibleJackpot : MonoBehaviour
 	}
 	
 	public void updateUI() {
-		// The "/16" is fixed text and does not follow BIBLES_TO_JACKPOT.
-		numberOfBiblesLabel.text = machinesBibles[machineNum].ToString("F0") + "/16";
+		numberOfBiblesLabel.text = machinesBibles[machineNum].ToString("F0") + "/" + BIBLES_TO_JACKPOT;
 		if(machinesJackpot[machineNum] != 0) {
 			jackpotAmountLabel.text = "[cccccc]$[-]"+machinesJackpot[machineNum].ToString("#,##0.00");
 		}

@@ -140,7 +140,6 @@ public class Chest : MonoBehaviour
         bool yaTengoElScrap = (scraps != null && scraps.Contains(scrap.scrapIndex)); // yaTengo es a modificable, scrapIndex es para el scrap escogido por el random set 
         /*********** ANIMACIONES DE APERTURA *****************/
         show(true);
-         NotificationCenter.DefaultCenter.PostNotification(this, "UpdatePlayerStats");
         /*******************************************************/
         if (!yaTengoElScrap) {
             scrap.pickScrap(); // guardamos el scrap en el player
@@ -171,6 +170,7 @@ public class Chest : MonoBehaviour
             StartCoroutine(showSellbackPopup(0.5f));
             NotificationCenter.DefaultCenter.PostNotification(this, "DoEnableButtonCheck");
         }
+        NotificationCenter.DefaultCenter.PostNotification(this, "UpdatePlayerStats");
 
         //Restore chests later:
         Invoke("restoreChest", 3.7f);

@@ -154,9 +154,7 @@ public class CouponInfo : MonoBehaviour
 		TimeSpan timerSpan = expirationDate - DateTime.UtcNow;
 		if(timerSpan.TotalSeconds > 0)
 		{
-			// Only Hours are shown, so a span of one day or more drops the days, e.g. 26 hours
-			// reads 02:00:00.
-			expirationLabel.text = (Localization.Localize("expires_in", "")) + timerSpan.Hours.ToString("00") + ":" + timerSpan.Minutes.ToString("00") + ":" + timerSpan.Seconds.ToString("00") + "";
+			expirationLabel.text = (Localization.Localize("expires_in", "")) + ((int)timerSpan.TotalHours).ToString("00") + ":" + timerSpan.Minutes.ToString("00") + ":" + timerSpan.Seconds.ToString("00") + "";
 		}
 		else
 		{
@@ -235,6 +233,6 @@ public class CouponInfo : MonoBehaviour
   public static float GetPercentExtra(Coupon coupon)
   {
     // Bonus as a percent of the base amount, e.g. 300 on 1,000 gives 30.
-    return (coupon.Bonus / coupon.Amount) * 100f;
+    return (coupon.Bonus / (float)coupon.Amount) * 100f;
   }
 }

@@ -12,6 +12,8 @@ public class FreeSpinLockedSymbolsIndicator : MonoBehaviour
 
 	public void Awake()
 	{
+		NotificationCenter.DefaultCenter.AddObserver(this, "OnSpinStarted");
+		NotificationCenter.DefaultCenter.AddObserver(this, "OnSpinEnded");
 	}
 
 	/// <summary>

@@ -964,6 +964,9 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		// animate bet exp bar
 		if (slotsEngine.machine.spinType == SlotMachine.SpinType.NORMAL)
 		{
+			// Paid spins feed the max-bet tip: a spin above the low bets restarts its count.
+			bettingTipCheck(slotsEngine.machine.spinBetLevel);
+			bettingTipSpinTracker(slotsEngine.machine.spinBetLevel);
 			// animate portrait bar
 			if (particleBetExpPortrait != null && UISavedLayoutsManager.currentLayoutType == UISavedLayoutType.Portrait)
 			{
@@ -1017,7 +1020,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		// while it is above zero, so it must tick before CheckLowCredits below.
 		lowCreditsSquelchSpins--;
 
-		if (slotsEngine.machine.NextToken() == SlotMachine.SpinType.NORMAL)
+		if (slotsEngine.machine.NextToken() == SlotMachine.SpinType.NONE)
 		{
 			CheckLowCredits();
 		}
@@ -1449,6 +1452,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
     {
         // play powerup charge count up
 		MonoSingletonInstantiateFromResources<SlotsSounds>.Instance.PlaySound(MonoSingletonInstantiateFromResources<SlotsSounds>.Instance.rewards.powerupChargeEarned, "UI");
+		UpdatePowerUp();
     }
 	
 	public void ShowErrorWindow()
@@ -1461,6 +1465,11 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 	
 	public void OnPlayerCreditsCountingUp()
 	{	
+	}
+
+	private void UpdatePlayerStats()
+	{
+		PlayerScore.Instance.UpdatePlayerLevelText();
 	}
 	
 	

@@ -48,7 +48,7 @@ public class GlobalTournamentLobby : MonoBehaviour
 			}
 			else
 			{
-				// Only the list entry is removed here; the panel object stays a child of the grid.
+				NGUITools.Destroy(tournamentPanelList[0].gameObject);
 				tournamentPanelList.RemoveAt(0);
 			}
 		}

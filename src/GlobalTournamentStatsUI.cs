@@ -237,10 +237,15 @@ public class GlobalTournamentStatsUI : MonoBehaviour
 	
 	public void SetActiveUI(bool isActive)
 	{
-		// Once the player has left, the HUD cannot be shown again; hiding it still works.
-		if (isActive && playerLeftTournament)
+		// Once the player has left, the HUD cannot be shown again while that tournament runs on
+		// this machine; a later tournament shows it again. Hiding it still works.
+		if (isActive && playerLeftTournament && currentTournament == MonoSingleton<BYOCTournamentManager>.Instance.getTournamentForMachine(Game.levelName))
 		{
 			return;
+		}
+		if (isActive)
+		{
+			playerLeftTournament = false;
 		}
 		
 		NGUITools.SetActive(transform.root.gameObject, isActive);
@@ -263,9 +268,9 @@ public class GlobalTournamentStatsUI : MonoBehaviour
 		
 		for (int i = 0; i < 3; i++)
 		{
-			// A row whose place is 0 or beyond the bot count is blanked and its plate hidden. This
-			// is what happens for the first row when the player is in first place.
-			if (place <= 0 || place > currentTournament.botList.Count)
+			// A row whose place is 0 or beyond the field (the bots and the player) is blanked and its
+			// plate hidden. This is what happens for the first row when the player is in first place.
+			if (place <= 0 || place > currentTournament.botList.Count + 1)
 			{
 				positionPlaceLabels[i].text = string.Empty;
 				positionPointsLabels[i].text = string.Empty;

@@ -60,11 +60,21 @@ public class LevelDefinition : MonoBehaviour
 	public DateTime expirationDateTime = DateTime.MaxValue;
 
 	/// <summary>
-	/// The level's progressive jackpot, from the jackpot table.
+	/// The level's progressive jackpot, from the jackpot table; a progressive level enters its
+	/// jackpot there on the first look, starting from the level's jackpot seed.
 	/// </summary>
 	public ProgressiveJackpot jackpot
 	{
-		get { return JackPots.GetJackpotFromLevelName(levelName); }
+		get
+		{
+			if (progressiveJackPot && JackPots.GetJackpotFromLevelName(levelName) == null)
+			{
+				ProgressiveJackpot created = new ProgressiveJackpot(jackpotSeed);
+				created.DataReady();
+				JackPots.ModifyAdd(levelName, created);
+			}
+			return JackPots.GetJackpotFromLevelName(levelName);
+		}
 	}
 
 	/// <summary>

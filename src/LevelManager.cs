@@ -641,10 +641,10 @@ public class LevelManager : PersistentGameObject
 	//is a machine in comingsoon state
 	public static bool isMachineComingsoon(LevelDefinition level)
 	{
-		// Coming soon holds up to and including the release moment, in local time.
+		// Coming soon holds up to and including the release moment, in UTC.
 		if (
 			level.isTimedRelease == true   &&
-			DateTime.Now <= level.releaseDateTime 
+			DateTime.UtcNow <= level.releaseDateTime 
 			)
 		{
 			return true;
@@ -664,7 +664,7 @@ public class LevelManager : PersistentGameObject
 	{
 		if (
 			level.isLimitedTime == true && 
-			DateTime.Now >= level.expirationDateTime
+			DateTime.UtcNow >= level.expirationDateTime
 			)
 		{
 			return true;

@@ -381,12 +381,9 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 	{
 		MachineDisplayRoot md = MachineStateManager.Instance.GetAMachineForLevel(levelName);
 		if (null == md) return;
+		// Refused as the click would be refused, before any fee is taken.
+		if (Instance.levelIsLoading || !Instance.allowMachineLaunching || HighRollerManager.isTransitioning) return;
 
-		// Runs the normal click path, which already calls LaunchLevel.
-		MachineStateManager.Instance.HandleUnlockedMachineClicked(levelName, md);
-
-		// The price is removed even if the click above returned early because a level was loading
-		// or launching was disabled.
 		PlayerScore.Instance.RemoveCredits(price);
 
 		// The event name carries the whole-number part of the price, e.g. 12.75 gives "12".
@@ -398,11 +395,10 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 		CameraManager.Instance.EnableCamerasExcept(CameraManager.Instance.CurrentlyActiveCamera, 0.3f, CameraManager.Instance.CurrentlyActiveGameObject);
 
 		Game.tournamentMode = true;
-		// Set after the click handler, so the tournament flags are raised after the level
-		// transition has started.
 		Game.wasPlayingTournamentMode = Game.tournamentMode;
 
-		MachineStateManager.Instance.LaunchLevel(levelName);
+		// The normal click path launches the level, now in tournament mode.
+		MachineStateManager.Instance.HandleUnlockedMachineClicked(levelName, md);
 	}
 
 	public static void LaunchBYOCMachine(string levelName)
@@ -411,7 +407,6 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 
 		MachineStateManager.Instance.HandleUnlockedMachineClicked(levelName, md);
 		CameraManager.Instance.EnableCamerasExcept(CameraManager.Instance.CurrentlyActiveCamera, 0.3f, CameraManager.Instance.CurrentlyActiveGameObject);
-		MachineStateManager.Instance.LaunchLevel(levelName);
 	}
 
 	public void ClickAMachine(string levelName)

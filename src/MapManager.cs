@@ -281,7 +281,7 @@ public class MapManager : MonoBehaviour {
 	void PageOver(int increment, bool activatePage)
 	{
 		// Paging left from the first page clamps back to level 1 and leaves pageIndex unchanged.
-		if (levelIndex < 1) { levelIndex = 1; return; }		
+		if (levelIndex < 1) { levelIndex = 1; leftButton.enabled = true; return; }		
 		pageIndex += increment;		
 		totalPages += increment;
 		

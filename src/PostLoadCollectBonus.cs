@@ -74,6 +74,7 @@ public class PostLoadCollectBonus : MonoBehaviour
 		// Hiding the groups makes the next open start from a blank state.
 		StopAllCoroutines();
 		DisableAllGrp();
+		UIEventListener.Get(gotoMoreGamesButton).onClick -= IncreaseBonusButtonClick;
 	}
 
 	void DisableAllGrp(){
@@ -87,6 +88,7 @@ public class PostLoadCollectBonus : MonoBehaviour
 	void Setup() {
 
 		currentState = States.TIMER;
+		currentBonus = moreGamesBonus = vipBonus = tapWinnings = 0;
 
 		lastCollected = App.Player.last_daily_credits;
 
@@ -195,12 +197,12 @@ public class PostLoadCollectBonus : MonoBehaviour
 	
 	void ShowZeroAmount() {
 
-		// The label shows one less than GetVIPLevel, except that 0 stays 0.
-		int vipLevel = (VipHandler.Instance.GetVIPLevel() == 0) ? 0 : VipHandler.Instance.GetVIPLevel() -1;
+		// The label shows the percent GetVipBonus pays, of the same table entry.
+		int vipLevel = VipHandler.Instance.GetVIPLevel();
 
 		LoginBonusLabel.text = string.Empty;
 		VIPBonusLabel.text = string.Empty;		
-		PlayerLevelLabel.text = Localization.Localize("viplevel", "Level") + " " + vipLevel.ToString() + " (+" + vipBonusTier[vipLevel].ToString() + "%)";	
+		PlayerLevelLabel.text = Localization.Localize("viplevel", "Level") + " " + vipLevel.ToString() + " (+" + vipBonusTier[Mathf.Min(vipLevel, vipBonusTier.Length - 1)].ToString() + "%)";	
 		MoreGamesBonusLabel.text = string.Empty;
 		MoreGamesBonusManager.Instance.Refresh(string.Empty);
 		

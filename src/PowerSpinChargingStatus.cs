@@ -6,14 +6,14 @@ public class PowerSpinChargingStatus : MonoBehaviour
 
 		/// <summary>
 		/// Text is set once per enable, not per frame, and the lines prompt outranks the bet
-		/// prompt.
+		/// prompt; the bet prompt follows SlotsEngine's charging rule.
 		/// </summary>
 		protected void OnEnable()
 		{
 				if (SlotsEngine.Instance.machine.lineLevelSelection < SlotsEngine.Instance.machine.numberOfLines)
 				{
 						label.text = "Use max lines to activate!";
-				}else if (SlotsEngine.Instance.betLevelSelection <= 1 & App.Player.credits >= 6000)
+				}else if (SlotsEngine.Instance.betLevelSelection <= 1 && SlotsEngine.Instance.machine.currentPlayPrice * 200 < App.Player.credits)
 				{
 						label.text = "Raise your bet to activate!";
 				}else

@@ -220,8 +220,8 @@ public class ProgressiveJackpot {
                 // step 2
                 // calculate the number of seconds elapsed between th last calculation and the seconds since the current jackpot started.
                 var newSecondsToCalculate = Math.Floor(currentJackpotTime.TotalSeconds - _lastCalculationSeconds);
-                // update the last calculation seconds
-                _lastCalculationSeconds = currentJackpotTime.TotalSeconds;
+                // update the last calculation seconds by the whole seconds counted
+                _lastCalculationSeconds += newSecondsToCalculate;
                 // step 3
                 for (int i = 0; i < newSecondsToCalculate; i++)
                 {

@@ -6,6 +6,7 @@ using UnityEngine;
 /// The game's side of a billing answer (App.Purchases hands every answer but the subscription's
 /// here). A paid product is one of:
 /// - a special purchase (no ads, jackpot wedge, ...): its SpecialPurchaseHandler handles it;
+/// - a treasure chest pack: DailyTreasureManager gives its chances;
 /// - a store package or a coupon: its record is credited to the player;
 /// - the current personal sale's product: SalesHandler credits the sale.
 /// The purchase is then recorded on the player, the handlers run, the player is saved and the store
@@ -23,6 +24,12 @@ public static class PurchaseProcessor
 			PurchaseModel special = new PurchaseModel();
 			special.Id = sku;
 			SpecialPurchaseManager.Instance.HandlePurchased(special);
+			return;
+		}
+
+		if (sku.StartsWith("_chest") && DailyTreasureManager.Instance != null)
+		{
+			DailyTreasureManager.Instance.PurchasedChance(int.Parse(sku.Substring("_chest".Length)));
 			return;
 		}
 

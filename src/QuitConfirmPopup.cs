@@ -25,7 +25,8 @@ public class QuitConfirmPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// True plays the tween forward and enables the window; false only plays the tween backwards.
+    /// True plays the tween forward and enables the window; false plays the tween backwards and
+    /// then closes the window.
     /// </summary>
     public static void Show(bool doShow)
     {
@@ -53,5 +54,11 @@ public class QuitConfirmPopup : MonoBehaviour
     private void Hide()
     {
         tween.Play(false);
+        Invoke("Close", tween.duration);
+    }
+
+    private void Close()
+    {
+        NGUITools.SetActive(gameObject, false);
     }
 }

@@ -55,7 +55,8 @@ public class Scrap : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Saves the piece before telling the album to show it; _scrapbook is set only by init.
+	/// Saves the piece before telling the album to show it; _scrapbook is set only by init, and
+	/// without it the piece is only saved.
 	/// </summary>
 	public void pickScrap () {
 
@@ -67,6 +68,7 @@ public class Scrap : MonoBehaviour {
 
         if (_scrapbook == null) {
 		    Debug.Log ("_Scrapbook is null");
+		    return;
 	    }
         
         _scrapbook.scrapPicked(this);

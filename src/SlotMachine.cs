@@ -66,9 +66,11 @@ public class SlotMachine
 	/// </summary>
 	private const int BIG_WIN_FACTOR = 10;
 	/// <summary>
-	/// How many times the reels are spun again at most to meet what SlotsRNGGod asks for.
+	/// How many times the reels are spun again at most to meet what SlotsRNGGod forces or
+	/// guarantees, and to meet what it only desires.
 	/// </summary>
-	private const int MAX_RNG_REROLLS = 20;
+	private const int FORCED_RNG_REROLLS = 20;
+	private const int DESIRED_RNG_REROLLS = 1;
 	/// <summary>
 	/// Tokens are played in this order: respins first, then free spins, bonus and tournament
 	/// spins, and paid spins last.
@@ -440,8 +442,8 @@ public class SlotMachine
 	#region Spinning
 	/// <summary>
 	/// Takes the next token and spins the reels: each unlocked reel stops at a random place on its
-	/// strip. On paid spins the reels are spun again, a limited number of times, until the result
-	/// is what SlotsRNGGod asks for.
+	/// strip. On paid spins the reels are spun again until the result is what SlotsRNGGod asks
+	/// for: up to 20 times for a forced loss or a guaranteed hit, once for a desired result.
 	/// </summary>
 	public void RunMachineReelsSpinning()
 	{
@@ -454,11 +456,14 @@ public class SlotMachine
 		creditWinningsMult = SpinMultiplier();
 
 		SlotsRNGGod.EventControl control = RollEventControl();
+		int rerolls = (control & (SlotsRNGGod.EventControl.FORCE_LOSS | SlotsRNGGod.EventControl.GUARANTEE_EARLY_SESSION_HIT)) != 0
+			? FORCED_RNG_REROLLS
+			: DESIRED_RNG_REROLLS;
 		for (int roll = 0; ; roll++)
 		{
 			SpinReels();
 			Tally();
-			if (roll >= MAX_RNG_REROLLS || Satisfies(control))
+			if (roll >= rerolls || Satisfies(control))
 			{
 				break;
 			}

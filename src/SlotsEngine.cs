@@ -589,7 +589,7 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
     {
         if (Game.tournamentMode)
         {
-            machine.InsertToken(SlotMachine.SpinType.TOURNAMENT, machine.currentPlayPrice, Game.tournamentSpins - machine.GetTokenCount(SlotMachine.SpinType.TOURNAMENT));
+            machine.InsertToken(SlotMachine.SpinType.TOURNAMENT, betLevelSelection, Game.tournamentSpins - machine.GetTokenCount(SlotMachine.SpinType.TOURNAMENT));
             return true;
         }
 

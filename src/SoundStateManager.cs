@@ -79,6 +79,7 @@ public class SoundStateManager : MonoBehaviour {
 	/// The listener, SoundManager and NGUI volumes change together so no source stays audible.
 	/// </summary>
 	private void SoundOn() {
+		PlayerPrefs.SetInt("AudioPlaybackEnabled", 1);
 		AudioListener.volume = 1f;
 		SoundManager.SetVolume(1.0f);
 		SoundManager.MuteMusic(false);
@@ -87,6 +88,7 @@ public class SoundStateManager : MonoBehaviour {
 	}
 	
 	private void SoundOff() {
+		PlayerPrefs.SetInt("AudioPlaybackEnabled", 0);
 		AudioListener.volume = 0f;
 		SoundManager.SetVolume(0f);
 		NGUITools.soundVolume = 0;

@@ -411,9 +411,8 @@ public class StoreController : MonoSingleton<StoreController>
         }
 
         int preferredPos = packageCollection.IndexOf(preferredPackage);
-        // The range actually taken starts at lowPos and holds numToDisplay items. highPos is only
-        // used to shift the window back inside the list.
-        int highPos = preferredPos + (numToDisplay / 2); //Truncates down
+        // The range taken starts at lowPos and ends at highPos, holding numToDisplay items.
+        int highPos = preferredPos + ((numToDisplay - 1) / 2); //Truncates down
         int lowPos = preferredPos - (numToDisplay / 2);
 
         if (preferredIsCheapestPackage)
@@ -426,8 +425,8 @@ public class StoreController : MonoSingleton<StoreController>
             }
         }
 
-        // Example: 10 packages, 4 shown, preferred at index 8. That gives low 6 and high 10, which
-        // shifts to low 5 and high 9, so indices 5 to 8 are returned.
+        // Example: 10 packages, 4 shown, preferred at index 9. That gives low 7 and high 10, which
+        // shifts to low 6 and high 9, so indices 6 to 9 are returned.
         if (numToDisplay < packageCollection.Count)
         {
             while (lowPos < 0)

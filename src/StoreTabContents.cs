@@ -29,6 +29,7 @@ public class StoreTabContents : MonoBehaviour
         {
             PurchaseModel model = purchases[i];
             buttons[i].Setup(purchases[i]);
+            NGUITools.SetActive(buttons[i].gameObject, true);
         }
 
         //HIDE BUTTONS THAT ARE EMPTY

@@ -278,7 +278,10 @@ public class StoreViewUI : MonoSingleton<StoreViewUI>
     public void ShowReceipts(PurchaseModel purchased)
     {
         if(purchased == null)
+        {
             Debug.Log("purchased is null");
+            return;
+        }
 
         if(purchased.EasyAmountsList == null)
             Debug.Log("easy list is null");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using MiniJSON;
 using System;
 using pririto.storage;
@@ -248,6 +247,7 @@ public class SubscriptionHandler : DefaultHandler {
 	private void OnCollectWithServer( string method, System.Collections.Generic.Dictionary<string, object> response )
 	{
         Log("2jhtw34m SubscriptionHandler. OnCollectWithServer: "+Json.Serialize(response));
+		SubscriptionsManager.Instance.CollectAnswered();
 
 		JsonDictionary subDictionary = new JsonDictionary(response[SUBSCRIPTION] as System.Collections.IDictionary);
         JsonDictionary jsonResponse = new JsonDictionary( response );            

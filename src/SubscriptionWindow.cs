@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.EpixCode.Util.Events;
 
 public class SubscriptionWindow : MonoBehaviour {
 
@@ -34,6 +33,7 @@ public class SubscriptionWindow : MonoBehaviour {
 	private void Awake()
 	{
 		EventExtension.AddEventListener(this, PurchaseSubscription, subscribeButton, OnPurchase, 1 );
+		UIEventListener.Get(subscribeButton).onClick += delegate(GameObject button) { button.DispatchEvent(PurchaseSubscription); };
 	}
 	
 	private void OnEnable()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Com.EpixCode.Util.Events;
 
 public class SubscriptionsManager : MonoSingletonSelfGenerating<SubscriptionsManager> {
 	
@@ -49,6 +48,14 @@ public class SubscriptionsManager : MonoSingletonSelfGenerating<SubscriptionsMan
 	public void PurchaseSubscription()
 	{
 		StartCoroutine(Purchase());
+	}
+
+	/// <summary>
+	/// The server answered a collect: a later check-in may collect again.
+	/// </summary>
+	public void CollectAnswered()
+	{
+		collecting = false;
 	}
 
 	#endregion

@@ -189,13 +189,13 @@ public class TournamentGamePanel : MonoBehaviour
 	
 	void MinusButton(GameObject sender)
 	{
-		Go.killAllTweensWithTarget(goldPanel);
+		Go.killAllTweensWithTarget(this);
 		TweenFloat(goldPanel.transform.localScale.x, bgWidthLimits.x, false);
 	}
 	
 	void PlusButton(GameObject sender)
 	{
-		Go.killAllTweensWithTarget(goldPanel);
+		Go.killAllTweensWithTarget(this);
 		TweenFloat(goldPanel.transform.localScale.x, bgWidthLimits.y, true);
 	}
 

@@ -23,9 +23,9 @@ public class UIDataBinding
                 binded = DeviceIdPlugin.GetClientVersion();
                 break;
             case DefaultDataType.EMAIL:
-                // The support email chosen depends on the player's actual total purchase, parsed
-                // to an int.
-                binded = App.Config.GetSupportEmail(int.Parse(App.Player.ActualTotalPurchase.ToString()));
+                // The support email chosen depends on the player's actual total purchase, in whole
+                // units.
+                binded = App.Config.GetSupportEmail((int)App.Player.ActualTotalPurchase);
                 break;
             case DefaultDataType.CLUB_BONUS_CREDITS:
                 binded = ClubManager.ClubPointsEarned_CollectBonus.ToString();

@@ -40,6 +40,7 @@ public class UIEgg : MonoBehaviour
     void Start()
     {
         Reset();
+        CheckExpiration();
     }
 
     // Update is called once per frame

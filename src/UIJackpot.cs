@@ -206,7 +206,7 @@ public class UIJackpot : FrameSkipper
 			var tweenScale = TweenScale.Begin(gameObject, 0.15f, new Vector3(0.01f, 0.01f, 1f));
 			tweenScale.delay = 0f;
 			
-			var tweenAlpha = TweenAlpha.Begin(gameObject, 0.15f, 1f);
+			var tweenAlpha = TweenAlpha.Begin(gameObject, 0.15f, 0f);
 			tweenAlpha.delay = 0f;
 	        if(particleSystem) particleSystem.Stop();
         }

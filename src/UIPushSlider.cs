@@ -53,7 +53,11 @@ public class UIPushSlider : MonoBehaviour {
 			}
 			break;
 		case PushNotificationSliders.UI_PUSH_TYPE.BRIBE_CYCLE:
-			// No plugin call here, but the light below still follows the slider.
+			if( toggle ) {
+				LocalNotificationsPlugin.EnableNotification(NotificationType.BRIBE_CYCLE);
+			} else {
+				LocalNotificationsPlugin.DisableNotification(NotificationType.BRIBE_CYCLE);
+			}
 			break;
 		case PushNotificationSliders.UI_PUSH_TYPE.COUPON_EXPIRATION:
 			if( toggle ) {
@@ -70,7 +74,11 @@ public class UIPushSlider : MonoBehaviour {
 			}
 			break;
 		case PushNotificationSliders.UI_PUSH_TYPE.NEW_SCRAPBOOK:
-			
+			if( toggle ) {
+				LocalNotificationsPlugin.EnableNotification(NotificationType.NEW_SCRAPBOOK);
+			} else {
+				LocalNotificationsPlugin.DisableNotification(NotificationType.NEW_SCRAPBOOK);
+			}
 			break;
 		case PushNotificationSliders.UI_PUSH_TYPE.HAPPY_HOUR:
 			if( toggle ) {

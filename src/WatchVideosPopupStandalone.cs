@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class WatchVideosPopupStandalone : MonoSingleton<WatchVideosPopupStandalone>
 {
     /// <summary>

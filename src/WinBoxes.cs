@@ -164,7 +164,7 @@ public class WinBoxes : MonoSingleton<WinBoxes>
 
 	public void CreateFlyingPowerUpEffect(int reel, int row, Transform target)
 	{
-		Fly(flyingPowerUpPrefab, reel, row, target, 0, string.Empty, null);
+		Fly(flyingPowerUpPrefab, reel, row, target, 0, string.Empty, null, "OnPowerUpCharge");
 	}
 
 	public void CreateFlyingBibleEffect(int reel, int row, Transform target)
@@ -172,7 +172,10 @@ public class WinBoxes : MonoSingleton<WinBoxes>
 		Fly(flyingBiblePrefab, reel, row, target, 0, string.Empty, null);
 	}
 
-	private void Fly(GameObject prefab, int reel, int row, Transform target, float delay, string text, GameObject receiver)
+	/// <summary>
+	/// The arrival notification, when given, is posted as the flyer lands (a power charge reaching the meter).
+	/// </summary>
+	private void Fly(GameObject prefab, int reel, int row, Transform target, float delay, string text, GameObject receiver, string arrivalNotification = null)
 	{
 		GameObject flyer = NGUITools.AddChild(MonoSingleton<ReelsManager>.Instance.highlightersPanel.gameObject, prefab);
 		flyer.transform.position = MonoSingleton<ReelsManager>.Instance.GetSymbolPosition(reel, row, 0);
@@ -191,6 +194,10 @@ public class WinBoxes : MonoSingleton<WinBoxes>
 				if (receiver)
 				{
 					receiver.SendMessage("OnFlyingStarArrived", reel, SendMessageOptions.DontRequireReceiver);
+				}
+				if (arrivalNotification != null)
+				{
+					NotificationCenter.DefaultCenter.PostNotification(this, arrivalNotification);
 				}
 				NGUITools.Destroy(flyer);
 			}));

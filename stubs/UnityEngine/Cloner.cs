@@ -84,6 +84,37 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>
+        /// As Unity's serializer does for a new script: a serialized array, list or string field
+        /// left null becomes empty.
+        /// </summary>
+        internal static void FillSerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Flags))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null)
+                    {
+                        continue;
+                    }
+                    Type ft = f.FieldType;
+                    if (ft.IsArray && ft.GetArrayRank() == 1)
+                    {
+                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                    }
+                    else if (ft == typeof(string))
+                    {
+                        f.SetValue(c, "");
+                    }
+                }
+            }
+        }
+
         private static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)

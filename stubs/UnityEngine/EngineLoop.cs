@@ -38,9 +38,19 @@ namespace UnityEngine
             sceneBuilders[name] = builder;
         }
 
-        /// <summary>Drops every object, coroutine and invoke and starts the clock again.</summary>
+        /// <summary>
+        /// Destroys every object, as quitting does (OnDisable and OnDestroy are sent), drops the
+        /// coroutines and invokes and starts the clock again.
+        /// </summary>
         public static void Reset()
         {
+            foreach (GameObject go in SceneObjects())
+            {
+                if (!go.destroyed && go.transform.parent == null)
+                {
+                    DestroyNow(go);
+                }
+            }
             foreach (GameObject go in scene.ToArray())
             {
                 foreach (Transform t in GameObject.AllInTree(go.transform))

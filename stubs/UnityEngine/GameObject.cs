@@ -104,12 +104,13 @@ namespace UnityEngine
         {
             foreach (Type required in RequiredTypes(componentType))
             {
-                if (GetComponent(required) == null)
+                if (required != componentType && GetComponent(required) == null)
                 {
                     AddComponent(required);
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillSerializedDefaults(c);
             c.owner = this;
             components.Add(c);
             if (!isAsset)

@@ -80,9 +80,9 @@ namespace pririto.bslots {
 			// Tournament loading failures are logged and leave the lists empty rather than
 			// stopping construction.
 			try {
-				// The static path is prefixed on each construction, so a second handler would
-				// prefix it twice.
-				tournamentDefPath = App.Config.ResourcesDataPath + "/" + tournamentDefPath;
+				// The static path is set whole on each construction, so a second handler reads
+				// the same file.
+				tournamentDefPath = App.Config.ResourcesDataPath + "/tournaments";
 				ParseTournament();
 				ParseTournamentsDefinition();
 			} catch(Exception) {
@@ -239,12 +239,11 @@ namespace pririto.bslots {
 				return true;
 			}
 			
-			// Every path past the BibleSlots check returns false.
 			if(App.Player.level < LevelManager.Instance.GetLevelDefinition(locationId).unlockLevel) {
 				return false;
 			}
 			
-			return false;
+			return true;
 		}
 		
 		public bool PurchaseLocation(string locationId)

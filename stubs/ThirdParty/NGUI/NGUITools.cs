@@ -1,6 +1,7 @@
 // A working replacement of NGUI's NGUITools written for this project.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -15,8 +16,9 @@ public static class NGUITools
     }
 
     /// <summary>
-    /// Sets the active state of the object and of everything under it, as NGUI 2 does: a subtree
-    /// hidden with it stays hidden below its root when only the root is turned back on.
+    /// Sets the active state of the object, as NGUI 2 does on Unity 4's nested active state:
+    /// turning off turns off the object only; turning on turns on the object and, only when every
+    /// child is off, each child the same way (children hidden on their own stay hidden otherwise).
     /// </summary>
     public static void SetActive(GameObject go, bool state)
     {
@@ -24,21 +26,12 @@ public static class NGUITools
         {
             return;
         }
-        if (state)
+        go.SetActive(state);
+        if (state && !go.transform.Cast<Transform>().Any(child => child.gameObject.activeSelf))
         {
-            // Children first, so the whole subtree wakes up in one go when its root turns on.
             foreach (Transform child in go.transform)
             {
                 SetActive(child.gameObject, true);
-            }
-            go.SetActive(true);
-        }
-        else
-        {
-            go.SetActive(false);
-            foreach (Transform child in go.transform)
-            {
-                SetActive(child.gameObject, false);
             }
         }
     }
