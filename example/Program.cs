@@ -23,6 +23,7 @@ public static class Program
         DataReadyWatcher watcher = watcherObject.AddComponent<DataReadyWatcher>();
         NotificationCenter.DefaultCenter.AddObserver(watcher, "OnDataReady");
 
+        new GameObject("Language").AddComponent<SetLangugeFromOS>();
         GameObject container = new GameObject("App");
         container.AddComponent<SlotsApp>().game = SlotsApp.GameNames.BibleSlots;
 
