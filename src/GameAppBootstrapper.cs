@@ -7,9 +7,9 @@ using UnityEngine;
 public class GameAppBootstrapper : MonoBehaviour
 {
     [SerializeField]
-    public AllTheGames _GameToBootstrap;
+    public SlotsApp.GameNames _GameToBootstrap;
     
-    private AllTheGames _LastGameToBootstrap;
+    private SlotsApp.GameNames _LastGameToBootstrap;
 
     [HideInInspector]
     public string GamePathName { get { return "SlotsApp_" + _GameToBootstrap.ToString(); } }
