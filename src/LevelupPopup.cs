@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The level-up message with the player's new level.
+/// The level-up message with the player's new level; showing it grants the level's bonus credits.
 /// </summary>
 public class LevelupPopup : MonoBehaviour
 {
@@ -10,6 +10,7 @@ public class LevelupPopup : MonoBehaviour
 	void OnEnable()
 	{
 		levelLabel.text = App.Player.level.ToString();
+		PlayerScore.Instance.addRewardsToPlayer();
 	}
 
 	public void TurnOn()

@@ -308,8 +308,10 @@ namespace GameTests
             StartApp();
             SpinScene.Build();
             App.Player.experience = 100000;
+            decimal credits = App.Player.credits;
             PlayerScore.Instance.CheckForLevelUp();
             Assert.Equal(2, App.Player.level);
+            Assert.Equal(credits + Economy.levelCreditBonus, App.Player.credits);
             Assert.Equal(249m, App.Player.experience);
             PlayerScore.Instance.AddExp(1000);
             Assert.Equal(249m + 250m * Economy.xpThrottle, App.Player.experience);
