@@ -34,18 +34,10 @@ namespace GameTests
             LobbyUI();
         }
 
-        /// <summary>The lobby's game UI, once the data is ready: the credits counter and the controls it reads.</summary>
+        /// <summary>The lobby's game UI, once the data is ready.</summary>
         private static void LobbyUI()
         {
-            GameObject ui = new GameObject("GameUI");
-            ui.SetActive(false);
-            ui.AddComponent<PlayerScore>();
-            SliderParticleEffect expEffect = ui.AddComponent<SliderParticleEffect>();
-            expEffect.particles = ui.AddComponent<ParticleSystem>();
-            GameControlUI controls = ui.AddComponent<GameControlUI>();
-            controls.expSliderEffect = expEffect;
-            controls.expSlider = ui.AddComponent<UISlider>();
-            ui.SetActive(true);
+            GameUI();
             EngineLoop.Frame();
         }
 

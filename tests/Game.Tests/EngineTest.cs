@@ -39,6 +39,20 @@ namespace GameTests
             return app;
         }
 
+        /// <summary>The game UI with the credits and experience display, as the lobby scene holds it.</summary>
+        protected static void GameUI()
+        {
+            GameObject ui = new GameObject("GameUI");
+            ui.SetActive(false);
+            ui.AddComponent<PlayerScore>();
+            SliderParticleEffect expEffect = ui.AddComponent<SliderParticleEffect>();
+            expEffect.particles = ui.AddComponent<ParticleSystem>();
+            GameControlUI controls = ui.AddComponent<GameControlUI>();
+            controls.expSliderEffect = expEffect;
+            controls.expSlider = ui.AddComponent<UISlider>();
+            ui.SetActive(true);
+        }
+
         /// <summary>Records the notifications it observes, with the frame each came in.</summary>
         protected class NotificationRecorder : MonoBehaviour
         {

@@ -34,20 +34,6 @@ namespace GameTests
             return go;
         }
 
-        /// <summary>The game UI with the credits and experience display.</summary>
-        private static void GameUI()
-        {
-            GameObject ui = new GameObject("GameUI");
-            ui.SetActive(false);
-            ui.AddComponent<PlayerScore>();
-            SliderParticleEffect expEffect = ui.AddComponent<SliderParticleEffect>();
-            expEffect.particles = ui.AddComponent<ParticleSystem>();
-            GameControlUI controls = ui.AddComponent<GameControlUI>();
-            controls.expSliderEffect = expEffect;
-            controls.expSlider = ui.AddComponent<UISlider>();
-            ui.SetActive(true);
-        }
-
         /// <summary>The started app with what the lobby scene holds: the atlas loader, the machine grid and the game UI that builds it.</summary>
         private static MachineStateManager StartLobby(Action setup = null)
         {
