@@ -462,6 +462,33 @@ namespace GameTests
             Assert.Equal(0f, App.Player.TotalPurchase);
         }
 
+        // Issue 21: the texts the receipt, coupon, no-ads, subscription, egg and tournament result windows
+        // (J31-J33, J36, J46, J51) look up are in the language file and take the values the code formats in.
+        [Fact]
+        public void LanguageFile_HoldsTheWindowsTextsWithTheirValues()
+        {
+            object[][] lookups =
+            {
+                new object[] { "Great Purchase!" }, new object[] { "has_given_you_lower" },
+                new object[] { "Expired" }, new object[] { "expires_in" }, new object[] { "off_exclamation_upper" },
+                new object[] { "value_lower" }, new object[] { "more_exclamation_lower" }, new object[] { "regular_price" },
+                new object[] { "percent_off" }, new object[] { "percent_extra" }, new object[] { "({0} Coins!)", 6000 },
+                new object[] { "remove_ads_thank_you" }, new object[] { "SUBSCRIBE \nAND SAVE!" },
+                new object[] { "subscription_at", "Monday", "3 P" }, new object[] { "get_now_and", "100,000", "20,000" },
+                new object[] { "CONTINUE" }, new object[] { "will_be_avail", "Coins" },
+                new object[] { "no_eggs" }, new object[] { "eggs_ready", 2, 5 }, new object[] { "day" }, new object[] { "days" },
+                new object[] { "egg_ready_to_hatch" }, new object[] { "top_in_position", 25 },
+            };
+            foreach (object[] lookup in lookups)
+            {
+                string text = Localization.Localize((string)lookup[0], string.Empty);
+                Assert.False(text.Trim().Length == 0, (string)lookup[0]);
+                string filled = string.Format(text, lookup.Skip(1).ToArray());
+                Assert.All(lookup.Skip(1), value => Assert.Contains(value.ToString(), filled));
+            }
+            Assert.Equal("You finished in the top 25!", string.Format(Localization.Localize("top_in_position"), 25));
+        }
+
         // J37: out of credits: the message's store button opens the store; closing it without buying
         // queues the bonus reminder and, for a non-purchaser, the watch-videos popup.
         [Fact]

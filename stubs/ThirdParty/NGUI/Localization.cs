@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The translated texts of one language at a time. A language is a TextAsset named after it (taken
 /// from `languages`, else loaded with Resources.Load by its name) of "key = value" lines; empty lines
-/// and lines starting with "//" are skipped and "\n" in a value is a line break. The choice is kept
+/// and lines starting with "//" are skipped and "\n" in a key or value is a line break. The choice is kept
 /// in PlayerPrefs "Language"; at the start the saved language is loaded, else startingLanguage, else
 /// the first of `languages`. A language with no TextAsset leaves no texts, so Localize answers the
 /// keys (or the fallbacks).
@@ -149,7 +149,7 @@ public class Localization : MonoBehaviour
             {
                 continue;
             }
-            string key = line.Substring(0, equals).Trim();
+            string key = line.Substring(0, equals).Trim().Replace("\\n", "\n");
             string value = line.Substring(equals + 1).Trim().Replace("\\n", "\n");
             dictionary[key] = value;
         }
