@@ -16,9 +16,8 @@ public class SetLangugeFromOS : MonoBehaviour
 		{
 			return;
 		}
-		// The language's own name, as the language TextAssets are named: "English" for en-US.
-		CultureInfo culture = CultureInfo.CurrentUICulture;
-		string osLanguage = (culture.IsNeutralCulture ? culture : culture.Parent).EnglishName;
+		// The two-letter code, as the language TextAssets are named: "en" for en-US.
+		string osLanguage = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
 		foreach (TextAsset language in Localization.instance.languages)
 		{
 			if (language != null && language.name == osLanguage)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using pririto.plugins;
 using UnityEngine;
@@ -113,6 +114,26 @@ namespace GameTests
             Assert.False(grid.transform.Find("English").GetComponent<UICheckbox>().isChecked);
             EngineLoop.Frames(6);
             Assert.False(grid.transform.parent.gameObject.activeSelf);
+        }
+
+        // J54: with no language in use or saved, the start picks the device's language: en on an English device.
+        [Fact]
+        public void LanguageFromDevice_EnglishDeviceWithNoChoiceGetsEn()
+        {
+            CultureInfo device = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+            try
+            {
+                Localization.instance.currentLanguage = null;
+                new GameObject("Language").AddComponent<SetLangugeFromOS>();
+                StartApp();
+                Assert.Equal("en", Localization.instance.currentLanguage);
+                Assert.Equal("en", PlayerPrefs.GetString("Language"));
+            }
+            finally
+            {
+                CultureInfo.CurrentUICulture = device;
+            }
         }
 
         private static GameObject PushSettings(params PushNotificationSliders.UI_PUSH_TYPE[] types)
