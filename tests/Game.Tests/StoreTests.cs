@@ -327,19 +327,27 @@ namespace GameTests
             Assert.Contains("25:59:", Text("CouponDisplay/Coupons/special/Expiration"));
         }
 
-        // J32: an expired coupon can only be closed, and the player no longer holds it.
+        // J32: an expired coupon shows alone (the card of a live one shown before stays off) and
+        // can only be closed; the player no longer holds it, and keeps the live one.
         [Fact]
-        public void ExpiredCoupon_ShowsOnlyCloseAndIsDropped()
+        public void ExpiredCoupon_ShowsAloneWithOnlyCloseAndIsDropped()
         {
             StartStore();
+            Coupon live = Definition("slots_coupon_special1", 26);
+            App.Player.AddCoupon(live);
+            StoreController.Instance.ShowCoupon(live);
+            EngineLoop.Frames(31);
+            Click("CouponDisplay/SaveButton");
+            EngineLoop.Frames(10);
             Coupon coupon = CouponsHandler.Instance.AwardCoupon();
             coupon.ExpirationDate = DateTime.UtcNow.AddMinutes(-1);
             StoreController.Instance.ShowCoupon(coupon);
             EngineLoop.Frames(31);
+            Assert.Equal(new[] { "first_time" }, W("CouponDisplay/Coupons").GetComponentsInChildren<CouponInfo>().Select(c => c.name));
             Assert.False(Shown("CouponDisplay/RedeemButton"));
             Assert.False(Shown("CouponDisplay/SaveButton"));
             Assert.True(Shown("CouponDisplay/CloseButton"));
-            Assert.Empty(App.Player.Coupons);
+            Assert.Equal(new[] { live }, App.Player.Coupons);
         }
 
         // J32: first-time coupons come one after the other; a buyer gets another kind once per interval.
