@@ -10,8 +10,8 @@ using UnityEngine;
 /// - a store package or a coupon: its record is credited to the player;
 /// - the current personal sale's product: SalesHandler credits the sale.
 /// The purchase is then recorded on the player, the handlers run, the player is saved and the store
-/// shows the receipts. A failed answer goes to the failure window of the special purchases or of the
-/// store.
+/// shows the receipts. A failed answer goes to the special purchases' handlers when it is theirs,
+/// and to the store, which shows its failure window and queues it.
 /// </summary>
 public static class PurchaseProcessor
 {
@@ -98,7 +98,6 @@ public static class PurchaseProcessor
 		if (IsSpecialPurchase(sku))
 		{
 			SpecialPurchaseManager.Instance.ErrorInPurchase(error);
-			return;
 		}
 
 		NativePurchase failed = new NativePurchase();

@@ -459,13 +459,14 @@ namespace GameTests
             Assert.True(Shown("MessagePopup/OkButton"));
         }
 
-        // J33: unpaid, the special purchases' failure handler opens the failure window; ads stay on.
+        // J33: unpaid with the store closed, the failure window shows at once and is queued; ads stay on.
         [Fact]
-        public void NoAds_Unpaid_OpensTheFailureWindow()
+        public void NoAds_Unpaid_ShowsTheFailureWindowAtOnce()
         {
             StartStore();
             NoAdsButton().SendMessage("OnClick");
-            Assert.True(W("PurchaseFailed").gameObject.activeSelf);
+            Assert.True(Shown("PurchaseFailed"));
+            Assert.Equal(W("PurchaseFailed").gameObject, StoreWindowManager.Instance.GetCurrentWindow);
             Assert.False(RemoveAdsPurchasedHandler.PurchasedRemoveAds);
             Assert.Equal(0f, App.Player.TotalPurchase);
         }
