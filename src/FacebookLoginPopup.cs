@@ -13,6 +13,7 @@ public class FacebookLoginPopup : MonoBehaviour
 
 	void Connect()
 	{
+		FacebookPlugin.PerformTask();
 	}
 
 	void Close()

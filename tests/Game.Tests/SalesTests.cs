@@ -501,13 +501,14 @@ namespace GameTests
         }
 
         [Fact]
-        public void FacebookLoginPopup_SaveAdviceShowsItOnceWithHalfTheSmallestPackage()
+        public void FacebookLoginPopup_SaveAdviceShowsItOnceWithHalfTheSmallestPackageAndConnectLogsIn()
         {
             Started();
             MonoSingletonSelfGenerating<SaveGameManager>.Instance.showSaveProgressAdvice();
             FacebookLoginPopup popup = ConnectionlessPopupManager.GetWindow<FacebookLoginPopup>();
             Assert.True(popup.gameObject.activeSelf);
             Assert.Equal("+1,000", Text(popup, "creditsAmountLabel"));
+            Assert.Contains("FacebookPlugin: task_login failed, not signed in", Log(() => popup.transform.Find("ConnectButton").SendMessage("OnClick")));
             popup.transform.Find("CloseButton").SendMessage("OnClick");
             Assert.False(popup.gameObject.activeSelf);
             EngineLoop.Frame();
