@@ -61,4 +61,9 @@ public class QuitConfirmPopup : MonoBehaviour
     {
         NGUITools.SetActive(gameObject, false);
     }
+
+    private void Quit()
+    {
+        GameControlUI.Instance.OnQuitGamePressed();
+    }
 }

@@ -233,11 +233,13 @@ namespace GameTests
             Assert.Equal(string.Empty, PlayerPrefs.GetString("player_email", string.Empty));
         }
 
-        // J58: the quit button opens the confirmation (scaling in); its "No" scales it out and closes the window.
+        // J58: the quit button opens the confirmation (scaling in); its "No" scales it out and closes the window;
+        // its "Yes" quits through the game controls.
         [Fact]
-        public void QuitConfirm_OpensAndNoClosesIt()
+        public void QuitConfirm_OpensNoClosesItYesQuits()
         {
             StartApp();
+            GameUI();
             GameObject quit = new GameObject("Quit");
             quit.AddComponent<QuitConfirmButton>();
             quit.SendMessage("OnClick");
@@ -250,6 +252,12 @@ namespace GameTests
             EngineLoop.Frames(10);
             Assert.Equal(Vector3.zero, popup.transform.localScale);
             Assert.False(popup.gameObject.activeSelf);
+
+            quit.SendMessage("OnClick");
+            EngineLoop.Frames(10);
+            Assert.False(Application.quitRequested);
+            popup.transform.Find("Yes").gameObject.SendMessage("OnClick");
+            Assert.True(Application.quitRequested);
         }
 
         private static GameObject Creeper(string feature, bool hidesInstead = false)
