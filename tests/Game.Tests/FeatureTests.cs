@@ -41,7 +41,8 @@ namespace GameTests
             controls.expSlider = ui.AddComponent<UISlider>();
             controls.mainMenuUIPanels = new UIPanel[0];
             ui.SetActive(true);
-            EngineLoop.Frames(8);
+            EngineLoop.Frame();
+            Assert.True(EngineLoop.RunUntil(() => manager.isMachineLaunchingAllowed, 40)); // a button a frame
             return ui;
         }
 

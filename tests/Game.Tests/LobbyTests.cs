@@ -52,7 +52,8 @@ namespace GameTests
             Set(manager, "machineDisplayPrefab", root);
             Set(manager, "machineDisplayParent", new GameObject("Grid"));
             GameUI();
-            EngineLoop.Frames(8);
+            EngineLoop.Frame();
+            Assert.True(EngineLoop.RunUntil(() => manager.isMachineLaunchingAllowed, 40)); // a button a frame
             return manager;
         }
 
@@ -145,7 +146,7 @@ namespace GameTests
             Assert.Equal(expired, LevelManager.isMachineExpired("Exodus"));
             Assert.Equal(isNew, LevelManager.isMachineNew("Exodus"));
             Assert.Equal(!comingSoon && !expired, LevelManager.IsMachineTruelyAvailable("Exodus"));
-            Assert.Equal(!comingSoon && !expired ? 2 : 1, LevelManager.Instance.GetTruelyAvailableMachines().Count);
+            Assert.Equal(LevelManager.Instance.levels.Length - (!comingSoon && !expired ? 0 : 1), LevelManager.Instance.GetTruelyAvailableMachines().Count);
             if (limited && !expired)
             {
                 Assert.Equal(3, LevelManager.getDaysRemaining(exodus));
