@@ -1,3 +1,5 @@
+using System;
+
 /// <summary>
 /// Counts wins in a row; from a streak of two, the reel numberOfReels - winningStreak spins all
 /// wild (the second-last reel for a streak of two on five reels).
@@ -21,6 +23,8 @@ public class CasinoSlotMachine : SlotMachine
 
 	protected override void OnPayout()
 	{
-		winningStreak = finalCreditPayout > 0 ? winningStreak + 1 : 0;
+		// Held at the reel count (the first reel wild), as ReelsManager turns reel
+		// numberOfReels - winningStreak wild without a check of its own.
+		winningStreak = finalCreditPayout > 0 ? Math.Min(winningStreak + 1, numberOfReels) : 0;
 	}
 }

@@ -489,7 +489,7 @@ public class ReelsManager : MonoSingleton<ReelsManager>
 			if (slotlessMachine.winningStreak > 1)
 			{
 				// With 5 reels and a streak of 2, reel 3 turns fully wild; a streak of 3 turns
-				// reel 2. A streak larger than the reel count gives a negative index.
+				// reel 2. The machine holds the streak at the reel count, so reel 0 is the last.
 				int reelToPlay = slotsEngine.machine.numberOfReels - slotlessMachine.winningStreak;
 				for (int row = 0; row < slotsEngine.machine.numberOfRows; row++)
 				{
