@@ -53,6 +53,7 @@ namespace GameTests
             Set(manager, "machineDisplayParent", new GameObject("Grid"));
             GameUI();
             EngineLoop.Frames(8);
+            Assert.True(EngineLoop.RunUntil(() => manager.isMachineLaunchingAllowed, 40)); // one button a frame
             return manager;
         }
 
@@ -145,7 +146,7 @@ namespace GameTests
             Assert.Equal(expired, LevelManager.isMachineExpired("Exodus"));
             Assert.Equal(isNew, LevelManager.isMachineNew("Exodus"));
             Assert.Equal(!comingSoon && !expired, LevelManager.IsMachineTruelyAvailable("Exodus"));
-            Assert.Equal(!comingSoon && !expired ? 2 : 1, LevelManager.Instance.GetTruelyAvailableMachines().Count);
+            Assert.Equal(LevelManager.Instance.levels.Length - (!comingSoon && !expired ? 0 : 1), LevelManager.Instance.GetTruelyAvailableMachines().Count);
             if (limited && !expired)
             {
                 Assert.Equal(3, LevelManager.getDaysRemaining(exodus));
