@@ -92,6 +92,7 @@ namespace GameTests
             manager.spinLoopsSounds = new AudioClip[0];
             manager.spinDirectionsNormal = new[] { new ReelsManager.SpinDirectionPattern(), new ReelsManager.SpinDirectionPattern { pattern = new[] { -1, -1, -1, -1, -1 } } };
             manager.spinDirectionsFreespin = new[] { new ReelsManager.SpinDirectionPattern() };
+            Set(manager, "expandingWildHandlerPrefab", Add<ExpandingWildHandler>("ExpandingWilds", Prefabs));
 
             WinBoxes winBoxes = Add<WinBoxes>("WinBoxes", Scene);
             winBoxes.winBoxPrefab = winBox;
