@@ -37,5 +37,6 @@ public class ErrorPopup : MonoBehaviour
 		{
 			NewsFlash.MarkAsRead();
 		}
+		NGUITools.SetActive(gameObject, false);
 	}
 }

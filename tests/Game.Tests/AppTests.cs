@@ -115,7 +115,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void ErrorPopup_ShowsItsWindowWithTheMessage()
+        public void ErrorPopup_ShowsItsWindowWithTheMessageAndContinueShowsTheNextWindow()
         {
             StartApp();
             ErrorPopup.ShowErrorPopup("Oops", "Something failed");
@@ -123,6 +123,14 @@ namespace GameTests
             Assert.True(window.gameObject.activeInHierarchy);
             Assert.Equal("Oops", window.titleLabel.text);
             Assert.Equal("Something failed", window.messageLabel.text);
+            GameObject next = new GameObject("next");
+            next.SetActive(false);
+            OtherWindowsManager.Instance.ShowWindow(next);
+
+            window.transform.Find("Continue").gameObject.SendMessage("OnClick");
+            EngineLoop.Frame();
+            Assert.False(window.gameObject.activeSelf);
+            Assert.True(next.activeSelf);
         }
 
         [Fact]

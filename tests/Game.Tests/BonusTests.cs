@@ -636,8 +636,8 @@ namespace GameTests
             NewsFlash.DataReady();
             Assert.True(popup.gameObject.activeSelf);
 
-            popup.SendMessage("OnContinueButtonPressed");
-            NGUITools.SetActive(popup.gameObject, false);
+            Click(popup.transform.Find("Continue").gameObject);
+            Assert.False(popup.gameObject.activeSelf);
             EngineLoop.Frame();
             NewsFlash.DataReady();
 
