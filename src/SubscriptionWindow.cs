@@ -83,6 +83,11 @@ public class SubscriptionWindow : MonoBehaviour {
 		SubscriptionsManager.Instance.PurchaseSubscription();
 	}
 	
+	void Close()
+	{
+		NGUITools.SetActive(gameObject, false);
+	}
+	
 	
 	private void OnDestroy()
 	{

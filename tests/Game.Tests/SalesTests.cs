@@ -291,7 +291,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void SubscriptionButton_OpensTheWindowWithItsPricesAndSubscribingGoesToBilling()
+        public void SubscriptionButton_OpensTheWindowWithItsPricesSubscribingGoesToBillingAndCloseLeavesIt()
         {
             Started();
             SubscriptionButton button = SubButton();
@@ -307,6 +307,13 @@ namespace GameTests
             Assert.True(Shown(StoreViewUI.Instance, "StoreCamera/Windows/PurchaseFailed"));
             Assert.Null(SubscriptionHandler.Instance.CurrentSubscription);
             Assert.Equal(credits, App.Player.credits);
+            GameObject next = new GameObject("next");
+            next.SetActive(false);
+            OtherWindowsManager.Instance.ShowWindow(next);
+            window.transform.Find("closeButton").SendMessage("OnClick");
+            EngineLoop.Frame();
+            Assert.False(window.gameObject.activeSelf);
+            Assert.True(next.activeSelf);
         }
 
         [Fact]
