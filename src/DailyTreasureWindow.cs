@@ -251,6 +251,8 @@ public class DailyTreasureWindow : MonoBehaviour
             NGUITools.SetActive(chanceLabel.gameObject, true);
             chanceLabel.text = Localization.Localize("chances_colon_lower") + " " + DailyTreasureManager.Instance.NumChances;
             NGUITools.SetActive(getMoreChancesButton, false);
+            NGUITools.SetActive(chancePanel, false);
+            NGUITools.SetActive(treasurePanel, true);
         }
     }
 

@@ -114,7 +114,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void DailyTreasure_WithoutChancesAChestShowsTheChancePacksWhichGoToBilling()
+        public void DailyTreasure_WithoutChancesAChestShowsTheChancePacksWhichGoToBillingAndBoughtChancesOpenChests()
         {
             PlayerPrefs.SetInt("Free_Treasure_Chest", 0);
             DailyTreasureManager manager = StartMenuWithTreasure(1, 0);
@@ -136,6 +136,12 @@ namespace GameTests
             Click(buy);
             Assert.Equal(8, App.Player.Properties.treasure_chances);
             Assert.EndsWith(" 8", window.chanceLabel.text);
+
+            DailyTreasureChest chest = Array.Find(window.treasureChests, c => !c.isOpen);
+            Assert.True(chest.gameObject.activeInHierarchy);
+            Click(chest.gameObject);
+            Assert.Equal(before + 10000, App.Player.credits);
+            Assert.Equal(7, App.Player.Properties.treasure_chances);
         }
 
         // ---- J43 bonus wheel, J44 daily goals ----
