@@ -15,6 +15,9 @@ public class EmailCollectionPopUp : MonoBehaviour
 	[SerializeField]
 	private UILabel emailInputLabel;
 
+	[SerializeField]
+	private GameObject submitButton;
+
 	private string userEmail = string.Empty;
 
 	public void Awake()
@@ -22,6 +25,7 @@ public class EmailCollectionPopUp : MonoBehaviour
 		// Registered in Awake and removed in OnDestroy, so the popup keeps listening while it is
 		// disabled.
 		EventExtension.AddGlobalEventListener(this, "OnClickUpdateMail", new Action<IEventObject>(OnClickUpdateMail), 1);
+		UIEventListener.Get(submitButton).onClick += delegate(GameObject button) { button.DispatchEvent("OnClickUpdateMail"); };
 	}
 
 	public void OnEnable()

@@ -201,9 +201,8 @@ namespace GameTests
         {
             ConnectionlessPopupManager.EnableWindow<EmailCollectionPopUp>(128, true);
             EmailCollectionPopUp popup = ConnectionlessPopupManager.GetWindow<EmailCollectionPopUp>();
-            popup.gameObject.SendMessage("OnEmailLabelInput", address);
-            GameObject submit = Child(popup.gameObject, "Submit");
-            submit.DispatchEvent("OnClickUpdateMail");
+            popup.transform.Find("emailInput").SendMessage("OnInput", address + "\n");
+            popup.transform.Find("submitButton").SendMessage("OnClick");
             return popup;
         }
 
