@@ -112,6 +112,11 @@ public class BonusWheelWindow : ConnectionlessPopupSingleton<BonusWheelWindow>
 			SetActiveStoreGroup(true);
 			SetActiveWheelGroup(false);
 		}
+		else
+		{
+			SetActiveStoreGroup(false);
+			SetActiveWheelGroup(true);
+		}
 	}
 
 	void Start()
@@ -204,6 +209,17 @@ public class BonusWheelWindow : ConnectionlessPopupSingleton<BonusWheelWindow>
 	private void SpinButtonClick(GameObject sender)
 	{
 		Spin();
+	}
+
+	private void OnCloseButton()
+	{
+		NGUITools.SetActive(gameObject, false);
+	}
+
+	private void OnBuyButton()
+	{
+		SetActiveStoreGroup(true);
+		SetActiveWheelGroup(false);
 	}
 
 	/// <summary>

@@ -155,7 +155,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void BonusWheel_ASpinRollsTurnsTheWheelToTheResultAndPaysIt()
+        public void BonusWheel_ASpinPaysTheResultThenTheBuyOfferGoesToBillingAndCloseClosesTheWheel()
         {
             BonusWheelWindow window = OpenBonusWheel();
             Assert.Equal("1", window.numSpinsLabel.text);
@@ -179,6 +179,23 @@ namespace GameTests
             Assert.False(window.IsSpinning);
             Assert.Equal(before + result, App.Player.credits);
             Assert.Empty(EngineLoop.Exceptions);
+
+            // No spins left: the click goes to the buy button, which shows the store group; its offer goes to billing.
+            Assert.True(window.storeGroup.activeSelf);
+            Assert.False(window.wheelGroup.activeSelf);
+            GameObject offer = window.storeGroup.transform.Find("buyJackpotWedge").gameObject;
+            Click(offer);
+            Assert.True(StoreViewUI.Instance.transform.Find("StoreCamera/Windows/PurchaseFailed").gameObject.activeSelf);
+            Assert.False(BonusWheelManager.Instance.HasPurchasedJackpotWedge);
+            PurchasesComponent.AnswerNextPurchasePaid();
+            Click(offer);
+            Assert.True(BonusWheelManager.Instance.HasPurchasedJackpotWedge);
+
+            Click(window.closeButton);
+            Assert.False(window.gameObject.activeSelf);
+            ConnectionlessPopupManager.EnableWindow<BonusWheelWindow>(128);
+            EngineLoop.Frames(2);
+            Assert.True(window.wheelGroup.activeSelf);
         }
 
         [Fact]
