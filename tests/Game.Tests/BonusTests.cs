@@ -114,7 +114,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void DailyTreasure_WithoutChancesAChestShowsTheChancePacksWhichGoToBilling()
+        public void DailyTreasure_WithoutChancesAChestShowsTheChancePacksWhichGoToBillingAndBoughtChancesOpenChests()
         {
             PlayerPrefs.SetInt("Free_Treasure_Chest", 0);
             DailyTreasureManager manager = StartMenuWithTreasure(1, 0);
@@ -136,6 +136,12 @@ namespace GameTests
             Click(buy);
             Assert.Equal(8, App.Player.Properties.treasure_chances);
             Assert.EndsWith(" 8", window.chanceLabel.text);
+
+            DailyTreasureChest chest = Array.Find(window.treasureChests, c => !c.isOpen);
+            Assert.True(chest.gameObject.activeInHierarchy);
+            Click(chest.gameObject);
+            Assert.Equal(before + 10000, App.Player.credits);
+            Assert.Equal(7, App.Player.Properties.treasure_chances);
         }
 
         // ---- J43 bonus wheel, J44 daily goals ----
@@ -149,7 +155,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void BonusWheel_ASpinRollsTurnsTheWheelToTheResultAndPaysIt()
+        public void BonusWheel_ASpinPaysTheResultThenTheBuyOfferGoesToBillingAndCloseClosesTheWheel()
         {
             BonusWheelWindow window = OpenBonusWheel();
             Assert.Equal("1", window.numSpinsLabel.text);
@@ -173,6 +179,23 @@ namespace GameTests
             Assert.False(window.IsSpinning);
             Assert.Equal(before + result, App.Player.credits);
             Assert.Empty(EngineLoop.Exceptions);
+
+            // No spins left: the click goes to the buy button, which shows the store group; its offer goes to billing.
+            Assert.True(window.storeGroup.activeSelf);
+            Assert.False(window.wheelGroup.activeSelf);
+            GameObject offer = window.storeGroup.transform.Find("buyJackpotWedge").gameObject;
+            Click(offer);
+            Assert.True(StoreViewUI.Instance.transform.Find("StoreCamera/Windows/PurchaseFailed").gameObject.activeSelf);
+            Assert.False(BonusWheelManager.Instance.HasPurchasedJackpotWedge);
+            PurchasesComponent.AnswerNextPurchasePaid();
+            Click(offer);
+            Assert.True(BonusWheelManager.Instance.HasPurchasedJackpotWedge);
+
+            Click(window.closeButton);
+            Assert.False(window.gameObject.activeSelf);
+            ConnectionlessPopupManager.EnableWindow<BonusWheelWindow>(128);
+            EngineLoop.Frames(2);
+            Assert.True(window.wheelGroup.activeSelf);
         }
 
         [Fact]
@@ -636,8 +659,8 @@ namespace GameTests
             NewsFlash.DataReady();
             Assert.True(popup.gameObject.activeSelf);
 
-            popup.SendMessage("OnContinueButtonPressed");
-            NGUITools.SetActive(popup.gameObject, false);
+            Click(popup.transform.Find("Continue").gameObject);
+            Assert.False(popup.gameObject.activeSelf);
             EngineLoop.Frame();
             NewsFlash.DataReady();
 
