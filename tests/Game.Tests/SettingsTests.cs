@@ -222,7 +222,7 @@ namespace GameTests
         {
             ConnectionlessPopupManager.EnableWindow<EmailCollectionPopUp>(128, true);
             EmailCollectionPopUp popup = ConnectionlessPopupManager.GetWindow<EmailCollectionPopUp>();
-            popup.transform.Find("emailInput").SendMessage("OnInput", address + "\n");
+            popup.transform.Find("emailInput").SendMessage("OnInput", address);
             popup.transform.Find("submitButton").SendMessage("OnClick");
             return popup;
         }

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A text field. NGUI's camera sends what the player types to the selected field as OnInput; the
-/// field adds it to its text and shows the text in label. A return submits: functionName is sent to
-/// eventReceiver (its own object when not set) with the text.
+/// field adds it to its text, shows the text in label and sends functionName to eventReceiver (its
+/// own object when not set) with the text, so the receiver holds what is typed as it is typed.
 /// </summary>
 public class UIInput : MonoBehaviour
 {
@@ -16,16 +16,9 @@ public class UIInput : MonoBehaviour
 
     private void OnInput(string input)
     {
-        foreach (char c in input)
-        {
-            if (c == '\r' || c == '\n')
-            {
-                GameObject receiver = eventReceiver != null ? eventReceiver : gameObject;
-                receiver.SendMessage(functionName, mText, SendMessageOptions.DontRequireReceiver);
-                return;
-            }
-            mText += c;
-            label.text = mText;
-        }
+        mText += input;
+        label.text = mText;
+        GameObject receiver = eventReceiver != null ? eventReceiver : gameObject;
+        receiver.SendMessage(functionName, mText, SendMessageOptions.DontRequireReceiver);
     }
 }
