@@ -713,8 +713,12 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 	{
 		if (playerExpBar == null)
 		{
-			// show standard level up message	
-			ConnectionlessPopupManager.EnableWindow<LevelupPopup>(1, true);
+			// show standard level up message, or the further level in the one already up
+			LevelupPopup popup = ConnectionlessPopupManager.GetWindow<LevelupPopup>();
+			if (popup != null && popup.gameObject.activeInHierarchy)
+				popup.TurnOn();
+			else
+				ConnectionlessPopupManager.EnableWindow<LevelupPopup>(1, true);
 		}
 		else
 		{

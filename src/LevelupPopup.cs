@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The level-up message with the player's new level; showing it grants the level's bonus credits.
+/// The level-up message with the player's new level; showing it grants the level's bonus credits,
+/// and so does each further level-up while it is up.
 /// </summary>
 public class LevelupPopup : MonoBehaviour
 {
@@ -13,8 +14,15 @@ public class LevelupPopup : MonoBehaviour
 		PlayerScore.Instance.addRewardsToPlayer();
 	}
 
+	/// <summary>
+	/// Opens the window; when it is already up, it shows the further level reached and grants its bonus.
+	/// </summary>
 	public void TurnOn()
 	{
+		if (gameObject.activeInHierarchy)
+		{
+			OnEnable();
+		}
 		NGUITools.SetActive(gameObject, true);
 	}
 

@@ -300,6 +300,14 @@ namespace GameTests
             Assert.Equal("2", GameControlUI.Instance.levelLabel.text);
             Assert.Equal(string.Format("{0:F2}%", Math.Floor(App.Player.experience / 250 * 10000) / 100), GameControlUI.Instance.expLabel.text);
             Assert.False(ConnectionlessPopupManager.GetWindow<NewMachineUnlockedWindow>().gameObject.activeSelf);
+
+            decimal credits = App.Player.credits;
+            App.Player.experience = 249; // a further level-up before the window is tapped
+            Features.Spin();
+            Assert.Equal(3, App.Player.level);
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.Equal("3", popup.levelLabel.text);
+            Assert.Equal(credits - Machine.currentPlayPrice + Machine.finalCreditPayout + Economy.levelCreditBonus, App.Player.credits);
         }
 
         [Fact]
