@@ -17,6 +17,7 @@ public class TumblerSlotMachine : SlotMachine
 	public bool[,] burstingSymbols;
 
 	private bool[,] burstOnRespin;
+	private bool jackpotOnReels;
 
 	protected override void Load(Dictionary<string, object> definition)
 	{
@@ -72,6 +73,17 @@ public class TumblerSlotMachine : SlotMachine
 				symbolDropAmount[reel, row] = row - keptRows[i];
 			}
 		}
+	}
+
+	/// <summary>
+	/// Jackpot symbols never burst, so a hit stays on the reels through the respins that follow;
+	/// only the drop that brought it hits the jackpot.
+	/// </summary>
+	protected override void OnPayout()
+	{
+		bool hitBefore = jackpotOnReels && spinType == SpinType.RESPIN;
+		jackpotOnReels = jackpotHit;
+		jackpotHit &= !hitBefore;
 	}
 
 	protected override void OnReelsStopped()

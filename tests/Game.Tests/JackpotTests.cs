@@ -57,13 +57,33 @@ namespace GameTests
             SlotsEngine.Instance.SetBetLevel(Economy.getBet(Economy.minJackpotBetIndex)); // the lowest bet that plays for the jackpot
             decimal credits = App.Player.credits;
             SlotsEngine.Instance.debugForceJackpot = true;
-            Features.Spin();
+            SpinScene.SpinButton.SendMessage("OnClick");
+            Assert.True(EngineLoop.RunUntil(() => !Features.Idle(), 5));
+            SlotsEngine.Instance.debugForceJackpot = false;
             Assert.True(Machine.jackpotHit);
-            Assert.Equal(credits - Machine.currentPlayPrice + Machine.finalCreditPayout + jackpot.previousJackpotTotal, App.Player.credits);
+            for (int reel = 0; reel < 3; reel++)
+            {
+                Machine.SetSymbol(reel, 0, "08"); // the hit also wins on the top line, so the reels tumble
+            }
+            Machine.Tally();
+            JackPotWinEffect win = ConnectionlessPopupManager.GetWindow<JackPotWinEffect>();
+            decimal won = 0;
+            bool spinning = true, shown = false;
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                shown |= win.gameObject.activeSelf;
+                if (spinning && !SlotsEngine.Instance.HasState(SlotsEngine.State.SPINNING))
+                {
+                    won += Machine.finalCreditPayout;
+                }
+                spinning = SlotsEngine.Instance.HasState(SlotsEngine.State.SPINNING);
+                return Features.Idle();
+            }, 2000));
+            Assert.Equal(SlotMachine.SpinType.RESPIN, Machine.spinType);
+            Assert.Equal(credits - Machine.currentPlayPrice + won + jackpot.previousJackpotTotal, App.Player.credits);
             Assert.True(jackpot.previousJackpotTotal >= total);
             Assert.True(jackpot.currentJackpotTotal() < 1000);
-            JackPotWinEffect win = ConnectionlessPopupManager.GetWindow<JackPotWinEffect>();
-            Assert.True(win.gameObject.activeSelf || OtherWindowsManager.Instance.IsShowingOrQueued(win.gameObject));
+            Assert.True(shown);
             EngineLoop.Frames(80);
             Assert.True(decimal.Parse(display.jackpotLabel.text, System.Globalization.NumberStyles.Number) < 2000);
         }
