@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 
 public static class NewsFlash
@@ -36,7 +38,7 @@ public static class NewsFlash
         return;
       }
       // Shown only when no message hash is stored or it differs from the current message's hash.
-      if (!player.PLAYER_STATS.ContainsKey(NEWS_FLASH_HASH) || player.PLAYER_STATS[NEWS_FLASH_HASH] != Message.GetHashCode())
+      if (!player.PLAYER_STATS.ContainsKey(NEWS_FLASH_HASH) || player.PLAYER_STATS[NEWS_FLASH_HASH] != MessageHash())
       {
         ErrorPopup.ShowErrorPopup("News Flash!", Message, true);
       }
@@ -50,8 +52,14 @@ public static class NewsFlash
       var player = App.Player;
       // Removes first because Add throws if the key already exists.
       player.PLAYER_STATS.Remove(NEWS_FLASH_HASH);
-      player.PLAYER_STATS.Add(NEWS_FLASH_HASH, (decimal)Message.GetHashCode());
+      player.PLAYER_STATS.Add(NEWS_FLASH_HASH, (decimal)MessageHash());
       player.SaveState();
     }
+  }
+
+  // string.GetHashCode differs from one run to the next, so the saved mark hashes the message's bytes.
+  private static int MessageHash()
+  {
+    return BitConverter.ToInt32(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(Message)), 0);
   }
 }

@@ -642,6 +642,10 @@ namespace GameTests
             NewsFlash.DataReady();
 
             Assert.False(popup.gameObject.activeSelf);
+
+            EngineLoop.Reset(); // a restart after another run read it: the mark as every run saves it
+            PlayerPrefs.SetString("player_stats", "{\"new_flash_hash\": 650235406}");
+            Assert.False(StartMenuWithNewsFlash(2, 24).gameObject.activeSelf);
         }
 
         [Theory]
