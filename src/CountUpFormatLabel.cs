@@ -66,6 +66,7 @@ public class CountUpFormatLabel : MonoBehaviour
 		Go.killAllTweensWithTarget(this.gameObject);
 		UpdateCoinLabel((double)newStartValue);
 		this.startValue = newStartValue;
+		mStartValue = (float)newStartValue;
 		StartCoroutine(waitSetText(target));
 	}
 	

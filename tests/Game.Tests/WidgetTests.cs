@@ -190,5 +190,26 @@ namespace GameTests
             EngineLoop.Frames(25);
             Assert.Equal("$1,000", label.text);
         }
+
+        [Fact]
+        public void CountUpFormatLabel_CountsFromTheGivenStartToTheTarget()
+        {
+            GameObject counter = new GameObject("counter");
+            counter.SetActive(false);
+            UILabel label = counter.AddComponent<UILabel>();
+            CountUpFormatLabel countUp = counter.AddComponent<CountUpFormatLabel>();
+            countUp.targetValue = 3000m;
+            countUp.prefixString = "x";
+            countUp.formatString = "n0";
+            counter.SetActive(true);
+            EngineLoop.Frames(50);
+            Assert.Equal("x3,000", label.text);
+            countUp.SetText(5000m, 1000m);
+            Assert.Equal("x1,000", label.text);
+            EngineLoop.Frames(3);
+            Assert.InRange(decimal.Parse(label.text.Substring(1).Replace(",", "")), 1000m, 2999m);
+            EngineLoop.Frames(45);
+            Assert.Equal("x5,000", label.text);
+        }
     }
 }
