@@ -78,12 +78,14 @@ public class VIPBarDisplay : MonoBehaviour
         // Number of levels gained since the last refresh; each one becomes a slider wrap-around.
         int maxUpCount = this.GetVIPLevel() - vipLevelPrevious;
 
-        // At max level the real level shows at once and vipLevelPrevious is not updated.
+        // At max level the real level shows at once and stays while the bar fills.
         if (VipHandler.Instance.IsMaxLevel())
         {
+            vipLevelValue = this.GetVIPLevel();
             vipLevel.text = this.GetVIPLevel().ToString();
             progressSlider.SetSliderValue(this.GetVIPProgress(), maxUpCount, this.gameObject);
             vipProgressLabel.text = "MAXIMUM VIP!";
+            vipLevelPrevious = this.GetVIPLevel();
         }
         else
         {
@@ -131,7 +133,7 @@ public class VIPBarDisplay : MonoBehaviour
         NGUITools.SetActive(vipLevelUpGlow.gameObject, true);
 
         // Goes up by one for each bar fill, passing from the old level to the new one.
-        vipLevelValue++;
+        vipLevelValue = Mathf.Min(vipLevelValue + 1, GetVIPLevel());
         vipLevel.text = vipLevelValue.ToString();
     }
 

@@ -417,6 +417,10 @@ namespace GameTests
             NotificationCenter.DefaultCenter.PostNotification(null, "UpdatePlayerVIPBar");
             Assert.Equal("25", Text(bar, "Level"));
             Assert.Equal("MAXIMUM VIP!", Text(bar, "Progress"));
+            Assert.False(EngineLoop.RunUntil(() => Text(bar, "Level") != "25", 1100)); // while the bar fills once per level gained
+            NotificationCenter.DefaultCenter.PostNotification(null, "UpdatePlayerVIPBar"); // a later refresh replays nothing
+            Assert.False(EngineLoop.RunUntil(() => Text(bar, "Level") != "25", 40));
+            Assert.Equal(1f, bar.transform.Find("Slider").GetComponent<UISlider>().sliderValue);
             bar.transform.Find("Help").SendMessage("OnClick");
             EngineLoop.Frame();
             Assert.True(Shown(StoreViewUI.Instance, "StoreCamera/Windows/VipUpsell"));
