@@ -933,7 +933,7 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
     private void showAds()
     {
         try {
-            // For these two games, ads are held back until the coupon check passes.
+            // For this game, ads are held back until the coupon check passes.
             if (SlotsApp.getGame() == SlotsApp.GameNames.LilWayneSlots) {
                 if (!CouponsHandler.Instance.HasExpiredFTBCoupon(2)) {
                     return;

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Handles the bonus wheel's second jackpot wedge, a special purchase: once bought, the player's
 /// wheel carries two jackpot wedges (PlayerProperties.twoJackpotWedges).
@@ -18,7 +16,6 @@ public class SpinWheelPurchaseHandler : SpecialPurchaseHandler
 
 	public override void HandlePurchase(string id = "")
 	{
-		Debug.Log("PURCHASED SECOND JACKPOT WEDGE");
 		App.Player.Properties.SaveJackpotWedgePurchase(1);
 		App.Player.SaveState();
 		ServerHandler.Instance.RequestDataFlush();
