@@ -8,8 +8,8 @@ using pririto.storage;
 /// The app container's behaviour. On waking it reads the settings, creates the game components
 /// that the game lists with the game's arguments, registers the game's data paths with the
 /// storage and loads or creates the player; on starting it initializes the components that need
-/// the main thread and starts the game. Each server answer updates the player and then calls
-/// OnServerUpdatedData.
+/// the main thread, starts the game and requests a data flush, whose answer is the first sync.
+/// Each server answer updates the player and then calls OnServerUpdatedData.
 /// </summary>
 public class App : MonoBehaviour
 {
@@ -151,5 +151,6 @@ public class App : MonoBehaviour
 			}
 		}
 		startApp();
+		ServerHandler.Instance.RequestDataFlush();
 	}
 }

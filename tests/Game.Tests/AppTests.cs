@@ -21,18 +21,16 @@ namespace GameTests
             Assert.Equal(1, App.Player.level);
             Assert.True(App.Player.credits > 0);
             EngineLoop.Frames(6);
-            Assert.Equal(new[] { "OnDataReady" }, recorder.received);
-            Assert.Equal(started + 4, recorder.frames[0]);
+            Assert.Equal(new[] { "OnDataReady", "OnDataReady" }, recorder.received); // the first sync's, then the deferred one
+            Assert.Equal(started + 4, recorder.frames[1]);
         }
 
         [Fact]
         public void ServerSync_FirstRunsTheInitialUpdateThenTheRegularOne()
         {
-            StartApp();
-            EngineLoop.Frames(6);
             NotificationRecorder recorder = NotificationRecorder.Observe("OnDataReady", "OnServerSync");
+            StartApp();
             Assert.False(App.initialServerCallDone);
-            ServerHandler.Instance.RequestDataFlush();
             EngineLoop.Frame();
             Assert.True(App.initialServerCallDone);
             Assert.Equal(new[] { "OnDataReady", "OnServerSync" }, recorder.received);
