@@ -101,11 +101,13 @@ public static class Game
 
 	/// <summary>
 	/// Gives the bonus spins to the current machine; switching machines carries them over. With
-	/// the extra bonus spins special there are twice as many.
+	/// the extra bonus spins special there are twice as many. They count for the bonus spins
+	/// daily goal.
 	/// </summary>
 	public static void InitBonusSpins()
 	{
 		numberOfBonusSpins = SpecialsManager.IsActive(SpecialsManager.extra_bonus_spins) ? 10 : 5;
 		MonoSingletonSelfGenerating<SlotsEngine>.Instance.ActivateBonusSpins(numberOfBonusSpins);
+		DailyGoalsManager.sendEvent(GoalType.Collect, 5, numberOfBonusSpins);
 	}
 }

@@ -69,6 +69,7 @@ public static class PurchaseProcessor
 		}
 
 		RegisterPurchase(model);
+		DailyGoalsManager.sendEvent(GoalType.Purchase, 0, 1);
 
 		// Timed sales first: SalesHandler clears the current sale that TimedSalesHandler reads.
 		TimedSalesHandler.Instance.ProcessPurchase(ref model, ref purchase);

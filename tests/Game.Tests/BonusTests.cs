@@ -213,20 +213,21 @@ namespace GameTests
             Assert.True(DailyGoalsManager.Instance.DailyGoals[0].completed);
         }
 
-        private static void SaveGoal(DateTime day, string goal)
+        private static void SaveGoal(DateTime day, params string[] goals)
         {
-            PlayerPrefs.SetString("daily_goals", "{\"day\": \"" + day.ToString("yyyy-MM-dd") + "\", \"goals\": [{\"identifier\": \"" + goal
-                + "\", \"progress\": \"0\", \"reward\": \"600\", \"completed\": false, \"collected\": false, \"parameters\": {\"machine_diff\": \"\"}}]}");
+            PlayerPrefs.SetString("daily_goals", "{\"day\": \"" + day.ToString("yyyy-MM-dd") + "\", \"goals\": [" + string.Join(", ", Array.ConvertAll(goals, goal => "{\"identifier\": \"" + goal
+                + "\", \"progress\": \"0\", \"reward\": \"600\", \"completed\": false, \"collected\": false, \"parameters\": {\"machine_diff\": \"\"}}")) + "]}");
             PlayerPrefs.Save();
         }
 
         [Fact]
-        public void DailyGoals_TheSpinsOfTheDayCountEachMachineOnceForThePlayMachinesGoal()
+        public void DailyGoals_TheSpinsOfTheDayCountEachMachineOnceAndAPaidPurchaseAndBonusSpinsAdvanceTheirGoals()
         {
-            SaveGoal(DateTime.Now, "goal_play_machines");
+            SaveGoal(DateTime.Now, "goal_play_machines", "goal_purchase", "goal_bonus_spins");
             StartApp();
             App.Player.level = 8;
-            GoalInfo goal = DailyGoalsManager.Instance.DailyGoals[0];
+            List<GoalInfo> goals = DailyGoalsManager.Instance.DailyGoals;
+            GoalInfo goal = goals[0];
             foreach (string machine in new[] { "Genesis", "Genesis", "Exodus", "Psalms" })
             {
                 Assert.False(goal.completed);
@@ -235,6 +236,18 @@ namespace GameTests
             Assert.Equal(3m, goal.progress);
             Assert.True(goal.completed);
             Assert.True(ConnectionlessPopupManager.GetWindow<DailyGoalsWindow>().gameObject.activeSelf);
+
+            Assert.True(EngineLoop.RunUntil(() => StoreViewUI.Instance != null, 20));
+            PurchasesComponent.AnswerNextPurchasePaid();
+            App.Purchases.Purchase("slots_credits1");
+            Assert.True(goals[1].completed);
+            GameUI();
+            Button5BonusSpins bonusSpins = new GameObject("BonusSpins").AddComponent<Button5BonusSpins>();
+            bonusSpins.bonusSpinWindow = new GameObject("ChooseMachine");
+            bonusSpins.SendMessage("OnClick");
+            Assert.Equal(5m, goals[2].progress);
+            bonusSpins.SendMessage("OnClick");
+            Assert.True(goals[2].completed);
         }
 
         [Fact]
