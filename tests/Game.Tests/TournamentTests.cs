@@ -17,6 +17,7 @@ namespace GameTests
         {
             Game.currentScene = Game.GameScenes.mainMenu;
             Game.levelName = null;
+            Game.tournamentMode = Game.wasPlayingTournamentMode = false;
             typeof(SpecialsManager).GetField("schedule", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             base.Dispose();
         }
@@ -77,14 +78,20 @@ namespace GameTests
                 return def;
             }).ToArray();
             levels.SetActive(true);
-            new GameObject("LevelAtlasLoader").AddComponent<LevelAtlasLoader>().symbolsReferenceAtlas = new GameObject("symbols").AddComponent<UIAtlas>();
-            new GameObject("GameControlUI").AddComponent<GameControlUI>();
-            new GameObject("PlayerScore").AddComponent<PlayerScore>();
+            LaunchScene();
             EngineLoop.Frames(6);
             BYOCTournamentManager manager = new GameObject("Tournaments").AddComponent<BYOCTournamentManager>();
             Assert.True(EngineLoop.RunUntil(() => manager.getTournamentList().Count == 3, 4 * Tick));
             manager.getTournamentList().ForEach(t => t.timeEnd = DateTime.Now.AddHours(1));
             return manager;
+        }
+
+        /// <summary>What a machine's launch looks up: the level atlas loader, the game UI and the score.</summary>
+        private static void LaunchScene()
+        {
+            new GameObject("LevelAtlasLoader").AddComponent<LevelAtlasLoader>().symbolsReferenceAtlas = new GameObject("symbols").AddComponent<UIAtlas>();
+            new GameObject("GameControlUI").AddComponent<GameControlUI>();
+            new GameObject("PlayerScore").AddComponent<PlayerScore>();
         }
 
         /// <summary>No bot plays or joins while the test reads the standings.</summary>
@@ -403,7 +410,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void BuyInPanel_ShowsAPlatePerTournamentAndAnAffordablePlateOpensItsDetails()
+        public void BuyInPanel_AnAffordablePlateOpensItsDetailsWhosePlayLaunchesTheMachineForTheBuyIn()
         {
             StartApp();
             TournamentPanel panel = BuyInPanel();
@@ -417,6 +424,12 @@ namespace GameTests
             Assert.Equal(("Genesis Tournament", "Genesis", "500"), (details.nameLabel.text, details.iconSprite.spriteName, details.buyInLabel.text));
             Assert.Equal(new[] { "12,500", "7,500", "5,000", "2,500", "500", "0" }, details.prizeLabels.Select(l => l.text));
             Assert.Equal(new[] { "5,000", "4,000", "3,000", "2,000", "750", "500" }, details.expLabels.Select(l => l.text));
+            LaunchScene();
+            MachineButtons();
+            decimal credits = App.Player.credits;
+            details.playButton.SendMessage("OnClick");
+            Assert.Equal(("Genesis", true, credits - 500), (Game.levelName, Game.tournamentMode, App.Player.credits));
+            Assert.Equal("Genesis Tournament", TournamentPanel.lastPlayedTournament);
         }
 
         [Theory]
