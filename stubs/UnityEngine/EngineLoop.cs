@@ -130,9 +130,11 @@ namespace UnityEngine
             Broadcast("OnApplicationPause", paused);
         }
 
+        /// <summary>Sends OnApplicationQuit to every live script, then writes PlayerPrefs, as Unity does on quitting.</summary>
         public static void ApplicationQuit()
         {
             Broadcast("OnApplicationQuit", null);
+            PlayerPrefs.Save();
         }
 
         private static void Broadcast(string message, object value)

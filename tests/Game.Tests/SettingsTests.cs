@@ -40,7 +40,7 @@ namespace GameTests
             return sfx != null && sfx.GetComponent<AudioSource>().isPlaying;
         }
 
-        // J53: the sound checkbox of the settings, forwarded by SlotsSounds, mutes and saves; popups then open silently.
+        // J53: the sound checkbox of the settings, forwarded by SlotsSounds, mutes and saves; popups then open silently; the choice survives quitting.
         [Fact]
         public void SoundCheckbox_OffIsSavedAndPopupsOpenSilently()
         {
@@ -65,6 +65,11 @@ namespace GameTests
             popup.SetActive(true);
             Assert.Equal(1, PlayerPrefs.GetInt("AudioPlaybackEnabled", 0));
             Assert.True(Playing("popupOpen"));
+
+            box.gameObject.SendMessage("OnClick");
+            EngineLoop.ApplicationQuit();
+            EngineLoop.Reset(); // the next start reads what was saved
+            Assert.False(SoundStateManager.isSoundEnabled);
         }
 
         // J53: the saved state is applied at start (no key: on, as this is no editor); the notification toggles it too.
