@@ -25,7 +25,9 @@ public static class Program
 
         new GameObject("Language").AddComponent<SetLangugeFromOS>();
         GameObject container = new GameObject("App");
+        container.SetActive(false);
         container.AddComponent<SlotsApp>().game = SlotsApp.GameNames.BibleSlots;
+        container.SetActive(true);
 
         if (!EngineLoop.RunUntil(() => App.appStarted && watcher.ready, 600))
         {
