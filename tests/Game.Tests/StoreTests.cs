@@ -101,7 +101,7 @@ namespace GameTests
             private void UpdatePlayerVIPBar() { got.Add("UpdatePlayerVIPBar"); }
         }
 
-        // J29: the store button opens the store view; four packages around 19.99, the free one last.
+        // J29, J30: the store button opens the store view; four packages around 19.99, the free one last; a tab per kind of package.
         [Fact]
         public void StoreButton_OpensTheStoreListingPackagesWithTheFreeItemLast()
         {
@@ -115,6 +115,21 @@ namespace GameTests
             Assert.Equal("6,000", Buttons()[0].transform.Find("Display/Value").GetComponent<UILabel>().text);
             Assert.True(Buttons()[3].freeDisplay.activeSelf);
             Assert.False(Buttons()[3].priceAndSale.activeSelf);
+
+            // a bundle bought from its tab credits each of its rewards
+            Assert.Equal(new[] { "0 - credits", "1 - keys", "2 - powerups", "3 - eggs", "4 - bundles" },
+                W("StoreWindow/TabButtons").GetComponentsInChildren<StoreTabButton>(true).Select(t => t.name));
+            Click("StoreWindow/TabButtons/4 - bundles");
+            StoreTabContents[] contents = W("StoreWindow/TabContents").GetComponentsInChildren<StoreTabContents>(true);
+            Assert.Equal(new[] { false, false, false, false, true }, contents.Select(c => c.gameObject.activeSelf));
+            StoreItemButton bundle = contents[4].buttons[0];
+            Assert.Equal(new[] { "5,000", "20", "3", "1" }, bundle.bundleItemDisplay.Select(d => d.transform.Find("Value").GetComponent<UILabel>().text));
+            decimal before = App.Player.credits;
+            int keys = App.Player.Properties.keys;
+            PurchasesComponent.AnswerNextPurchasePaid();
+            bundle.SendMessage("OnClick");
+            Assert.Equal((before + 5000, keys + 20, 3, 1), (App.Player.credits, App.Player.Properties.keys, App.Player.Properties.GetPowerupTotalQuantity(), App.Player.Properties.Eggs.Count));
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         // J29: after a 99.99 purchase the list centres on the dearest package and keeps it (even count shown).
