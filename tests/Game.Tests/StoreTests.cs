@@ -103,7 +103,7 @@ namespace GameTests
 
         // J29, J30: the store button opens the store view; four packages around 19.99, the free one last; a tab per kind of package.
         [Fact]
-        public void StoreButton_OpensTheStoreListingPackagesWithTheFreeItemLast()
+        public void StoreButton_OpensTheStoreListingPackagesWithTheFreeItemLastAndATabForEachKind()
         {
             StartStore();
             Notes notes = Notes.Observe("OnStoreOpened");
@@ -116,7 +116,7 @@ namespace GameTests
             Assert.True(Buttons()[3].freeDisplay.activeSelf);
             Assert.False(Buttons()[3].priceAndSale.activeSelf);
 
-            // a bundle bought from its tab credits each of its rewards
+            // a tab for each kind of package; a bundle bought from its tab credits each of its rewards
             Assert.Equal(new[] { "0 - credits", "1 - keys", "2 - powerups", "3 - eggs", "4 - bundles" },
                 W("StoreWindow/TabButtons").GetComponentsInChildren<StoreTabButton>(true).Select(t => t.name));
             Click("StoreWindow/TabButtons/4 - bundles");
