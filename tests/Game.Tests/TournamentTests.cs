@@ -113,7 +113,7 @@ namespace GameTests
             Set(manager, "machineDisplayParent", new GameObject("Grid"));
             EngineLoop.Frame();
             manager.InitializeAndGenerateButtons();
-            EngineLoop.Frames(10);
+            Assert.True(EngineLoop.RunUntil(() => manager.isMachineLaunchingAllowed, 40)); // a button a frame
         }
 
         private static GlobalTournamentLobby Lobby()
