@@ -22,6 +22,7 @@ namespace GameTests
             Directory.CreateDirectory(dataFolder);
             Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, dataFolder);
             EngineLoop.Reset();
+            UnityEngine.Random.seed = 0; // the start's random picks (daily goals) the same in every run
         }
 
         public void Dispose()
