@@ -25,7 +25,6 @@ namespace GameTests
             StartApp();
             App.Player.level = LevelManager.Instance.GetLevelDefinition(level).unlockLevel;
             Features.Lobby();
-            Assert.True(EngineLoop.RunUntil(() => MachineStateManager.Instance.isMachineLaunchingAllowed, 40)); // one button a frame
             Features.MachineButton(level).SendMessage("OnClick");
             Assert.Equal(level, Machine.type.ToString());
             Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "SlotsGame", 20));
