@@ -30,11 +30,18 @@ public class MapHandler : MonoSingleton<MapHandler>
 		ShowMap(false);
 	}
 
-	/// <summary>Hides the map and its reward window until the next opening.</summary>
+	/// <summary>
+	/// Hides the map and its reward window until the next opening; a map opened for a level-up then
+	/// shows the level-up window that it held back.
+	/// </summary>
 	public void OnFinshedCloseMap()
 	{
 		mapManager.levelUpWindow.SetActive(false);
 		mapManager.gameObject.SetActive(false);
+		if (mapManager.moveChar)
+		{
+			MonoSingleton<GameControlUI>.Instance.ShowLevelUpWindow();
+		}
 	}
 
 	private void ShowMap(bool levelUp)

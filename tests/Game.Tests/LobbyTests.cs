@@ -11,6 +11,7 @@ namespace GameTests
         /// <summary>Game-wide state that these tests change.</summary>
         public new void Dispose()
         {
+            Game.currentScene = Game.GameScenes.mainMenu;
             Game.tournamentMode = false;
             Game.wasPlayingTournamentMode = false;
             Economy.initialized = false;
@@ -252,6 +253,8 @@ namespace GameTests
         public void Map_OpenerShowsThePlayersPageAndArrowsPageBackAndForth()
         {
             MapManager map = StartMap(15);
+            Features.Lobby();
+            decimal credits = App.Player.credits;
             Camera lobbyCamera = new GameObject("LobbyCamera").AddComponent<Camera>();
             new GameObject("MapButton").AddComponent<MapOpener>();
             EngineLoop.Frames(16);
@@ -271,15 +274,22 @@ namespace GameTests
             EngineLoop.Frames(12);
             Assert.False(map.gameObject.activeSelf);
             Assert.True(lobbyCamera.enabled);
+            Assert.Equal(credits, App.Player.credits); // a look around pays no level bonus
             Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
-        public void Map_LevelUpWalksToTheIdolLevelThenContinueClaimAndCollectClose()
+        public void Map_LevelUpWalksToTheIdolLevelThenContinueClaimAndCollectCloseAndTheLevelUpPays()
         {
-            MapManager map = StartMap(10);
-            MapHandler.Instance.QueueShowMap();
-            EngineLoop.Frame();
+            MapManager map = StartMap(9);
+            Economy.setLevel(9);
+            SpinScene.Build();
+            App.Player.experience = Economy.xpNeeded - 1;
+            decimal credits = App.Player.credits;
+            Features.Spin();
+            Assert.Equal(10, App.Player.level);
+            LevelupPopup popup = SpinScene.Scene.transform.Find("ExpBar/LevelUp").GetComponent<LevelupPopup>();
+            Assert.False(popup.gameObject.activeSelf); // held back while the map shows
             Assert.True(map.gameObject.activeSelf);
             Assert.False(map.closeButton.activeSelf);
             Assert.False(map.leftButtonObject.activeSelf);
@@ -297,6 +307,8 @@ namespace GameTests
             EngineLoop.Frames(6);
             Assert.False(map.gameObject.activeSelf);
             Assert.False(map.levelUpWindow.activeSelf);
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.Equal(credits - Features.Machine.currentPlayPrice + Features.Machine.finalCreditPayout + Economy.levelCreditBonus, App.Player.credits);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
