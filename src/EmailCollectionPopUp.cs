@@ -69,6 +69,11 @@ public class EmailCollectionPopUp : MonoBehaviour
 		}
 	}
 
+	private void Close()
+	{
+		NGUITools.SetActive(gameObject, false);
+	}
+
 	private bool isValidEmail(string email)
 	{
 		string pattern = "\\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\\Z";

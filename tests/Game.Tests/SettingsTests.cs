@@ -239,7 +239,13 @@ namespace GameTests
             PlayerPrefs.SetString("daily_goals", "{\"day\":\"" + DateTime.Now.ToString("yyyy-MM-dd") + "\",\"goals\":[{\"identifier\":\"goal_subscribe_by_email\",\"progress\":\"0\",\"reward\":\"100\",\"completed\":false,\"collected\":false,\"parameters\":{}}]}");
             StartApp();
             App.Player.level = 8;
-            EmailCollectionPopUp popup = OpenEmailPopup("player@example.com");
+            EmailCollectionPopUp popup = OpenEmailPopup("player @example.com");
+            Assert.True(popup.transform.Find("errorMessageLabel").gameObject.activeSelf);
+            GameObject field = popup.transform.Find("emailInput").gameObject;
+            field.SendMessage("OnInput", "\b\b\b\b\b\b\b\b\b\b\b\b\b"); // the player erases " @example.com"
+            field.SendMessage("OnInput", "@example.com\t");
+            Assert.Equal("player@example.com", field.GetComponent<UIInput>().label.text);
+            popup.transform.Find("submitButton").SendMessage("OnClick");
             Assert.False(popup.gameObject.activeSelf);
             Assert.Equal("player@example.com", PlayerPrefs.GetString("player_email"));
             Assert.True(DailyGoalsManager.Instance.DailyGoals[0].completed);
@@ -256,6 +262,8 @@ namespace GameTests
             Assert.True(popup.gameObject.activeSelf);
             Assert.True(popup.transform.Find("errorMessageLabel").gameObject.activeSelf);
             Assert.Equal(string.Empty, PlayerPrefs.GetString("player_email", string.Empty));
+            popup.transform.Find("closeButton").SendMessage("OnClick"); // the player gives no address
+            Assert.False(popup.gameObject.activeSelf);
         }
 
         // J58: the quit button opens the confirmation (scaling in); its "No" scales it out and closes the window;
