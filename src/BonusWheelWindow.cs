@@ -97,8 +97,6 @@ public class BonusWheelWindow : ConnectionlessPopupSingleton<BonusWheelWindow>
 
 		UpdateUI(null);
 
-		lightEffects.ChangeState(LightEffects.STATE.IDLE);
-
         // when activated, show wheel group
         SetActiveWinGroup(false);
 		SetActiveCloseButton(true);
@@ -117,6 +115,9 @@ public class BonusWheelWindow : ConnectionlessPopupSingleton<BonusWheelWindow>
 			SetActiveStoreGroup(false);
 			SetActiveWheelGroup(true);
 		}
+
+		// Started once the groups are switched, so the lights are active.
+		lightEffects.ChangeState(LightEffects.STATE.IDLE);
 	}
 
 	void Start()

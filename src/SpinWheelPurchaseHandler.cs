@@ -19,6 +19,12 @@ public class SpinWheelPurchaseHandler : SpecialPurchaseHandler
 		App.Player.Properties.SaveJackpotWedgePurchase(1);
 		App.Player.SaveState();
 		ServerHandler.Instance.RequestDataFlush();
+		// The wheel's odds and wedges carry the new jackpot wedge at once.
+		Economy.initBonusWheel();
+		if (BonusWheelWindow.Instance != null)
+		{
+			BonusWheelWindow.Instance.PrepareWheel();
+		}
 	}
 
 	public override bool CanHandlePurchase(string id)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -190,12 +191,17 @@ namespace GameTests
             PurchasesComponent.AnswerNextPurchasePaid();
             Click(offer);
             Assert.True(BonusWheelManager.Instance.HasPurchasedJackpotWedge);
+            // the wheel's wedges and odds carry the second jackpot wedge at once
+            Assert.Equal(2, window.grid.GetComponentsInChildren<BonusWheelWedge>(true).Count(w => w.valueLabel.text == "10,000,000"));
+            Economy.rollBonusWheel();
+            Assert.Equal(2, Economy.bonusWheelOtherResults.Count(v => v == 10000000m) + (Economy.bonusWheelResult == 10000000m ? 1 : 0));
 
             Click(window.closeButton);
             Assert.False(window.gameObject.activeSelf);
             ConnectionlessPopupManager.EnableWindow<BonusWheelWindow>(128);
             EngineLoop.Frames(2);
             Assert.True(window.wheelGroup.activeSelf);
+            Assert.True(EngineLoop.RunUntil(() => window.lightEffects.lights.Any(light => light.activeSelf), 40)); // the idle lights run
         }
 
         [Fact]
