@@ -27,6 +27,12 @@ public class DailyGoalsWindow : MonoBehaviour
 		Refresh();
 	}
 
+	// Goals that change while the window is showing show at once.
+	private void Update()
+	{
+		Refresh();
+	}
+
 	private void OnDisable()
 	{
 		for (int i = 0; i < collectButtons.Length; i++)

@@ -270,6 +270,11 @@ namespace GameTests
             PurchasesComponent.AnswerNextPurchasePaid();
             App.Purchases.Purchase("slots_credits1");
             Assert.True(goals[1].completed);
+            DailyGoalsWindow window = ConnectionlessPopupManager.GetWindow<DailyGoalsWindow>();
+            EngineLoop.Frame();
+            Assert.True(window.gameObject.activeSelf); // still up: it shows the second goal done
+            Assert.True(window.collectButtons[1].activeSelf);
+            Assert.Equal("2/3", window.header.goalsCompletedLabel.text);
             GameUI();
             Button5BonusSpins bonusSpins = new GameObject("BonusSpins").AddComponent<Button5BonusSpins>();
             bonusSpins.bonusSpinWindow = new GameObject("ChooseMachine");
