@@ -63,7 +63,7 @@ public class CountUpFormatLabel : MonoBehaviour
 		// Stops pending delays and running tweens so an older count cannot overwrite the new start
 		// value.
 		StopAllCoroutines();
-		Go.killAllTweensWithTarget(this.gameObject);
+		Go.killAllTweensWithTarget(this);
 		UpdateCoinLabel((double)newStartValue);
 		this.startValue = newStartValue;
 		mStartValue = (float)newStartValue;

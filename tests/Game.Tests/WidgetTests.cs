@@ -210,6 +210,16 @@ namespace GameTests
             Assert.InRange(decimal.Parse(label.text.Substring(1).Replace(",", "")), 1000m, 2999m);
             EngineLoop.Frames(45);
             Assert.Equal("x5,000", label.text);
+
+            countUp.SetText(2000m, 0m);
+            EngineLoop.Frames(20);
+            countUp.SetText(900m, 500m); // restarted mid-count: the older count stops
+            for (int frame = 0; frame < 45; frame++)
+            {
+                Assert.InRange(decimal.Parse(label.text.Substring(1).Replace(",", "")), 500m, 950m); // BackOut eases a little past 900
+                EngineLoop.Frame();
+            }
+            Assert.Equal("x900", label.text);
         }
     }
 }
