@@ -27,12 +27,6 @@ public class DailyGoalsWindow : MonoBehaviour
 		Refresh();
 	}
 
-	// Goals that change while the window is showing show at once.
-	private void Update()
-	{
-		Refresh();
-	}
-
 	private void OnDisable()
 	{
 		for (int i = 0; i < collectButtons.Length; i++)
@@ -42,7 +36,8 @@ public class DailyGoalsWindow : MonoBehaviour
 		}
 	}
 
-	private void Refresh()
+	/// <summary>Shows the goals' current state; called again when goals change while the window is up.</summary>
+	public void Refresh()
 	{
 		goals = DailyGoalsManager.Instance.DailyGoals;
 		int completed = 0;

@@ -152,7 +152,16 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 
 	public override void showDailyGoalWindow()
 	{
-		ConnectionlessPopupManager.EnableWindow<DailyGoalsWindow>(128, true);
+		// A window already up shows the goals' new state; else the window is queued.
+		DailyGoalsWindow window = ConnectionlessPopupManager.GetWindow<DailyGoalsWindow>();
+		if (window != null && window.gameObject.activeInHierarchy)
+		{
+			window.Refresh();
+		}
+		else
+		{
+			ConnectionlessPopupManager.EnableWindow<DailyGoalsWindow>(128, true);
+		}
 	}
 
 	public override void collectReward(decimal reward)
