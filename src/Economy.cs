@@ -454,8 +454,9 @@ public class Economy
 		{
 			totalMachineLevelBonus = ml.getTotalBonus();
 		}
-		// The cached value starts at -1, which no bonus total matches, so the first call always
-		// builds the list. Later calls rebuild only when the total changes.
+		// The cached value starts at -1, and each init that clears the list sets it back to -1.
+		// No bonus total matches it, so the first call after an init always builds the list.
+		// Later calls rebuild only when the total changes.
 		if (lastMachineLevelValue != totalMachineLevelBonus)
 		{
 			lastMachineLevelValue = totalMachineLevelBonus;
@@ -579,6 +580,7 @@ public class Economy
 		switch (SlotsApp.getGame())
 		{
 			case SlotsApp.GameNames.Favorites:
+			case SlotsApp.GameNames.SlotsBest:
 				calculateSecretGiftNextLevelFavorites();
 				break;
 			case SlotsApp.GameNames.SlotsRomance:
@@ -609,6 +611,7 @@ public class Economy
 		switch (SlotsApp.getGame())
 		{
 			case SlotsApp.GameNames.Favorites:
+			case SlotsApp.GameNames.SlotsBest:
 				calculateSecretCreditBonusFavorites();
 				break;
 			case SlotsApp.GameNames.SlotsRomance:
@@ -781,6 +784,7 @@ public class Economy
 	{
 		currentLevel = 0;
 		bets.Clear();
+		lastMachineLevelValue = -1;
 		initialCredits = 500;
 		levelCreditBonus = 50;
 		periodicCreditBonus = 0;
@@ -1061,6 +1065,7 @@ public class Economy
 	{
 		currentLevel = 0;
 		bets.Clear();
+		lastMachineLevelValue = -1;
 		initialCredits = 500;
 		levelCreditBonus = 50;
 		periodicCreditBonus = 0;
@@ -1091,6 +1096,7 @@ public class Economy
 		bets.Clear();
 		bets.Add(1);
 		rubyPerSpin = 1;
+		xpNeeded = 0;
 		initialCredits = 5000;
 		levelCreditBonus = 0;
 		periodicCreditBonus = 100;
@@ -1355,7 +1361,7 @@ public class Economy
 				betBonus = 2500000;
 				break;
 		}
-		// xpNeeded is only ever added to, and init does not reset it in this variant.
+		// xpNeeded is only ever added to from the 0 that init sets in this variant.
 		xpNeeded += betBonus;
 		for (int count = 0; count < enchantmentsReelsModel.Length; count++)
 		{
@@ -1426,6 +1432,7 @@ public class Economy
 		pinterestAward = 200000;
 		clubIncentiveMultiplier = 1000;
 		moreGamesAmountPerInstall = 9950;
+		secretCreditBonusMin = 0;
 		nextSecretCreditBonusLevel = 5;
 		// The gain-level call runs before level5GiftAmount is set, so anything it reads during
 		// that call sees the old gift value.
@@ -1832,6 +1839,7 @@ public class Economy
 		idolBonusMult = 1;
 		idolPurchaseBonus = 1;
 		idolLevsToIncOldRubyMult = 0;
+		incMaxBet = false;
 		xpThrottle = 0.999m;
 		gainLevelPharaoh();
 		clubIncentiveMultiplier = 3;
@@ -1953,8 +1961,8 @@ public class Economy
 			idolPurchaseBonus += 0.05m;
 		}
 		
-		// At level 1 the remainder is -1, no case matches, and incMaxBet keeps whatever value it
-		// already held.
+		// At level 1 the remainder is -1, no case matches, and incMaxBet keeps the false that
+		// init set.
 		switch ((currentLevel - 2) % 12)
 		{
 			case 0:

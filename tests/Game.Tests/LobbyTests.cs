@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +23,21 @@ namespace GameTests
             Environment.SetEnvironmentVariable("TZ", null);
             TimeZoneInfo.ClearCachedData();
             base.Dispose();
+        }
+
+        /// <summary>Each game builds its economy once per run; a test that plays several puts the static tables back.</summary>
+        private static Action KeepStaticFields(params Type[] types)
+        {
+            var fields = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(f => !f.IsLiteral && !f.IsInitOnly).ToList();
+            var values = fields.Select(f => JsonConvert.SerializeObject(f.GetValue(null))).ToList();
+            return () =>
+            {
+                for (int i = 0; i < fields.Count; i++)
+                {
+                    if (JsonConvert.SerializeObject(fields[i].GetValue(null)) != values[i])
+                        fields[i].SetValue(null, JsonConvert.DeserializeObject(values[i], fields[i].FieldType));
+                }
+            };
         }
 
         private static void Set(object target, string field, object value)
@@ -208,6 +225,40 @@ namespace GameTests
             Assert.Equal(3, Economy.currentLevel);
             Assert.Equal(3, Economy.getBetCount());
             Assert.False(Economy.giveSecretGift);
+
+            Action restoreTables = KeepStaticFields(typeof(Economy), typeof(SlotsRNGGod));
+            try
+            {
+                // each game's tables replay from level one as they were built the first time
+                SlotsApp app = App.ObjectContainer.GetComponent<SlotsApp>();
+                app.game = SlotsApp.GameNames.SlotsRomance;
+                Economy.setLevel(2);
+                Economy.setLevel(1);
+                Assert.Equal(5, Economy.getBetCount());
+                app.game = SlotsApp.GameNames.AgeOfEnchantments;
+                Economy.initialized = false;
+                Economy.setLevel(1);
+                Assert.Equal(50m, Economy.xpNeeded);
+                app.game = SlotsApp.GameNames.Shakespeare;
+                Economy.initialized = false;
+                Economy.setLevel(6);
+                Economy.setLevel(5);
+                Assert.Equal(1000000m, Economy.secretCreditBonus);
+                app.game = SlotsApp.GameNames.PharaohsPlunder;
+                Economy.initialized = false;
+                Economy.setLevel(2);
+                Economy.setLevel(1);
+                Assert.Equal(1, Economy.getBetCount());
+                Assert.True(Economy.incLevelCreditBonus);
+                app.game = SlotsApp.GameNames.SlotsBest;
+                Economy.initialized = false;
+                Economy.setLevel(10);
+                Assert.Equal(10 + 7, Economy.nextSecretCreditBonusLevel);
+            }
+            finally
+            {
+                restoreTables();
+            }
         }
 
         [Fact]
