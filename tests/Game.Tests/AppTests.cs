@@ -38,6 +38,9 @@ namespace GameTests
             EngineLoop.Frame();
             Assert.True(App.initialServerCallDone);
             Assert.Equal(4, recorder.received.Count);
+            // a server's last more-games bonus is taken while the player has none
+            App.OnServerAnswer(new System.Collections.Hashtable { { "last_more_games", "2026-12-01 10:00:00" } });
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), App.Player.Properties.last_more_games_bonus);
         }
 
         [Fact]
