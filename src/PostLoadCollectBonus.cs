@@ -111,7 +111,12 @@ public class PostLoadCollectBonus : MonoBehaviour
 		if (Time.frameCount % frameSkipper == 0) {
 			
 			if (currentState == States.TIMER)
+			{
 				UpdateTimer();
+				// A countdown that ends while the popup is up works out the amounts as opening does.
+				if (currentState == States.COLLECT)
+					Setup();
+			}
 
 		}
 

@@ -615,6 +615,22 @@ namespace GameTests
         }
 
         [Fact]
+        public void CollectBonus_ACountdownEndingWhileTheWindowIsUpPaysTheBonus()
+        {
+            BonusCollect lobbyButton = StartLobbyWithBonusButton();
+            App.Player.last_daily_credits = DateTime.UtcNow.AddSeconds(0.5 - Economy.periodicIntervalSeconds);
+            PostLoadCollectBonus window = OpenCollectBonus(lobbyButton);
+            System.Threading.Thread.Sleep(700);
+            EngineLoop.Frames(30);
+            Assert.Equal(Economy.periodicCreditBonus.ToString(Game.numberFormat), window.TotalLabel.text);
+            decimal before = App.Player.credits;
+
+            Collect(window);
+
+            Assert.Equal(before + Economy.periodicCreditBonus, App.Player.credits);
+        }
+
+        [Fact]
         public void CollectBonus_AVipPlayersBonusGrowsByThePercentTheLabelShows()
         {
             BonusCollect lobbyButton = StartLobbyWithBonusButton();
