@@ -105,8 +105,8 @@ public class StoreController : MonoSingleton<StoreController>
     public void ShowOutOfCreditsMessage(bool showCouponAfter = false, bool showBuyWindowAfter = false)
     {
         StoreViewUI.Instance.ShowOutOfCredits();
-        ShowCouponAfterOOC = true;
-        ShowBuyWindowAfterOOC = true;
+        ShowCouponAfterOOC = showCouponAfter;
+        ShowBuyWindowAfterOOC = showBuyWindowAfter;
     }
 
     /// <summary>
@@ -290,9 +290,12 @@ public class StoreController : MonoSingleton<StoreController>
         List<PurchaseModel> fullPackageList = TranslatePackages(con);
         List<PurchaseModel> returnList = new List<PurchaseModel>();
 
-        // With PackagePreference.NONE no case matches, and an empty list is returned.
+        // With PackagePreference.NONE the first packages are returned as they are.
         switch (preference)
         {
+            case PackagePreference.NONE:
+                returnList = fullPackageList.Take(numPackagesToGet).ToList();
+                break;
             case PackagePreference.LAST_PURCHASE:
                 // Example: a last price of 24.99 centres the list on the first package priced at
                 // 24.99 or more.

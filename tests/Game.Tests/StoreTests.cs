@@ -143,6 +143,21 @@ namespace GameTests
             Assert.Equal("$9.99 $19.99 $49.99 $99.99", Prices());
         }
 
+        // J29, J37: asked for no preference the controller lists the first packages; the out-of-credits
+        // message resumes into the store only when asked to.
+        [Fact]
+        public void Controller_ListsThePackagesAndResumesAfterOutOfCreditsAsAsked()
+        {
+            StartStore();
+            Assert.Equal(new[] { 1.99f, 4.99f, 9.99f, 19.99f }, StoreController.Instance.GetDisplayPurchases(Consumable.credits, 4).Select(p => p.SalePrice));
+            StoreController.Instance.ShowOutOfCreditsMessage();
+            StoreController.Instance.ResumeAfterOutOfCredits();
+            Assert.False(W("StoreWindow").gameObject.activeSelf);
+            StoreController.Instance.ShowOutOfCreditsMessage(false, true);
+            StoreController.Instance.ResumeAfterOutOfCredits();
+            Assert.True(W("StoreWindow").gameObject.activeSelf);
+        }
+
         // J29: buttons hidden while the package list was short come back when it is long again.
         [Fact]
         public void Refresh_ShowsAgainTheButtonsHiddenWhileTheListWasShort()
