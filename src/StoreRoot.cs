@@ -32,6 +32,13 @@ public class StoreRoot : MonoBehaviour {
 
 	void Awake () {
 		DontDestroyOnLoad(this.gameObject);
+		// The first StoreRoot loads the store. Another, from a scene loaded again, stays idle.
+		if (_instance == null) {
+			_instance = this;
+		} else if (_instance != this) {
+			loaded = true;
+			enabled = false;
+		}
 	}
 	
 	void Start () {

@@ -143,6 +143,17 @@ namespace GameTests
             Assert.Equal("$9.99 $19.99 $49.99 $99.99", Prices());
         }
 
+        // J29: one store however many store roots a scene holds or the accessor makes.
+        [Fact]
+        public void StoreRoot_InTheSceneOrLoadedAgainKeepsOneStore()
+        {
+            new GameObject("StoreRoot").AddComponent<StoreRoot>();
+            StartStore();
+            new GameObject("StoreRoot").AddComponent<StoreRoot>();
+            EngineLoop.Frames(6);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<StoreViewUI>());
+        }
+
         // J29, J37: asked for no preference the controller lists the first packages; the out-of-credits
         // message resumes into the store only when asked to.
         [Fact]
