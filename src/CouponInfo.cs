@@ -81,7 +81,7 @@ public class CouponInfo : MonoBehaviour
 		if(randomizeRotation > 0)
 		{
 			// Tilts each card by a random angle within plus or minus randomizeRotation degrees.
-			transform.transform.Rotate(0, 0, UnityEngine.Random.Range(-randomizeRotation , randomizeRotation));
+			transform.transform.localRotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-randomizeRotation , randomizeRotation));
 		}
 
     // setup the text labels we can.

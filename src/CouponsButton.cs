@@ -65,11 +65,12 @@ public class CouponsButton : MonoBehaviour {
 				}
 				previousValue = count;
 
-				// With hiding disabled the button stays visible with an empty count label.
+				// With hiding disabled the button stays visible with an empty count label and no badge.
 				if (hideWhenZeroCoupons) {
 					setActiveChildren(false);
 				} else {
 					setActiveChildren(true);
+					repositionButton(false);
 				}
 			}
 		} else {

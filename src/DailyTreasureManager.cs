@@ -240,6 +240,8 @@ public class DailyTreasureManager : FrameSkipper
     private void OnDestroy()
     {
         Unregister();
+        CarouselRecycler.RegisterForCarousel -= OnCarouselRegister;
+        NotificationCenter.DefaultCenter.RemoveObserver(this, "OnDataReady");
     }
 
     /// <summary>

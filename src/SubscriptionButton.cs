@@ -89,7 +89,7 @@ public class SubscriptionButton : MonoBehaviour
 
 		DateTime nextCollect = SubscriptionHandler.Instance.CurrentSubscription.LastCollected.AddDays(7);
 		nextCollect = nextCollect.ToLocalTime();
-		countdownLabel.text = string.Format(Localization.Localize("subscription_at", "Subscription\n{0} at {1}"), nextCollect.DayOfWeek.ToString(), nextCollect.ToString("h t"));
+		countdownLabel.text = string.Format(Localization.Localize("subscription_at", "Subscription\n{0} at {1}"), nextCollect.DayOfWeek.ToString(), nextCollect.ToString("h tt"));
 	}
 	
 	private void OnClick()

@@ -338,7 +338,7 @@ namespace GameTests
             Subscribed(last);
             SubscriptionButton button = SubButton();
             DateTime next = last.AddDays(7).ToLocalTime();
-            Assert.Equal("Subscription\n" + next.DayOfWeek + " at " + next.ToString("h t"), Text(button, "Countdown"));
+            Assert.Equal("Subscription\n" + next.DayOfWeek + " at " + next.ToString("h tt"), Text(button, "Countdown"));
             Assert.False(button.transform.Find("Container").GetComponent<Collider>().enabled);
             decimal credits = App.Player.credits;
             SubscriptionsManager manager = null;
