@@ -86,6 +86,7 @@ public class FeatureCreeper : MonoBehaviour
 
     private void SetUp(FeatureLocker.LockedFeature feature)
     {
+        isReady = true;
         // An unknown feature name removes this component, leaving the object's active state
         // unchanged.
         if (feature == null)
@@ -181,11 +182,12 @@ public class FeatureCreeper : MonoBehaviour
 
 
     /// <summary>
-    /// Once unlocked, later checks do nothing and this creeper stops listening.
+    /// Before SetUp has looked up the feature's settings, and once unlocked, checks do nothing;
+    /// once unlocked this creeper also stops listening.
     /// </summary>
     private void CheckLock()
     {
-        if (alreadyUnlocked)
+        if (alreadyUnlocked || !isReady)
         {
             return;
         }

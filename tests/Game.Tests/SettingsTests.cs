@@ -302,13 +302,16 @@ namespace GameTests
             return go;
         }
 
-        // J59: a feature's object shows once the player reaches its level (a hiding creeper the other way round).
+        // J59: a feature's object shows once the player reaches its level (a hiding creeper the other way round),
+        // even when a check is broadcast before the creeper starts.
         [Fact]
         public void FeatureCreeper_ShowsWhenTheLevelIsReached()
         {
             StartApp();
             GameObject coupons = Creeper("COUPONS");
+            EngineLoop.Frame();
             GameObject teaser = Creeper("COUPONS", true);
+            NotificationCenter.DefaultCenter.PostNotification(null, "OnLevelUp");
             EngineLoop.Frame();
             Assert.False(coupons.activeSelf);
             Assert.True(teaser.activeSelf);
