@@ -105,9 +105,9 @@ public class UICenterableGrid : MonoBehaviour
 	}
 
 	void GrabObjects() {
-		// With no children the previous list is kept as it was.
+		// With no children the list is left empty, so no destroyed child is laid out.
+		children.Clear ();
 		if (transform.childCount > 0) {
-			children.Clear ();
 			for (int i = 0; i < transform.childCount; ++i) {
 				
 				Transform t = transform.GetChild (i);
