@@ -121,9 +121,8 @@ public class InstantiatorManager : PersistentGameObject
             if (!compIdToCallbackHash.ContainsKey(typeId) || compIdToCallbackHash[typeId] == null)
             {
                 compIdToCallbackHash[typeId] = new List<Action<Component>>();
-                compIdToCallbackHash[typeId].Add(callback);
             }
-			else
+            if (callback != null)
 			{
                 compIdToCallbackHash[typeId].Add(callback);
 			}
@@ -177,7 +176,9 @@ public class InstantiatorManager : PersistentGameObject
                     delayedParentingList.Add(compScratch);
                 }
                 
-                int len = compIdToCallbackHash[typeId].Count;
+                // A loaded component that registers itself on awake has already fired and removed
+                // the callbacks.
+                int len = compIdToCallbackHash.ContainsKey(typeId) ? compIdToCallbackHash[typeId].Count : 0;
 				
                 i = 0;
                 while (i < len)
@@ -186,7 +187,7 @@ public class InstantiatorManager : PersistentGameObject
                     i++;
                 }
 				
-                if (deleteCallbacksAfterUse)
+                if (deleteCallbacksAfterUse && compIdToCallbackHash.ContainsKey(typeId))
                 {
                     compIdToCallbackHash[typeId].Clear();
                     compIdToCallbackHash.Remove(typeId);

@@ -101,6 +101,23 @@ namespace GameTests
             Assert.Equal(new Component[] { d }, called);
         }
 
+        // J4: a load from Resources that two callers wait for, one with no callback, while the id's own
+        // object registers itself (as MachineLeveling does on awake) before the load finishes.
+        [Fact]
+        public void InstantiatorManager_ResourceLoadWaitedForWithoutCallbackAndRegisteredMeanwhile()
+        {
+            StartApp();
+            new GameObject("InstantiatorRoot").AddComponent<InstantiatorManager>();
+            List<Component> called = new List<Component>();
+            Assert.Null(InstantiatorManager.GetInstanceOfTypeFromResources("TransitionUI", true, null, false));
+            InstantiatorManager.GetInstanceOfTypeFromResources("TransitionUI", true, called.Add, false);
+            TransitionUI own = new GameObject("own").AddComponent<TransitionUI>();
+            InstantiatorManager.RegisterInstance("TransitionUI", own);
+            EngineLoop.Frames(3);
+            Assert.Equal(new Component[] { own }, called);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         [Fact]
         public void DataBind_FillsItsLabelWhenDataIsReady()
         {
