@@ -8,6 +8,11 @@ public class DragRigidbodyCarousel : MonoBehaviour
     /// A static list of all the active scripts so that we can enable / disable them correctly when one is applied to the raycasted object.
     /// </summary>
     public static Dictionary<DragRigidbodyCarousel, bool> dragRigidBodyList = new Dictionary<DragRigidbodyCarousel, bool>();
+    /// <summary>
+    /// True while an enabled handler switches the others off, so their OnDisable does not switch
+    /// them back on.
+    /// </summary>
+    static bool disablingOthers;
 
     public float spring = 50.0f;
     public float distance = 0.2f;
@@ -54,6 +59,7 @@ public class DragRigidbodyCarousel : MonoBehaviour
             dragRigidBodyList.Add( this, this.enabled );
         }
 
+        disablingOthers = true;
         foreach( var obj in dragRigidBodyList )
         {
             if( obj.Key != this )
@@ -63,13 +69,14 @@ public class DragRigidbodyCarousel : MonoBehaviour
                 obj.Key.enabled = false;
             }
         }
+        disablingOthers = false;
     }
 
     void OnDisable()
     {
         foreach( var obj in dragRigidBodyList )
         {
-            if( obj.Key != null && obj.Key != this )
+            if( !disablingOthers && obj.Key != null && obj.Key != this )
             {
                 // Others return to the enabled state stored when they first registered.
                 obj.Key.enabled = obj.Value;
@@ -145,7 +152,7 @@ public class DragRigidbodyCarousel : MonoBehaviour
         }
 
         // Make sure the hovered object is a draggable carousel item.
-        if( UICamera.hoveredObject.GetComponent<UICarouselDraggableItem>() == null )
+        if( UICamera.hoveredObject == null || UICamera.hoveredObject.GetComponent<UICarouselDraggableItem>() == null )
         {
             return;
         }

@@ -29,6 +29,20 @@ namespace GameTests
             return limits.sprite;
         }
 
+        // J62: of several carousel drag handlers only the one enabled last stays enabled.
+        [Fact]
+        public void DragRigidbodyCarousel_OnlyTheHandlerEnabledLastStaysEnabled()
+        {
+            DragRigidbodyCarousel[] handlers = new DragRigidbodyCarousel[3];
+            for (int i = 0; i < 3; i++)
+            {
+                handlers[i] = new GameObject("carousel" + i).AddComponent<DragRigidbodyCarousel>();
+            }
+            Assert.Equal(new[] { false, false, true }, System.Array.ConvertAll(handlers, h => h.enabled));
+            handlers[0].enabled = true;
+            Assert.Equal(new[] { true, false, false }, System.Array.ConvertAll(handlers, h => h.enabled));
+        }
+
         // J63: the bar grows only between the limits, along the slider's direction; limits for the game being played win.
         [Fact]
         public void SliderSpriteLimits_ScalesTheBarBetweenTheLimits()
