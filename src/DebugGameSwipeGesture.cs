@@ -18,6 +18,7 @@ public class DebugGameSwipeGesture : MonoBehaviour
 	public float minimumDragMagnitude = 16.0f;
 	
 	private Vector2 draggedAmountSincePressed;
+	private bool swipeHandled;
 	
 	public SwipeDirection activateOnSwipeDirection = SwipeDirection.Right;
 
@@ -34,6 +35,7 @@ public class DebugGameSwipeGesture : MonoBehaviour
 	{
 		if (isPressed) {
 			draggedAmountSincePressed = Vector2.zero;
+			swipeHandled = false;
 		} else {
 			OnRelease ();
 		}
@@ -52,10 +54,11 @@ public class DebugGameSwipeGesture : MonoBehaviour
 	public void OnRelease ()
 	{
 		// Only movement along the chosen direction counts; a drag the other way gives a negative
-		// amount.
-		if (GetGestureDragAmount () < minimumDragMagnitude) {
+		// amount. A swipe acts once, however long it is dragged on after passing the threshold.
+		if (swipeHandled || GetGestureDragAmount () < minimumDragMagnitude) {
 			return;
 		}
+		swipeHandled = true;
         
 		// Before the panel exists the first swipe only asks the instantiator to load now; the user
 		// must swipe again once it has loaded.
