@@ -104,7 +104,7 @@ public class DropDownButtonList : MonoBehaviour
         // positions.
         yield return new WaitForSeconds(0.1f);
 
-        if (background != null && scaleNode != null)
+        if (background != null && scaleNode != null && activeButtons.Count > 0)
         {
             UnityEngine.Debug.LogWarning(activeButtons[activeButtons.Count - 1].name);
             // Moves the scale node onto the last button so its local y gives the list height.
@@ -116,7 +116,7 @@ public class DropDownButtonList : MonoBehaviour
             background.transform.localScale = new Vector3(background.transform.localScale.x, Mathf.Abs(scaleNode.transform.localPosition.y) + trueOffset, background.transform.localScale.z);
         }
 
-        if (optionalBackground != null)
+        if (optionalBackground != null && background != null)
         {
             // Mirrors the main background's size onto the optional one.
             optionalBackground.transform.localScale = background.transform.localScale;
