@@ -53,6 +53,11 @@ public class QuitConfirmPopup : MonoBehaviour
 
     private void Hide()
     {
+        if (tween == null)
+        {
+            Close();
+            return;
+        }
         tween.Play(false);
         Invoke("Close", tween.duration);
     }
