@@ -62,8 +62,8 @@ public class TutorialAnimationHandle : MonoBehaviour {
 
 	void RepositionPointB() {
 		// A point above centre goes to the top baseline, otherwise to the bottom baseline plus
-		// yOffset.
-		Vector3 position = new Vector3(pointA.transform.localPosition.x + (xOffset / transform.localScale.x), (pointA.transform.localPosition.y > 0 ? baseLineTop.transform.localPosition.y : baseLineBottom.transform.localPosition.y + yOffset) / transform.localScale.y, 0f);
+		// yOffset; x is the point's plus xOffset. Both are divided by the scale as the start is.
+		Vector3 position = new Vector3((pointA.transform.localPosition.x + xOffset) / transform.localScale.x, (pointA.transform.localPosition.y > 0 ? baseLineTop.transform.localPosition.y : baseLineBottom.transform.localPosition.y + yOffset) / transform.localScale.y, 0f);
 		starPosition.to = position;
 	}
 

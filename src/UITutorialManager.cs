@@ -299,7 +299,8 @@ public class UITutorialManager : MonoSingleton<UITutorialManager> {
 	
 	
 	private void UnFocus(GameObject go) {
-		if (go == null) return;
+		// A hint whose button was not found was still focused, so it is released here too.
+		if (go == null) { isFocused = false; return; }
 		// Guards double unfocus so the button is not reparented to a null parent.
 		if (!isFocused) {
 			Debug.Log("Tutorial object is already out of focus");
