@@ -159,8 +159,9 @@ public class SmoothUISlider : MonoBehaviour
             this.chain.append(chainedTween1);
         }
 
-        // Measured from previousSliderValue, which OnMaxUpReached sets to 0 after any wrap-around.
-        tweenTime = Mathf.Max(Mathf.Abs(toValue - this.previousSliderValue) * this.sliderTime, this.minimumTime);
+        // Measured from previousSliderValue, or from 0 after any wrap-around, where OnMaxUpReached
+        // will have reset the bar.
+        tweenTime = Mathf.Max(Mathf.Abs(toValue - (this.maxUpTimes > 0 ? 0f : this.previousSliderValue)) * this.sliderTime, this.minimumTime);
 
         var goConfig2 = new GoTweenConfig();
         goConfig2.floatProp("sliderTween", toValue);
