@@ -15,7 +15,8 @@ public static class UIButtonLogManager {
 		_tracker = tracker;
 		// The list is not cleared, so calling Init again registers every early button again.
 		foreach(UIButtonLog button in _preRegistrationButtons) {
-			RegisterEvent(button);
+			// A button destroyed before Init has nothing left to register.
+			if (button != null) RegisterEvent(button);
 		}
 	}
 
