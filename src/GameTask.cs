@@ -101,7 +101,8 @@ public class GameTask
     
     /// <summary>
     /// Runs the task synchronously on the caller's thread. A null task returns at once and leaves
-    /// the state at Idle with no callbacks fired.
+    /// the state at Idle with no callbacks fired. Without a failure callback, an exception thrown by
+    /// the task goes on to the caller.
     /// </summary>
     public void Invoke()
     {
@@ -132,6 +133,10 @@ public class GameTask
             if (failedEvent != null)
             {
                 failedEvent.Invoke(e);
+            }
+            else
+            {
+                throw;
             }
 			
             return;
