@@ -89,6 +89,9 @@ public class MapManager : MonoBehaviour {
 		
 		// Clears page state so the next enable recomputes the starting map from level 1.
 		ResetPageIndex();
+		// A page change cut short by the disable never re-enables the arrows, so it is done here.
+		leftButton.enabled = true;
+		rightButton.enabled = true;
 	}
 	
 	public static void UpdateCharacterPosition(Vector3 pos)
@@ -200,9 +203,10 @@ public class MapManager : MonoBehaviour {
 	#region Map Scrolling
 	public void PageRight()
 	{		
-		// The button stays disabled until YieldActivate finishes, blocking repeated paging during
-		// the delay.
+		// Both arrows stay disabled until YieldActivate finishes, blocking any paging during the
+		// delay.
 		rightButton.enabled = false;
+		leftButton.enabled = false;
 		levelIndex += nodesPerMap;	
 		PageOver(1, true);
 	}
@@ -210,6 +214,7 @@ public class MapManager : MonoBehaviour {
 	public void PageLeft()
 	{		
 		leftButton.enabled = false;
+		rightButton.enabled = false;
 		levelIndex -= nodesPerMap;
 		PageOver(-1, true);
 	}	
@@ -281,7 +286,7 @@ public class MapManager : MonoBehaviour {
 	void PageOver(int increment, bool activatePage)
 	{
 		// Paging left from the first page clamps back to level 1 and leaves pageIndex unchanged.
-		if (levelIndex < 1) { levelIndex = 1; leftButton.enabled = true; return; }		
+		if (levelIndex < 1) { levelIndex = 1; leftButton.enabled = true; rightButton.enabled = true; return; }		
 		pageIndex += increment;		
 		totalPages += increment;
 		

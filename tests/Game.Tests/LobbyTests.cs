@@ -385,6 +385,37 @@ namespace GameTests
             Assert.True(map.leftButton.enabled);
         }
 
+        /// <summary>A touch reaches a button only while its collider is enabled, as NGUI's camera finds it.</summary>
+        private static void Press(Collider button)
+        {
+            if (button.enabled && button.gameObject.activeInHierarchy)
+            {
+                button.gameObject.SendMessage("OnClick");
+            }
+        }
+
+        [Fact]
+        public void Map_ArrowsWaitForThePageChangeSoOnlyTheShownPageIsUpAndAClosedMapPagesAgain()
+        {
+            MapManager map = StartMap(15);
+            GameObject opener = new GameObject("MapButton");
+            opener.AddComponent<MapOpener>();
+            EngineLoop.Frames(16);
+            Press(map.leftButton);
+            EngineLoop.Frame();
+            Press(map.rightButton);
+            EngineLoop.Frames(12);
+            Assert.Equal(("Garden of Eden", true, false), (Banner(map), map.mapList[0].gameObject.activeSelf, map.mapList[1].gameObject.activeSelf));
+            Press(map.rightButton);
+            map.closeButton.SendMessage("OnClick");
+            EngineLoop.Frames(8);
+            Assert.False(map.gameObject.activeSelf);
+            opener.SetActive(false);
+            opener.SetActive(true);
+            EngineLoop.Frames(16);
+            Assert.True(map.leftButton.enabled);
+        }
+
         // ---- J28 tutorial hints ----
 
         private static TutorialAnimationHandle Callout(GameObject parent, string name)
