@@ -199,7 +199,7 @@ public class GlobalTournamentStatsUI : MonoBehaviour
 		var timeSpanRemaing = currentTournament.timeEnd - System.DateTime.Now;
 		if (timeSpanRemaing.TotalSeconds > 0)
 		{
-			timeLabel.text = timeSpanRemaing.Hours.ToString() + ":" + timeSpanRemaing.Minutes.ToString("00") + ":" + timeSpanRemaing.Seconds.ToString("00");
+			timeLabel.text = ((int)timeSpanRemaing.TotalHours).ToString() + ":" + timeSpanRemaing.Minutes.ToString("00") + ":" + timeSpanRemaing.Seconds.ToString("00");
 		}
 		else
 		{

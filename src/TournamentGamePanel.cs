@@ -142,7 +142,7 @@ public class TournamentGamePanel : MonoBehaviour
 		timeSpanRemaing = timeStamp - DateTime.Now;
 		// Once the end time has passed, the parts here go negative; this method does not clamp
 		// them.
-		timeLeftLabel.text = timeSpanRemaing.Hours.ToString() + ":" + timeSpanRemaing.Minutes.ToString("00") + ":" + timeSpanRemaing.Seconds.ToString("00");
+		timeLeftLabel.text = ((int)timeSpanRemaing.TotalHours).ToString() + ":" + timeSpanRemaing.Minutes.ToString("00") + ":" + timeSpanRemaing.Seconds.ToString("00");
 	}
 	
 	void TweenFloat(float start, float end, bool forward)
