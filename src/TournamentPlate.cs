@@ -28,6 +28,7 @@ public class TournamentPlate : MonoBehaviour
 	public TournamentDetails TD;
 
     private LevelDefinition levelDef;
+    private Material plateMaterial;
 
     /// <summary>
     /// A missing level definition counts as coming soon. Download-only levels stay coming soon
@@ -89,8 +90,10 @@ public class TournamentPlate : MonoBehaviour
 	public void OnEnable()
 	{
 		// Unity stops coroutines when the object is deactivated, so a tip still showing from
-		// ShowTip would stay visible without this reset.
+		// ShowTip would stay visible, and the logo at half opacity, without this reset.
 		NGUITools.SetActive(tip, false);
+		if(iconTexture)
+			iconTexture.alpha = 1.0f;
 	}
 	
 	public void OnClick()
@@ -141,13 +144,15 @@ public class TournamentPlate : MonoBehaviour
             Material textureMat;
 
             // Each plate gets its own material copy, so changes to it do not reach the shared
-            // material; without one it falls back to an unlit transparent shader.
+            // material; without one it falls back to an unlit transparent shader. The copy is
+            // destroyed with the plate.
             if (iconTexture.material == null)
                 textureMat = new Material(Shader.Find("Unlit/Transparent Colored"));
             else
                 textureMat = new Material(iconTexture.material);
 
             iconTexture.material = textureMat;
+            plateMaterial = textureMat;
 
             iconTexture.mainTexture = logoTex;
         }
@@ -156,5 +161,11 @@ public class TournamentPlate : MonoBehaviour
     public void SetLevelDefinition(LevelDefinition def)
     {
         levelDef = def;
+    }
+
+    void OnDestroy()
+    {
+        if (plateMaterial)
+            Destroy(plateMaterial);
     }
 }
