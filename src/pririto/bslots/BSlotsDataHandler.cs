@@ -111,8 +111,7 @@ namespace pririto.bslots {
 			PlayerPrefs.SetInt("player_tournament_played", 2);
 			PlayerPrefs.Save();
 
-			// Throws if no tournament definitions were loaded.
-			if (tournaments[0].ContainsKey("free"))	tournaments[0].Remove("free");
+			if (tournaments.Count > 0 && tournaments[0].ContainsKey("free"))	tournaments[0].Remove("free");
 			
 			dataStoring.SaveData(destout, BSlotsDataHandler.tournamentPath);
 		}
