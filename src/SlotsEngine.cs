@@ -237,11 +237,11 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
         {
             v = System.Math.Min(v, Economy.getBet(Economy.getBetCount() - 1));
         }
-        // Walking from the top down, v ends as the smallest bet strictly greater than the target
-        // when the table is ascending. For bets 10,20,50 and target 20, v becomes 50.
+        // Walking from the top down, v ends as the smallest bet at or above the target when the
+        // table is ascending. For bets 10,20,50 and target 20, v is 20.
         for (int i = Economy.getBetCount() - 1; i >= 0; i--)
         {
-            if (Economy.getBet(i) > target)
+            if (Economy.getBet(i) >= target)
             {
                 v = Economy.getBet(i);
             }

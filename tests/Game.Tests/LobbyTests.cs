@@ -280,6 +280,12 @@ namespace GameTests
             Assert.Equal(500m, CurrencyMode.getCreditBetMode());
             LevelManager.Instance.SetCurrentLevel("Genesis");
             Assert.Equal(100m, SlotsEngine.Instance.betLevelSelection);
+            for (int i = 0; i < 7; i++)
+            {
+                CurrencyMode.makeCreditBet(10m);
+            }
+            LevelManager.Instance.SetCurrentLevel("Genesis");
+            Assert.Equal(10m, SlotsEngine.Instance.betLevelSelection); // a usual bet that is in the table is kept
         }
 
         // ---- J27 level-up map ----
