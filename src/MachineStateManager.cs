@@ -186,12 +186,13 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 		{
 			LevelDefinition levelDef = LevelManager.getLevelDefinition(mastDispRoot.Key);
 			// High-roller machines keep their normal lock; the others become download-only and not
-			// downloaded while the mode is on, which IsLocked treats as locked.
+			// downloaded while the mode is on, which IsLocked treats as locked. With the mode off
+			// they keep their own download state.
 			if (levelDef.highRollerEnabled) continue;
 			// A fresh payload, so any forced unlock on these roots is replaced.
 			MachineStatePayload payload = QueryState(mastDispRoot.Key);
-			payload.LockedState.Downloaded = !hrMode;
-			payload.LockedState.DownloadOnly = hrMode;
+			payload.LockedState.Downloaded = payload.LockedState.Downloaded && !hrMode;
+			payload.LockedState.DownloadOnly = payload.LockedState.DownloadOnly || hrMode;
 			foreach (MachineDisplayRoot displayRoot in mastDispRoot.Value)
 			{
 				displayRoot.UpdateMachineDisplays(payload, UpdateCondition.OnServerUpdated);
@@ -269,8 +270,9 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 	}
 
 	/// <summary>
-	/// Sale unlocks and the high-roller override are reapplied after the server state, since the
-	/// server state would otherwise overwrite them.
+	/// The high-roller override and then sale unlocks are reapplied after the server state, since
+	/// the server state would otherwise overwrite them; the override's fresh payloads come first so
+	/// they don't replace the sale unlocks.
 	/// </summary>
 	void UpdateAndRefreshAllMachines(UpdateCondition condition)
 	{
@@ -278,8 +280,8 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 		{
 			TellRootsToUpdate(statePair.Key, condition, statePair.Value);
 		}
-		UnlockAllMachines();
 		OnHighRollerChange(null);
+		UnlockAllMachines();
 	}
 
 	public LevelDefinition SelectedLevel

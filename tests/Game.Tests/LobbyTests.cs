@@ -109,6 +109,17 @@ namespace GameTests
         }
 
         [Fact]
+        public void Lobby_AServerRefreshKeepsAnUndownloadedMachineLockedAndTheUnlockSalesMachinesUnlocked()
+        {
+            TimedSale sale = new TimedSale { saleType = SaleType.TimedSale5_UnlockMachines, durationInMinutes = 60 };
+            PlayerPrefs.SetString("saved_time_sales", MiniJSON.Json.Serialize(new System.Collections.ArrayList { sale.Encode() }));
+            StartLobby(() => LevelManager.Instance.GetLevelDefinition("Genesis").downloadOnly = true);
+            NotificationCenter.DefaultCenter.PostNotification(null, "OnDataReady");
+            Assert.False(Machine("Genesis").transform.Find("Play").gameObject.activeSelf);
+            Assert.True(Machine("Exodus").transform.Find("Play").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void TournamentSlot_TakesTheFeeOnceAndLaunchesEvenALockedMachineInTournamentMode()
         {
             StartLobby();
