@@ -252,6 +252,7 @@ public class LevelManager : PersistentGameObject
 		// The engine is fetched here and fetched again in SetCurrentLevel, in case it was null at
 		// Awake.
 		slotsEngine = SlotsEngine.Instance;
+		loadLastLevelInEditor = GetComponent<LoadLastLevelInEditor>();
 
 		RebuildLevelsList();
 	}

@@ -162,13 +162,11 @@ public class MachineStateManager : MonoSingleton<MachineStateManager>
 		UnlockAllMachines();
 	}
 
-	/// <summary>
-	/// Only these two observers are removed here; LTOPurchased stays registered.
-	/// </summary>
 	void OnDestroy()
 	{
 		NotificationCenter.DefaultCenter.RemoveObserver(this, "OnDataReady");
 		NotificationCenter.DefaultCenter.RemoveObserver(this, "OnHighRollerChange");
+		NotificationCenter.DefaultCenter.RemoveObserver(this, "LTOPurchased");
 	}
 
 	void OnDataReady(Notification notification)
