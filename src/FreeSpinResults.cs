@@ -20,7 +20,8 @@ public class FreeSpinResults : MonoBehaviour {
 
 		// This runs before the sales check, so with the feature off the respin button is hidden
 		// and never wired to a click.
-		NGUITools.SetActive(respinButton.gameObject, TimedSalesHandler.Instance.IsFeatureEnabled);
+		if (respinButton != null)
+			NGUITools.SetActive(respinButton.gameObject, TimedSalesHandler.Instance.IsFeatureEnabled);
 
 		if( ! TimedSalesHandler.Instance.IsFeatureEnabled ) return;
 
@@ -53,7 +54,8 @@ public class FreeSpinResults : MonoBehaviour {
 		}
 		else
 		{
-			NGUITools.SetActive(respinButton.gameObject, false);
+			if (respinButton)
+				NGUITools.SetActive(respinButton.gameObject, false);
 			continueButton.gameObject.transform.localPosition = new Vector3(0f, 36f, 0f);
 		}
 
