@@ -236,7 +236,7 @@ public class LightEffects : BaseLightEffects
 			Idle2();
 		}
 			
-			yield return StartCoroutine(IdleCountDownLoop(idleAnimChange ? idleStateDuration1 : idleStateDuration2));
+			StartCoroutine(IdleCountDownLoop(idleAnimChange ? idleStateDuration2 : idleStateDuration1));
 	}
 
     // Our action state will do two passes on the buttons b/c 2 SpinAnimationextended states are stuck together
