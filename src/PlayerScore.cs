@@ -543,7 +543,10 @@ public class PlayerScore : MonoBehaviour
 			}
 			yield return null;
 		}
-		MonoSingleton<GameControlUI>.Instance.expSlider.sliderValue = Mathf.Max(ExperiencePercent (), .01f);
+		if(MonoSingleton<GameControlUI>.Instance.expSlider)
+		{
+			MonoSingleton<GameControlUI>.Instance.expSlider.sliderValue = Mathf.Max(ExperiencePercent (), .01f);
+		}
 		MonoSingleton<GameControlUI>.Instance.expSliderEffect.StopEffect ();
 	}
 	

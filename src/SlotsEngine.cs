@@ -649,7 +649,6 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
         MachineLeveling ml = comp as MachineLeveling;
         decimal exp = machine.currentPlayPrice;
         if (HighRollerManager.isEnabled) exp /= 10;
-        PlayerScore.Instance.AddExp(exp);
         if (ml)
         {
             ml.addMachineXP(Game.levelName, (int)Math.Min(exp, int.MaxValue));
