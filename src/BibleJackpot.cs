@@ -201,9 +201,9 @@ public class BibleJackpot : MonoBehaviour
 		decimal amount = machinesJackpot[machineNum];
 		PlayerScore.Instance.AddCredits(amount, 0.8f, false, true);
 
-		// The reset waits 1 second after crediting, giving the 0.8 second credit animation time to
-		// finish. Both use machineNum at the time they run.
-		Invoke("resetBibles", 1f);
+		// The pot is reset at once, so a spin or a machine change during the 0.8 second credit
+		// animation neither loses its contribution nor resets another machine.
+		resetBibles();
 	}
 	
 }
