@@ -1174,7 +1174,6 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 	{	
 		// additive scene load
 		Application.LoadLevelAdditive(miniGameLevelName);
-		DailyGoalsManager.sendEvent( GoalType.Play, 7, 1);
 	}
 	
 	// getter for delayed load call
