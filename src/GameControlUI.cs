@@ -346,11 +346,10 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 
 	void OnCarouselRegister(CarouselRecycler carouselInstance)
 	{
-		// Unsubscribes on the first registration received, whatever its carouselID, so a
-		// non-default carousel registering first leaves carouselRecycler null.
-		CarouselRecycler.RegisterForCarousel -= OnCarouselRegister;
+		// Only the default carousel is kept; other carousels registering first are passed over.
 		if (carouselInstance.carouselID == "default")
 		{
+			CarouselRecycler.RegisterForCarousel -= OnCarouselRegister;
 			carouselRecycler = carouselInstance;
 		}
 	}

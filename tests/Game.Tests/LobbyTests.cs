@@ -120,6 +120,21 @@ namespace GameTests
         }
 
         [Fact]
+        public void Lobby_TheDefaultCarouselLaysOutItsItemsOnceTheMachinesAreBuiltThoughAnotherRegisteredFirst()
+        {
+            CarouselRecycler carousel = null;
+            StartLobby(() =>
+            {
+                new GameObject("Other").AddComponent<CarouselRecycler>().carouselID = "other";
+                carousel = new GameObject("Carousel").AddComponent<CarouselRecycler>();
+                Child(carousel.gameObject, "Item0");
+                Child(carousel.gameObject, "Item1");
+            });
+            Assert.True(carousel.IsReady);
+            Assert.Equal(300f, carousel.transform.Find("Item1").localPosition.x);
+        }
+
+        [Fact]
         public void TournamentSlot_TakesTheFeeOnceAndLaunchesEvenALockedMachineInTournamentMode()
         {
             StartLobby();
