@@ -64,8 +64,8 @@ public class LevelAtlasLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// With no definition passed, names come from LevelManager.CurrentLevel. The custom-atlas check
-	/// and the shader swap below always read CurrentLevel, even when a definition is passed in.
+	/// With no definition passed, names, the custom atlas and the download flag come from
+	/// LevelManager.CurrentLevel; otherwise from the definition passed in.
 	/// </summary>
 	public void LoadAtlases(LevelDefinition levelDefinitionToLoad = null)
 	{
@@ -106,11 +106,12 @@ public class LevelAtlasLoader : MonoBehaviour
 		// A built-in atlas reference is used only for machines that are not download-only.
 		// Download-only machines always go through LoadAsset, which reads the bundle or the editor
 		// prefab folders.
-		bool bCustomAtlas = LevelManager.CurrentLevel.symbolsAtlas != null;
+		LevelDefinition atlasLevel = (levelDefinitionToLoad != null) ? levelDefinitionToLoad : LevelManager.CurrentLevel;
+		bool bCustomAtlas = atlasLevel.symbolsAtlas != null;
 
-		if ( bCustomAtlas && !LevelManager.CurrentLevel.downloadOnly )
+		if ( bCustomAtlas && !downloadOnly )
 		{
-			symbolsReplacementAtlas = LevelManager.CurrentLevel.symbolsAtlas.gameObject;
+			symbolsReplacementAtlas = atlasLevel.symbolsAtlas.gameObject;
 		}
 		else
 		{
@@ -127,7 +128,7 @@ public class LevelAtlasLoader : MonoBehaviour
 
 		// Atlases from a bundle get the shader loaded from Resources. If that shader is missing,
 		// the atlas keeps the material it came with.
-		if (LevelManager.CurrentLevel.downloadOnly)
+		if (downloadOnly)
 		{
 			Shader uiUnlitShader = Resources.Load("Shaders/Unlit - Transparent Colored", typeof(Shader)) as Shader;
 

@@ -163,6 +163,17 @@ namespace GameTests
             Assert.Equal("Genesis", Game.levelName);
         }
 
+        [Fact]
+        public void AtlasLoader_ALevelPassedInGetsItsOwnAtlasNotTheCurrentLevelsCustomOne()
+        {
+            StartApp();
+            new GameObject("LevelAtlasLoader").AddComponent<LevelAtlasLoader>().symbolsReferenceAtlas = new GameObject("symbols").AddComponent<UIAtlas>();
+            LevelManager.Instance.SetCurrentLevel("Genesis");
+            LevelManager.CurrentLevel.symbolsAtlas = new GameObject("Custom_symbols").AddComponent<UIAtlas>();
+            LevelAtlasLoader.Instance.LoadAtlases(LevelManager.getLevelDefinition("Exodus"));
+            Assert.Equal("Exodus_symbols", GameObject.Find("symbols").GetComponent<UIAtlas>().replacement.name);
+        }
+
         // ---- J26 level catalogue and economy tables ----
 
         private static LevelDefinition Dated(string level, bool timed, double releaseHours, bool limited, double expiryHours)
