@@ -174,7 +174,7 @@ public class PlayerScore : MonoBehaviour
 	public void UpdateCreditsDisplays(bool animated = true, float updateDelay = 0f)
 	{
 		NotificationCenter.DefaultCenter.PostNotification (this, "UpdatePlayerStats");
-		if (App.Player.credits > MonoSingleton<GameControlUI>.Instance.lowCreditsThreshold)
+		if (MonoSingleton<GameControlUI>.Instance != null && App.Player.credits > MonoSingleton<GameControlUI>.Instance.lowCreditsThreshold)
 		{
 			MonoSingleton<GameControlUI>.Instance.InvokeCloseCreditsPrompt(2f); //So it doesn't close right away if you run out and then win your way out
 		}

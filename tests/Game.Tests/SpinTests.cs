@@ -435,6 +435,17 @@ namespace GameTests
         }
 
         [Fact]
+        public void PlayerScore_InASceneWithoutTheGameUIStartsAndPostsTheCredits()
+        {
+            StartApp();
+            NotificationRecorder recorder = NotificationRecorder.Observe("UpdatePlayerStats");
+            new GameObject("PlayerScore").AddComponent<PlayerScore>();
+            EngineLoop.Frame();
+            Assert.Empty(EngineLoop.Exceptions);
+            Assert.Contains("UpdatePlayerStats", recorder.received);
+        }
+
+        [Fact]
         public void Spin_LeavingLowCreditsShowsThePrompt()
         {
             StartApp();
