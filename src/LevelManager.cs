@@ -781,7 +781,11 @@ public class LevelManager : PersistentGameObject
 		{
 			int levelIndex = GetLevelIndex(levelDefinition.levelName);
 
-			levels[levelIndex] = levelDefinition;
+			// GetLevelIndex gives 0 for an unknown name, so only a listed level is replaced.
+			if (levels[levelIndex].levelName == levelDefinition.levelName)
+			{
+				levels[levelIndex] = levelDefinition;
+			}
 		}
 		else
 		{

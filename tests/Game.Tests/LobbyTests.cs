@@ -216,6 +216,10 @@ namespace GameTests
             LevelManager.Instance.GetLevelDefinition("Exodus").downloadOnly = true;
             Assert.False(LevelManager.IsMachineTruelyAvailable("Exodus"));
             Assert.Equal("Exodus", LevelManager.getNewlyUnlockedMachine(3));
+            LevelDefinition unlisted = new GameObject("Leviticus").AddComponent<LevelDefinition>();
+            unlisted.levelName = "Leviticus";
+            LevelManager.Instance.SetLevelDefinition(unlisted);
+            Assert.Equal("Genesis", LevelManager.Instance.levels[0].levelName);
         }
 
         [Fact]
