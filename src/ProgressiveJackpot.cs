@@ -91,10 +91,11 @@ public class ProgressiveJackpot {
     }
 
     /// <summary>
-    /// All jackpot cycles are counted from this fixed moment, so every device with the same seed
-    /// and config gets the same value at the same time.
+    /// All jackpot cycles are counted from this fixed moment, read the same whatever the device's
+    /// date format, so every device with the same seed and config gets the same value at the same
+    /// time.
     /// </summary>
-    DateTime DAWN_OF_TIME = DateTime.Parse("06/01/2013 12:00:00");
+    DateTime DAWN_OF_TIME = DateTime.Parse("06/01/2013 12:00:00", System.Globalization.CultureInfo.InvariantCulture);
 
 
     // this function should be called when timestamp_of_load < 24 hours old

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -101,6 +102,27 @@ namespace GameTests
             }
             decimal perCredit = Economy.initialCredits / 500m; // knobs: 5 to 25 a second
             Assert.InRange(jackpot.currentJackpotTotal() - start, 2 * 5 * perCredit, 4 * 25 * perCredit);
+        }
+
+        [Fact]
+        public void ProgressiveJackpot_IsTheSameWhateverTheDevicesDateFormat()
+        {
+            StartApp();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                ProgressiveJackpot monthFirst = LevelManager.getLevelDefinition("Exodus").jackpot;
+                JackPots.jackpotTable.Clear();
+                CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+                ProgressiveJackpot dayFirst = LevelManager.getLevelDefinition("Exodus").jackpot;
+                decimal oneSecond = 25 * Economy.initialCredits / 500m; // knobs: at most 25 a second
+                Assert.InRange(dayFirst.currentJackpotTotal() - monthFirst.currentJackpotTotal(), -oneSecond, oneSecond);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         // ---- J17 bible jackpot ----
