@@ -454,6 +454,11 @@ namespace GameTests
             EngineLoop.Frames(12);
             Assert.Equal(("Garden of Eden", true, false), (Banner(map), map.mapList[0].gameObject.activeSelf, map.mapList[1].gameObject.activeSelf));
             Press(map.rightButton);
+            EngineLoop.Frame();
+            Press(map.leftButton);
+            EngineLoop.Frames(12);
+            Assert.Equal(("Mount Sinai", false, true), (Banner(map), map.mapList[0].gameObject.activeSelf, map.mapList[1].gameObject.activeSelf));
+            Press(map.rightButton);
             map.closeButton.SendMessage("OnClick");
             EngineLoop.Frames(8);
             Assert.False(map.gameObject.activeSelf);
