@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J1-J5, J7, J8: the start, server syncs, saving, the registry, data labels, windows.</summary>
+    /// <summary>The start, server syncs, saving, the registry, data labels, windows.</summary>
     public class AppTests : EngineTest
     {
         [Fact]
@@ -101,7 +101,7 @@ namespace GameTests
             Assert.Equal(new Component[] { d }, called);
         }
 
-        // J4: a load from Resources that two callers wait for, one with no callback, while the id's own
+        // A load from Resources that two callers wait for, one with no callback, while the id's own
         // object registers itself (as MachineLeveling does on awake) before the load finishes.
         [Fact]
         public void InstantiatorManager_ResourceLoadWaitedForWithoutCallbackAndRegisteredMeanwhile()

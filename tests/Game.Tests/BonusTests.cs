@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J42-J48: daily treasure, bonus wheel, daily goals, scrapbook, eggs, collect bonus, news flash.</summary>
+    /// <summary>Daily treasure, bonus wheel, daily goals, scrapbook, eggs, collect bonus, news flash.</summary>
     public class BonusTests : EngineTest
     {
         private static GameObject Child(GameObject parent, string name)
@@ -54,7 +54,7 @@ namespace GameTests
             UnityEngine.Random.seed = seed;
         }
 
-        // ---- J42 daily treasure ----
+        // ---- daily treasure ----
 
         private static readonly int[] OneChestClosed = { 1, 1, 1, 1, 1, 1, 1, 1, 0 };
 
@@ -145,7 +145,7 @@ namespace GameTests
             Assert.Equal(7, App.Player.Properties.treasure_chances);
         }
 
-        // ---- J43 bonus wheel, J44 daily goals ----
+        // ---- bonus wheel, daily goals ----
 
         private static BonusWheelWindow OpenBonusWheel()
         {
@@ -293,7 +293,7 @@ namespace GameTests
             Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("daily_goals"));
         }
 
-        // ---- J45 scrapbook ----
+        // ---- scrapbook ----
 
         private static Scrap Piece(GameObject parent, string name)
         {
@@ -472,7 +472,7 @@ namespace GameTests
             Assert.False(pages.forwardButton.gameObject.activeSelf);
         }
 
-        // ---- J46 eggs ----
+        // ---- eggs ----
 
         /// <summary>The egg coop scene: the egg table and its egg view prefab, for eggs hatching at these times.</summary>
         private static UIEgg[] OpenEggTable(params DateTime[] hatchTimes)
@@ -547,7 +547,7 @@ namespace GameTests
             Assert.True(App.Player.Properties.Eggs.ContainsKey(1));
         }
 
-        // ---- J47 collect bonus, milestone chest ----
+        // ---- collect bonus, milestone chest ----
 
         private static BonusCollect StartLobbyWithBonusButton()
         {
@@ -669,7 +669,7 @@ namespace GameTests
             Assert.True(popup == null);
         }
 
-        // ---- J48 news flash ----
+        // ---- news flash ----
 
         /// <summary>The server's knobs carry a news flash; the app starts and the menu's game UI comes up.</summary>
         private static ErrorPopup StartMenuWithNewsFlash(int level, double hoursToExpiry)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>Spins and lobby pieces shared by the feature tests (J12-J23).</summary>
+    /// <summary>Spins and lobby pieces shared by the feature tests.</summary>
     public static class Features
     {
         public static SlotMachine Machine { get { return SlotsEngine.Instance.machine; } }
@@ -52,7 +52,7 @@ namespace GameTests
         }
     }
 
-    /// <summary>J12 free spins, J13 power spins, J14 minigame, J15 bonus spins, J21 level-up, J22 queen's favor, J23 reel effects and help.</summary>
+    /// <summary>Free spins, power spins, minigame, bonus spins, level-up, queen's favor, reel effects and help.</summary>
     public class FeatureTests : EngineTest, IDisposable
     {
         public new void Dispose()
@@ -64,7 +64,7 @@ namespace GameTests
 
         private static SlotMachine Machine { get { return Features.Machine; } }
 
-        // ---- J12 free spins ----
+        // ---- free spins ----
 
         [Fact]
         public void FreeSpins_WonByTheSymbolsRunFromTheStartBarAndTheResultsShowWhatTheSetPaid()
@@ -141,7 +141,7 @@ namespace GameTests
             Assert.Equal("0", indicator.respinsRemaining.text);
         }
 
-        // ---- J13 power spins ----
+        // ---- power spins ----
 
         /// <summary>The power meter, its multiplier choice (2X, 3X, 5X) and the bought power-up window on the HUD.</summary>
         private static PowerSpinActivateChoice PowerSpinHud()
@@ -232,7 +232,7 @@ namespace GameTests
             Assert.Equal(text, status.label.text);
         }
 
-        // ---- J14 minigame ----
+        // ---- minigame ----
 
         [Fact]
         public void Minigame_SymbolsLoadTheLevelsMinigameAndItsWinIsPaidWithTheSpin()
@@ -259,7 +259,7 @@ namespace GameTests
             Assert.Equal(1, loads);
         }
 
-        // ---- J15 bonus spins ----
+        // ---- bonus spins ----
 
         [Fact]
         public void BonusSpins_TheButtonOpensTheMachineChoiceAndTheChosenMachineGetsTheSpins()
@@ -280,7 +280,7 @@ namespace GameTests
             Assert.Equal(SlotMachine.SpinType.BONUS, Machine.NextToken());
         }
 
-        // ---- J21 experience and level-up ----
+        // ---- experience and level-up ----
 
         [Fact]
         public void LevelUp_TheSpinsExperienceFillsTheLevelAndTheLevelUpShows()
@@ -367,7 +367,7 @@ namespace GameTests
             Assert.Equal(1f / 3, updater.ExpBar.sliderValue, 3);
         }
 
-        // ---- J22 queen's favor ----
+        // ---- queen's favor ----
 
         private static QueensFavorManager QueensFavor(string winnings, int spinsLeft)
         {
@@ -429,7 +429,7 @@ namespace GameTests
             Assert.Equal("0", PlayerPrefs.GetString("QF_winnings"));
         }
 
-        // ---- J23 reel effects and help ----
+        // ---- reel effects and help ----
 
         [Fact]
         public void FiveOfAKind_AFullLineShowsTheWindowWhichBlastsAfterItsDelay()

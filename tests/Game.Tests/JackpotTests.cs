@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J16 progressive jackpot, J17 bible jackpot, J18 other players' jackpot notice, J19 high roller.</summary>
+    /// <summary>Progressive jackpot, bible jackpot, other players' jackpot notice, high roller.</summary>
     public class JackpotTests : EngineTest, IDisposable
     {
         public new void Dispose()
@@ -34,7 +34,7 @@ namespace GameTests
             return display;
         }
 
-        // ---- J16 progressive jackpot ----
+        // ---- progressive jackpot ----
 
         [Fact]
         public void ProgressiveJackpot_TheLevelsJackpotShowsAndAHitPaysItAndStartsItAgain()
@@ -125,7 +125,7 @@ namespace GameTests
             }
         }
 
-        // ---- J17 bible jackpot ----
+        // ---- bible jackpot ----
 
         /// <summary>The game's bible jackpot display with its popup and collect button, on Genesis with the bibles stored.</summary>
         private static BibleJackpot Bibles(decimal pot, decimal bibles)
@@ -187,7 +187,7 @@ namespace GameTests
             Assert.Equal(3m, App.Player.Properties.GetBibleJackpotBibles("Genesis"));
         }
 
-        // ---- J18 other players' jackpot notice ----
+        // ---- other players' jackpot notice ----
 
         [Fact]
         public void JackpotNotice_FromTheServerQueuesTheWinnersPopupAndOtherMessagesAreIgnored()
@@ -208,7 +208,7 @@ namespace GameTests
             Assert.Equal("queen", popup.jackpotWinnerAvatarSprite.spriteName);
         }
 
-        // ---- J19 high roller ----
+        // ---- high roller ----
 
         [Fact]
         public void HighRoller_TheToggleRelocksTheMachinesAndHidesTheJackpotUntilTurnedOff()

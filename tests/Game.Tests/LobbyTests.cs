@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J25 lobby machine buttons and launch, J26 level catalogue and economy tables, J27 level-up map, J28 tutorial hints.</summary>
+    /// <summary>Lobby machine buttons and launch, level catalogue and economy tables, level-up map, tutorial hints.</summary>
     public class LobbyTests : EngineTest, IDisposable
     {
         /// <summary>Game-wide state that these tests change.</summary>
@@ -174,7 +174,7 @@ namespace GameTests
             Assert.Equal("Exodus_symbols", GameObject.Find("symbols").GetComponent<UIAtlas>().replacement.name);
         }
 
-        // ---- J26 level catalogue and economy tables ----
+        // ---- level catalogue and economy tables ----
 
         private static LevelDefinition Dated(string level, bool timed, double releaseHours, bool limited, double expiryHours)
         {
@@ -329,7 +329,7 @@ namespace GameTests
             Assert.Equal(10m, SlotsEngine.Instance.betLevelSelection); // a usual bet that is in the table is kept
         }
 
-        // ---- J27 level-up map ----
+        // ---- level-up map ----
 
         /// <summary>The map as the scenes hold it (MapHandler, MapRoot), spawned from its view.</summary>
         private static MapManager StartMap(int playerLevel)
@@ -468,7 +468,7 @@ namespace GameTests
             Assert.True(map.leftButton.enabled);
         }
 
-        // ---- J28 tutorial hints ----
+        // ---- tutorial hints ----
 
         private static TutorialAnimationHandle Callout(GameObject parent, string name)
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>Issue 24: the machine types with their own reels paths, each launched as a level of the catalogue and spun.</summary>
+    /// <summary>The machine types with their own reels paths, each launched as a level of the catalogue and spun.</summary>
     public class MachineTypeTests : EngineTest, IDisposable
     {
         public new void Dispose()

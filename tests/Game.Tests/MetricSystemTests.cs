@@ -2,7 +2,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J6: short number text.</summary>
+    /// <summary>Short number text.</summary>
     public class MetricSystemTests
     {
         [Theory]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J34 personal sales, J35 limited-time offers, J36 subscription, J38 VIP bar, J39 ads widgets, J40 viral and Facebook popups, J41 seasonal gift.</summary>
+    /// <summary>Personal sales, limited-time offers, subscription, VIP bar, ads widgets, viral and Facebook popups, seasonal gift.</summary>
     public class SalesTests : EngineTest
     {
         private static void Set(object target, string field, object value)
@@ -101,7 +101,7 @@ namespace GameTests
             return observer;
         }
 
-        // J34
+        // personal sales
 
         [Fact]
         public void SalesTrigger_ShowsTheFirstTimeSaleAndBuyingItCreditsTheSale()
@@ -206,7 +206,7 @@ namespace GameTests
             }
         }
 
-        // J35
+        // limited-time offers
 
         [Fact]
         public void TimedSale_BoughtStartsTheLimitedTimeOfferAndANewSaleFollows()
@@ -257,7 +257,7 @@ namespace GameTests
             Assert.InRange(TimedSalesHandler.Instance.GetRemainingTimeForLTO(SaleType.TimedSale3_DoubleUp).TotalMinutes, 357, 360);
         }
 
-        // J36
+        // subscription
 
         private static SubscriptionButton SubButton()
         {
@@ -375,7 +375,7 @@ namespace GameTests
             Assert.False(Shown(manager, "Banner"));
         }
 
-        // J38
+        // VIP bar
 
         private static VIPBarDisplay VipBar()
         {
@@ -433,7 +433,7 @@ namespace GameTests
             Assert.True(Shown(StoreViewUI.Instance, "StoreCamera/Windows/VipUpsell"));
         }
 
-        // J39
+        // ads widgets
 
         [Fact]
         public void DisplayAdWindow_WithNoAdHidesHalfASecondLater()
@@ -477,7 +477,7 @@ namespace GameTests
             Assert.True(ConnectionlessPopupManager.GetWindow<FacebookLoginPopup>().gameObject.activeSelf);
         }
 
-        // J40
+        // viral and Facebook popups
 
         [Fact]
         public void ViralPopupPopper_NotSignedInShowsNoSharePopup()
@@ -536,7 +536,7 @@ namespace GameTests
             Assert.False(invite.activeSelf);
         }
 
-        // J41
+        // seasonal gift
 
         private static SpecialValentinesDayManager Valentines(bool today)
         {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J53-J61 settings and small features, through their buttons, messages and frames.</summary>
+    /// <summary>Settings and small features, through their buttons, messages and frames.</summary>
     public class SettingsTests : EngineTest
     {
         private static GameObject Child(GameObject parent, string name)
@@ -41,7 +41,7 @@ namespace GameTests
             return sfx != null && sfx.GetComponent<AudioSource>().isPlaying;
         }
 
-        // J53: the sound checkbox of the settings, forwarded by SlotsSounds, mutes and saves; popups then open silently; the choice survives quitting.
+        // The sound checkbox of the settings, forwarded by SlotsSounds, mutes and saves; popups then open silently; the choice survives quitting.
         [Fact]
         public void SoundCheckbox_OffIsSavedAndPopupsOpenSilently()
         {
@@ -73,7 +73,7 @@ namespace GameTests
             Assert.False(SoundStateManager.isSoundEnabled);
         }
 
-        // J53: the saved state is applied at start (no key: on, as this is no editor); the notification toggles it too.
+        // The saved state is applied at start (no key: on, as this is no editor); the notification toggles it too.
         [Theory]
         [InlineData(-1, 1f)]
         [InlineData(0, 0f)]
@@ -93,7 +93,7 @@ namespace GameTests
             Assert.Equal(volume == 0f, SoundStateManager.isSoundEnabled);
         }
 
-        // J54: the picker lists the languages, checks the current one; a click sets the language and closes the window.
+        // The picker lists the languages, checks the current one; a click sets the language and closes the window.
         [Fact]
         public void LanguagePicker_ClickSetsLanguageAndClosesWindow()
         {
@@ -121,7 +121,7 @@ namespace GameTests
             Assert.False(grid.transform.parent.gameObject.activeSelf);
         }
 
-        // J54: with no language in use or saved, the start picks the device's language: en on an English device.
+        // With no language in use or saved, the start picks the device's language: en on an English device.
         [Fact]
         public void LanguageFromDevice_EnglishDeviceWithNoChoiceGetsEn()
         {
@@ -173,7 +173,7 @@ namespace GameTests
             toggle.SendMessage("OnClick");
         }
 
-        // J55: switching "All" off turns every row and every kind off in the plugin; on again turns them on.
+        // Switching "All" off turns every row and every kind off in the plugin; on again turns them on.
         [Fact]
         public void PushSettings_AllSwitchTurnsEveryKindOffAndOn()
         {
@@ -192,7 +192,7 @@ namespace GameTests
             Assert.True(settings.transform.GetChild(2).Find("Light").gameObject.activeSelf);
         }
 
-        // J55: one kind switched off is kept by the plugin (only that kind), and the settings opened again show it off.
+        // One kind switched off is kept by the plugin (only that kind), and the settings opened again show it off.
         [Theory]
         [InlineData(PushNotificationSliders.UI_PUSH_TYPE.EGG_HATCH, NotificationType.EGG_HATCH)]
         [InlineData(PushNotificationSliders.UI_PUSH_TYPE.BRIBE_CYCLE, NotificationType.BRIBE_CYCLE)]
@@ -212,7 +212,7 @@ namespace GameTests
             LocalNotificationsPlugin.EnableNotifications();
         }
 
-        // J56: the help buttons open the help desk's FAQs or support screen.
+        // The help buttons open the help desk's FAQs or support screen.
         [Theory]
         [InlineData(typeof(ButtonOpenFAQs), "HelpshiftPlugin: FAQs requested")]
         [InlineData(typeof(ButtonOpenHelpShift), "HelpshiftPlugin: support requested")]
@@ -232,7 +232,7 @@ namespace GameTests
             return popup;
         }
 
-        // J57: a valid address is saved with the player, the popup closes and the day's email goal is completed.
+        // A valid address is saved with the player, the popup closes and the day's email goal is completed.
         [Fact]
         public void EmailPopup_ValidAddressIsSavedAndCompletesTheGoal()
         {
@@ -251,7 +251,7 @@ namespace GameTests
             Assert.True(DailyGoalsManager.Instance.DailyGoals[0].completed);
         }
 
-        // J57: an empty or malformed address shows the error and saves nothing.
+        // An empty or malformed address shows the error and saves nothing.
         [Theory]
         [InlineData("")]
         [InlineData("player@example")]
@@ -266,7 +266,7 @@ namespace GameTests
             Assert.False(popup.gameObject.activeSelf);
         }
 
-        // J58: the quit button opens the confirmation (scaling in); its "No" scales it out and closes the window;
+        // The quit button opens the confirmation (scaling in); its "No" scales it out and closes the window;
         // its "Yes" quits through the game controls.
         [Fact]
         public void QuitConfirm_OpensNoClosesItYesQuits()
@@ -302,7 +302,7 @@ namespace GameTests
             return go;
         }
 
-        // J59: a feature's object shows once the player reaches its level (a hiding creeper the other way round),
+        // A feature's object shows once the player reaches its level (a hiding creeper the other way round),
         // even when a check is broadcast before the creeper starts.
         [Fact]
         public void FeatureCreeper_ShowsWhenTheLevelIsReached()
@@ -322,7 +322,7 @@ namespace GameTests
             Assert.False(teaser.activeSelf);
         }
 
-        // J59: a feature for purchasers stays locked for a player who never bought, whatever the level.
+        // A feature for purchasers stays locked for a player who never bought, whatever the level.
         [Fact]
         public void FeatureCreeper_PurchaseFeatureStaysLockedForNonPurchasers()
         {
@@ -338,7 +338,7 @@ namespace GameTests
             Assert.True(ads.activeSelf);
         }
 
-        // J59: a feature asked for by name is launched when its creeper starts: its objects get the click.
+        // A feature asked for by name is launched when its creeper starts: its objects get the click.
         [Fact]
         public void FeatureCreeper_LaunchesTheFeatureAskedFor()
         {
@@ -353,7 +353,7 @@ namespace GameTests
             Assert.Equal(string.Empty, FeatureLocker.featureToLaunch);
         }
 
-        // J60: a logged button registers its event with the tracker when the app starts and tracks each press with its label.
+        // A logged button registers its event with the tracker when the app starts and tracks each press with its label.
         [Fact]
         public void ButtonLog_PressIsTrackedWithItsLabel()
         {
@@ -370,7 +370,7 @@ namespace GameTests
             Assert.DoesNotContain("Tracker", Log(() => go.SendMessage("OnPress", false)));
         }
 
-        // J61: on this machine (no company device, no editor) the debug tools stay off, the panel's view too if loaded.
+        // On this machine (no company device, no editor) the debug tools stay off, the panel's view too if loaded.
         [Fact]
         public void DebugTools_StayOffOnThisMachine()
         {
@@ -395,7 +395,7 @@ namespace GameTests
             Assert.False(panel.activeSelf);
         }
 
-        // Issue 17: the support email binding takes a purchase total with cents.
+        // The support email binding takes a purchase total with cents.
         [Fact]
         public void DataBinding_EmailForAPlayerWhoPaidCents()
         {
@@ -404,7 +404,7 @@ namespace GameTests
             Assert.Equal(App.Config.GetSupportEmail(4), UIDataBinding.BindData(DefaultDataType.EMAIL));
         }
 
-        // Issue 17: outside BibleSlots a location is unlocked from its unlock level on.
+        // Outside BibleSlots a location is unlocked from its unlock level on.
         [Theory]
         [InlineData(2, false)]
         [InlineData(3, true)]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J62-J64 widgets that joined with the program, through their Unity messages and frames.</summary>
+    /// <summary>Widgets that joined with the program, through their Unity messages and frames.</summary>
     public class SmallWidgetTests : EngineTest
     {
         private static GameObject Child(GameObject parent, string name)
@@ -29,7 +29,7 @@ namespace GameTests
             return limits.sprite;
         }
 
-        // J62: of several carousel drag handlers only the one enabled last stays enabled.
+        // Of several carousel drag handlers only the one enabled last stays enabled.
         [Fact]
         public void DragRigidbodyCarousel_OnlyTheHandlerEnabledLastStaysEnabled()
         {
@@ -43,7 +43,7 @@ namespace GameTests
             Assert.Equal(new[] { true, false, false }, System.Array.ConvertAll(handlers, h => h.enabled));
         }
 
-        // J63: the bar grows only between the limits, along the slider's direction; limits for the game being played win.
+        // The bar grows only between the limits, along the slider's direction; limits for the game being played win.
         [Fact]
         public void SliderSpriteLimits_ScalesTheBarBetweenTheLimits()
         {
@@ -56,7 +56,7 @@ namespace GameTests
             Assert.Equal(0.25f, SliderWithLimits(UISlider.Direction.Horizontal, specific).transform.localScale.x);
         }
 
-        // J62: the grid takes the cell sizes of the layout in use, and of the other one when the layout changes.
+        // The grid takes the cell sizes of the layout in use, and of the other one when the layout changes.
         [Fact]
         public void GridOrientation_FollowsTheLayout()
         {
@@ -80,7 +80,7 @@ namespace GameTests
             Assert.Equal(new Vector3(0f, -60f, 0f), go.transform.GetChild(1).localPosition);
         }
 
-        // J62: followers keep to the object's position plus the offsets, frame after frame.
+        // Followers keep to the object's position plus the offsets, frame after frame.
         [Fact]
         public void PointConstraint_MovesFollowersEachFrame()
         {
@@ -94,7 +94,7 @@ namespace GameTests
             Assert.Equal(new Vector3(5f, 3f, 0f), follower.transform.position);
         }
 
-        // J64: the sprite of the machine being played replaces the default one, whatever the case of its name.
+        // The sprite of the machine being played replaces the default one, whatever the case of its name.
         [Fact]
         public void ChangeSpriteByLevelName_UsesTheMachinesSprite()
         {
@@ -110,7 +110,7 @@ namespace GameTests
             Assert.Equal("sprite_alternate", go.GetComponent<UISprite>().spriteName);
         }
 
-        // J64: the object turns off once its popup list has opened and closed again.
+        // The object turns off once its popup list has opened and closed again.
         [Fact]
         public void DeactivateWhenPopupIsClosed_AfterOpenAndClose()
         {
@@ -126,7 +126,7 @@ namespace GameTests
             Assert.False(go.activeSelf);
         }
 
-        // J64: turning the object off puts its and its children's finished tweens back at their start, ready to play.
+        // Turning the object off puts its and its children's finished tweens back at their start, ready to play.
         [Fact]
         public void OnDisableResetTweens_ResetsTweensBelow()
         {
@@ -142,7 +142,7 @@ namespace GameTests
             Assert.True(tween.enabled);
         }
 
-        // J64: alphas saved when the panel's tween ends come back when the panel opens again.
+        // Alphas saved when the panel's tween ends come back when the panel opens again.
         [Fact]
         public void SaveAlpha_RestoresSavedAlphasOnEnable()
         {
@@ -161,7 +161,7 @@ namespace GameTests
             Assert.Equal(1f, save.chests[0].alpha);
         }
 
-        // J64: turning the object off clears the particles of every system under it.
+        // Turning the object off clears the particles of every system under it.
         [Fact]
         public void OnDisableDestroyParticles_ClearsSystemsBelow()
         {
@@ -174,7 +174,7 @@ namespace GameTests
             Assert.Equal(0, inner.particleCount);
         }
 
-        // J64: the light strobes between a colour and black at the strobe rate.
+        // The light strobes between a colour and black at the strobe rate.
         [Fact]
         public void ColorStrobe_AlternatesColourAndBlack()
         {
@@ -186,7 +186,7 @@ namespace GameTests
             Assert.Equal(Color.black, strobe.additiveLight[0].color);
         }
 
-        // J64: the texture offset of the shared material moves at the given rate.
+        // The texture offset of the shared material moves at the given rate.
         [Fact]
         public void ScrollUV_MovesTheSharedTextureOffset()
         {
@@ -198,7 +198,7 @@ namespace GameTests
             Assert.Equal(0.4f, material.GetTextureOffset("_MainTex").x, 4);
         }
 
-        // J64: each activation shows the next group only, then none; DisableItems turns its list off when told.
+        // Each activation shows the next group only, then none; DisableItems turns its list off when told.
         [Fact]
         public void ToggleNextAndDisableItems()
         {

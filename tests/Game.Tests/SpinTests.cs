@@ -181,7 +181,7 @@ namespace GameTests
         }
     }
 
-    /// <summary>J9 spin and pay, J10 choose the bet, J11 autospin and respins, J20 crash-safe paid spin, J24 game HUD.</summary>
+    /// <summary>Spin and pay, choose the bet, autospin and respins, crash-safe paid spin, game HUD.</summary>
     public class SpinTests : EngineTest, IDisposable
     {
         public new void Dispose()
@@ -214,7 +214,7 @@ namespace GameTests
             get { return SlotsEngine.Instance.betLevelSelection; }
         }
 
-        // ---- J9 spin and pay ----
+        // ---- spin and pay ----
 
         [Fact]
         public void Spin_TakesThePricePaysTheWinShowsTheStopsAndSpinsAgain()
@@ -291,7 +291,7 @@ namespace GameTests
             Assert.True(Idle());
         }
 
-        // ---- J10 choose the bet ----
+        // ---- choose the bet ----
 
         [Fact]
         public void BetButtons_StepThroughTheBetsAndWrapAround()
@@ -350,7 +350,7 @@ namespace GameTests
             Assert.Equal(100m, Bet);
         }
 
-        // ---- J11 autospin and respins ----
+        // ---- autospin and respins ----
 
         [Fact]
         public void AutoSpin_ChainsSpinsUntilTurnedOff()
@@ -388,7 +388,7 @@ namespace GameTests
             Assert.Equal(credits + won, App.Player.credits);
         }
 
-        // ---- J20 crash-safe paid spin ----
+        // ---- crash-safe paid spin ----
 
         [Fact]
         public void PaidSpin_LeftUnplayedByACrashIsReplayedFreeOnTheNextStart()
@@ -409,7 +409,7 @@ namespace GameTests
             Assert.Equal(string.Empty, PlayerPrefs.GetString("ReelsOne_betLevel"));
         }
 
-        // ---- J24 game HUD ----
+        // ---- game HUD ----
 
         [Fact]
         public void DataReady_ShowsLevelAndExperience()

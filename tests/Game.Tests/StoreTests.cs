@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J29-J33, J37: the store view, buying, receipts, coupons, special purchases, out of credits.</summary>
+    /// <summary>The store view, buying, receipts, coupons, special purchases, out of credits.</summary>
     public class StoreTests : EngineTest
     {
         private const string FTB = "CouponDisplay/Coupons/first_time/";
@@ -101,7 +101,7 @@ namespace GameTests
             private void UpdatePlayerVIPBar() { got.Add("UpdatePlayerVIPBar"); }
         }
 
-        // J29, J30: the store button opens the store view; four packages around 19.99, the free one last; a tab per kind of package.
+        // The store button opens the store view; four packages around 19.99, the free one last; a tab per kind of package.
         [Fact]
         public void StoreButton_OpensTheStoreListingPackagesWithTheFreeItemLastAndATabForEachKind()
         {
@@ -132,7 +132,7 @@ namespace GameTests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // J29: after a 99.99 purchase the list centres on the dearest package and keeps it (even count shown).
+        // After a 99.99 purchase the list centres on the dearest package and keeps it (even count shown).
         [Fact]
         public void Store_AfterTheDearestPurchaseStillListsThatPackage()
         {
@@ -143,7 +143,7 @@ namespace GameTests
             Assert.Equal("$9.99 $19.99 $49.99 $99.99", Prices());
         }
 
-        // J29: one store however many store roots a scene holds or the accessor makes.
+        // One store however many store roots a scene holds or the accessor makes.
         [Fact]
         public void StoreRoot_InTheSceneOrLoadedAgainKeepsOneStore()
         {
@@ -154,7 +154,7 @@ namespace GameTests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<StoreViewUI>());
         }
 
-        // J29, J37: asked for no preference the controller lists the first packages; the out-of-credits
+        // Asked for no preference the controller lists the first packages; the out-of-credits
         // message resumes into the store only when asked to.
         [Fact]
         public void Controller_ListsThePackagesAndResumesAfterOutOfCreditsAsAsked()
@@ -169,7 +169,7 @@ namespace GameTests
             Assert.True(W("StoreWindow").gameObject.activeSelf);
         }
 
-        // J29: buttons hidden while the package list was short come back when it is long again.
+        // Buttons hidden while the package list was short come back when it is long again.
         [Fact]
         public void Refresh_ShowsAgainTheButtonsHiddenWhileTheListWasShort()
         {
@@ -191,7 +191,7 @@ namespace GameTests
             Assert.Equal("$4.99 $9.99 $49.99 $0.00", Prices());
         }
 
-        // J30: the free package credits at once, shows its receipt and is offered no more.
+        // The free package credits at once, shows its receipt and is offered no more.
         [Fact]
         public void FreePackage_CreditsShowsItsReceiptAndLeavesTheList()
         {
@@ -207,7 +207,7 @@ namespace GameTests
             Assert.Equal("$4.99 $9.99 $49.99 $19.99", Prices());
         }
 
-        // J30: billing answers unpaid: the failure window opens and nothing is credited or recorded.
+        // Billing answers unpaid: the failure window opens and nothing is credited or recorded.
         [Fact]
         public void PaidPackage_Unpaid_OpensTheFailureWindowWithCreditsUnchanged()
         {
@@ -222,7 +222,7 @@ namespace GameTests
             Assert.Empty(notes.got);
         }
 
-        // J30: the test's paid answer goes through the purchase processor: credited, recorded, saved, receipts queued.
+        // The test's paid answer goes through the purchase processor: credited, recorded, saved, receipts queued.
         [Fact]
         public void PaidPackage_Paid_CreditsRecordsSavesAndQueuesTheReceipts()
         {
@@ -242,7 +242,7 @@ namespace GameTests
             Assert.Equal(5, StoreWindowManager.Instance.GetQueuedWindowCount()); // the receipt shown and the four queued
         }
 
-        // J31: receipt, club points, VIP upsell and scratch card one after another; then the store again.
+        // Receipt, club points, VIP upsell and scratch card one after another; then the store again.
         [Fact]
         public void Receipts_ShowOneAfterAnotherThenTheStoreComesBack()
         {
@@ -265,7 +265,7 @@ namespace GameTests
             Assert.Equal(0, StoreWindowManager.Instance.GetQueuedWindowCount());
         }
 
-        // J31: the server's awards become receipts (chances get none) and are all cashed out.
+        // The server's awards become receipts (chances get none) and are all cashed out.
         [Fact]
         public void Awards_BecomeReceiptsAndAreCashedOut()
         {
@@ -283,7 +283,7 @@ namespace GameTests
             Assert.False(Shown("Receipts"));
         }
 
-        // J31: a store message shows its text and the buttons of its prompt.
+        // A store message shows its text and the buttons of its prompt.
         [Theory]
         [InlineData(PromptType.OK, true, false)]
         [InlineData(PromptType.CLOSE, false, true)]
@@ -298,7 +298,7 @@ namespace GameTests
             Assert.Equal(close, Shown("MessagePopup/CloseButton"));
         }
 
-        // J31: a missing purchase shows no receipt instead of failing.
+        // A missing purchase shows no receipt instead of failing.
         [Fact]
         public void Receipts_OfNoPurchase_ShowNothing()
         {
@@ -308,7 +308,7 @@ namespace GameTests
             Assert.False(StoreViewUI.Instance.StoreCameraActive());
         }
 
-        // J32: the queuer awards the first-time coupon, shows it, saves it, and the coupons button counts it.
+        // The queuer awards the first-time coupon, shows it, saves it, and the coupons button counts it.
         [Fact]
         public void CouponQueuer_AwardsShowsAndSavesTheFirstTimeCouponAndTheButtonCountsIt()
         {
@@ -333,7 +333,7 @@ namespace GameTests
             Assert.True(button.transform.Find("numberBG").gameObject.activeSelf);
         }
 
-        // J32: redeeming goes to billing: unpaid keeps the coupon; paid credits it and uses it up.
+        // Redeeming goes to billing: unpaid keeps the coupon; paid credits it and uses it up.
         [Fact]
         public void Coupon_Redeem_UnpaidKeepsItPaidCreditsAndUsesItUp()
         {
@@ -355,7 +355,7 @@ namespace GameTests
             Assert.Equal(1.99f, App.Player.TotalPurchase);
         }
 
-        // J32: a special coupon shows its percent extra and the hours left beyond a day.
+        // A special coupon shows its percent extra and the hours left beyond a day.
         [Fact]
         public void SpecialCoupon_ShowsPercentExtraAndAllTheHoursLeft()
         {
@@ -368,7 +368,7 @@ namespace GameTests
             Assert.Contains("25:59:", Text("CouponDisplay/Coupons/special/Expiration"));
         }
 
-        // J32: an expired coupon shows alone (the card of a live one shown before stays off) and
+        // An expired coupon shows alone (the card of a live one shown before stays off) and
         // can only be closed; the player no longer holds it, and keeps the live one.
         [Fact]
         public void ExpiredCoupon_ShowsAloneWithOnlyCloseAndIsDropped()
@@ -391,7 +391,7 @@ namespace GameTests
             Assert.Equal(new[] { live }, App.Player.Coupons);
         }
 
-        // J32: first-time coupons come one after the other; a buyer gets another kind once per interval.
+        // First-time coupons come one after the other; a buyer gets another kind once per interval.
         [Fact]
         public void AwardCoupon_FollowsTheFirstTimeSequenceAndTheBuyersInterval()
         {
@@ -431,7 +431,7 @@ namespace GameTests
             return window;
         }
 
-        // J32: the new coupon window shows the coupon; save keeps a live one, redeem goes to billing.
+        // The new coupon window shows the coupon; save keeps a live one, redeem goes to billing.
         [Fact]
         public void NewCouponWindow_SaveKeepsALiveCouponRedeemGoesToBilling()
         {
@@ -451,7 +451,7 @@ namespace GameTests
             Assert.Single(App.Player.Coupons);
         }
 
-        // J32: once expired the window offers Trash, and saving deletes the coupon.
+        // Once expired the window offers Trash, and saving deletes the coupon.
         [Fact]
         public void NewCouponWindow_ExpiredCouponIsTrashedOnSave()
         {
@@ -474,7 +474,7 @@ namespace GameTests
             return button;
         }
 
-        // J33: the no-ads product paid goes to its handler: ads off, saved, announced, thanked.
+        // The no-ads product paid goes to its handler: ads off, saved, announced, thanked.
         [Fact]
         public void NoAds_Paid_TurnsAdsOffAndThanksThePlayer()
         {
@@ -500,7 +500,7 @@ namespace GameTests
             Assert.True(Shown("MessagePopup/OkButton"));
         }
 
-        // J33: unpaid with the store closed, the failure window shows at once and is queued; ads stay on.
+        // Unpaid with the store closed, the failure window shows at once and is queued; ads stay on.
         [Fact]
         public void NoAds_Unpaid_ShowsTheFailureWindowAtOnce()
         {
@@ -512,8 +512,8 @@ namespace GameTests
             Assert.Equal(0f, App.Player.TotalPurchase);
         }
 
-        // Issue 21: the texts the receipt, coupon, no-ads, subscription, egg and tournament result windows
-        // (J31-J33, J36, J46, J51) look up are in the language file and take the values the code formats in.
+        // The texts the receipt, coupon, no-ads, subscription, egg and tournament result windows
+        // look up are in the language file and take the values the code formats in.
         [Fact]
         public void LanguageFile_HoldsTheWindowsTextsWithTheirValues()
         {
@@ -539,7 +539,7 @@ namespace GameTests
             Assert.Equal("You finished in the top 25!", string.Format(Localization.Localize("top_in_position"), 25));
         }
 
-        // J37: out of credits: the message's store button opens the store; closing it without buying
+        // Out of credits: the message's store button opens the store; closing it without buying
         // queues the bonus reminder and, for a non-purchaser, the watch-videos popup.
         [Fact]
         public void OutOfCredits_StoreClosedWithoutBuying_ShowsTheFollowUps()
@@ -559,7 +559,7 @@ namespace GameTests
             Assert.Equal(StoreOpenedContext.NONE, StoreClosedContextHandler.Instance.Context);
         }
 
-        // J37: a purchase made in the store ends the flow: no follow-ups when it closes.
+        // A purchase made in the store ends the flow: no follow-ups when it closes.
         [Fact]
         public void OutOfCredits_PurchaseInTheStore_EndsTheFlow()
         {
@@ -572,7 +572,7 @@ namespace GameTests
             Assert.False(Queued<BonusCollectCountdown>());
         }
 
-        // J37: a whale gets the consolation once a day; closing the message then cancels the flow.
+        // A whale gets the consolation once a day; closing the message then cancels the flow.
         [Fact]
         public void OutOfCredits_Whale_GetsTheConsolationOnceADay()
         {
@@ -597,7 +597,7 @@ namespace GameTests
             Assert.Equal(before + 2000, App.Player.credits);
         }
 
-        // J37: out of credits with the free item: the store button is lifted over a dimmed
+        // Out of credits with the free item: the store button is lifted over a dimmed
         // background once, and put back when clicked.
         [Fact]
         public void TutorialFocus_LiftsTheStoreButtonOnceUntilItIsClicked()

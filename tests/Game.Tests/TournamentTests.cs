@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J49 bot tournaments, J50 tournament lobby and launch, J51 in-machine HUD, results and claims, J52 buy-in panel.</summary>
+    /// <summary>Bot tournaments, tournament lobby and launch, in-machine HUD, results and claims, buy-in panel.</summary>
     public class TournamentTests : EngineTest, IDisposable
     {
         private const int Tick = 21; // the manager's one-second update, in frames
@@ -141,7 +141,7 @@ namespace GameTests
             return hud;
         }
 
-        // ---------------------------------------------------------------- J49
+        // ---------------------------------------------------------------- bot tournaments
 
         [Fact]
         public void BotTournaments_AreMadeFromTheGamesDefinitionsAndEveryBotStillInPlaySpends()
@@ -215,7 +215,7 @@ namespace GameTests
             Assert.Equal(3, loaded.getTournamentList().Count);
         }
 
-        // ---------------------------------------------------------------- J50
+        // ---------------------------------------------------------------- tournament lobby and launch
 
         [Fact]
         public void Lobby_ShowsEachTournamentAndItsLogoLaunchesTheMachine()
@@ -293,7 +293,7 @@ namespace GameTests
             Assert.Equal((300f, false, true, 150f), (panel.goldPanel.transform.localScale.x, panel.plusButton.activeSelf, panel.minusButton.activeSelf, panel.gameGrid.cellWidth));
         }
 
-        // ---------------------------------------------------------------- J51
+        // ---------------------------------------------------------------- in-machine HUD, results and claims
 
         [Fact]
         public void Hud_OpensInTheTournamentsMachineWithThePrizesRivalsAndTheLastPlacedPlayersOwnRow()
@@ -393,7 +393,7 @@ namespace GameTests
             Assert.Equal(0, results.grid.transform.childCount);
         }
 
-        // ---------------------------------------------------------------- J52
+        // ---------------------------------------------------------------- buy-in panel
 
         private static TournamentPanel BuyInPanel()
         {

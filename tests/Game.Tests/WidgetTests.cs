@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>J62 layout widgets, J63 sliders and counters, J64 show/hide widgets, through their Unity messages.</summary>
+    /// <summary>Layout widgets, sliders and counters, show/hide widgets, through their Unity messages.</summary>
     public class WidgetTests : EngineTest
     {
         private static GameObject Child(GameObject parent, string name)
