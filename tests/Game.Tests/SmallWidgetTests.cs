@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>Widgets that joined with the program, through their Unity messages and frames.</summary>
+    /// <summary>Small layout, slider and show/hide widgets, through their Unity messages and frames.</summary>
     public class SmallWidgetTests : EngineTest
     {
         private static GameObject Child(GameObject parent, string name)
