@@ -13,15 +13,15 @@ public class pointContraint : MonoBehaviour
 
     private void Update()
     {
-        foreach (GameObject num in this.otherObject)
+        foreach (GameObject target in this.otherObject)
         {
-            Vector3 vector = new Vector3(
+            Vector3 position = new Vector3(
 				this.gameObject.transform.position.x + this.offsetX, 
 				this.gameObject.transform.position.y + this.offsetY, 
 				this.gameObject.transform.position.z + this.offsetZ
 			);
 
-            num.transform.position = vector;
+            target.transform.position = position;
         }
     }
 }
