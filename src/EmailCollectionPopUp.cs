@@ -59,8 +59,8 @@ public class EmailCollectionPopUp : MonoBehaviour
 			// The address is saved before the popup hides and the goal event fires.
 			App.Player.Email = userEmail;
 			App.Player.SaveState();
-			NGUITools.SetActive(base.gameObject, false);
-			DailyGoalsManager.sendEvent(GoalType.Action, 0, new decimal(0), "goal_subscribe_by_email", true, null);
+			NGUITools.SetActive(gameObject, false);
+			DailyGoalsManager.sendEvent(GoalType.Action, 0, 0m, "goal_subscribe_by_email", true, null);
 			// The flush is only requested when the server is reachable.
 			if (App.ApiRequester.Reachable())
 			{
