@@ -32,7 +32,7 @@ public class FeatureCreeper : MonoBehaviour
 
         isGameScene = Game.currentScene == Game.GameScenes.game;
 
-        LoadSceneButton[] loadSceneButtons = (transform).GetComponentsInChildren<LoadSceneButton>(true);
+        LoadSceneButton[] loadSceneButtons = transform.GetComponentsInChildren<LoadSceneButton>(true);
 
         if (loadSceneButtons.Length > 0) loadSceneButton = loadSceneButtons[0];
 
