@@ -193,8 +193,8 @@ public class SalesHandler : DefaultHandler{
         }
         // Takes the first run of digits in MaxItemPurchased. With no digits at all, the floor
         // starts at 1.
-        string rex = Regex.Match(App.Player.MaxItemPurchased, @"\d+").Value;
-        int newLargestValue = rex.Length>0? int.Parse(rex) : 1;
+        string digits = Regex.Match(App.Player.MaxItemPurchased, @"\d+").Value;
+        int newLargestValue = digits.Length>0? int.Parse(digits) : 1;
         int rolled = 0;
         // Rolls below 21 are lifted to at least the largest owned package index plus an offset,
         // then capped at the top of their flow. With MaxItemPurchased ending in 2 and a roll of 5,
@@ -257,7 +257,7 @@ public class SalesHandler : DefaultHandler{
         return chosenPrice;
     }
 
-    private static bool RecentSale(int param){
+    private static bool RecentSale(int saleType){
         // The history is loaded from PlayerPrefs only while the in-memory list is empty, so a list
         // that already has entries is never reloaded.
         if(salesHistory.Count == 0)
@@ -270,7 +270,7 @@ public class SalesHandler : DefaultHandler{
         }
         foreach(object item in salesHistory)
         {
-           if(Convert.ToInt32(item) == param)
+           if(Convert.ToInt32(item) == saleType)
            {
               return true;
            }
@@ -381,8 +381,8 @@ public class SalesHandler : DefaultHandler{
     /// The lower bound is exclusive and the upper bound is inclusive. A saved sale equal to the
     /// lower bound counts as outside the range.
     /// </summary>
-    private bool SaleInRange(int index, int lower, int mats) {
-        if(index > lower && index <= mats) {
+    private bool SaleInRange(int index, int lower, int upper) {
+        if(index > lower && index <= upper) {
             return true;
         }
         return false;
