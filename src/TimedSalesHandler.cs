@@ -15,13 +15,13 @@ public class TimedSalesHandler : MonoSingletonSelfGenerating<TimedSalesHandler> 
 			return;
 		}
 
-		Sale s = SalesHandler.Instance.GetCurrentSale();
+		Sale sale = SalesHandler.Instance.GetCurrentSale();
 		//check if the purchase reaches the sale's price
-		if(s.pricePoint > currentPurchase.SalePrice){
+		if(sale.pricePoint > currentPurchase.SalePrice){
 			return;
 		}
 
-		TimedSale timedSale = new TimedSale(s);
+		TimedSale timedSale = new TimedSale(sale);
 		//set timedSale settings
 		timedSale.durationInMinutes = ChooseDurationForSaleType(timedSale.saleType);
 		timedSale.pricePoint = currentPurchase.SalePrice;
@@ -73,9 +73,9 @@ public class TimedSalesHandler : MonoSingletonSelfGenerating<TimedSalesHandler> 
 		}
 		//create sale of correct type
 		SalesHandler.Instance.ForceTimedSaleWithPricePoint(saleType, price);
-		pririto.storage.JsonDictionary p = PackagesManager.GetPackageByIndex("credits", SalesHandler.Instance.GetCurrentSale().packageIndex);
+		pririto.storage.JsonDictionary package = PackagesManager.GetPackageByIndex("credits", SalesHandler.Instance.GetCurrentSale().packageIndex);
 		
-		App.Purchases.Purchase(p.getString("id", string.Empty));
+		App.Purchases.Purchase(package.getString("id", string.Empty));
 	}
 	
 	public float GetPricePointForLTO(SaleType saleType){
@@ -131,13 +131,13 @@ public class TimedSalesHandler : MonoSingletonSelfGenerating<TimedSalesHandler> 
 		}
 	}
 	
-	public bool IsTimedSaleActive(SaleType leType){
+	public bool IsTimedSaleActive(SaleType saleType){
 		if(activeTimedSales == null){
 			LoadPresentState();
 		}
 		
 		foreach(TimedSale tS in activeTimedSales){
-			if(tS.saleType == leType){
+			if(tS.saleType == saleType){
 				if(tS.LimitedTimeActive()){
 					return true;
 				}
@@ -165,12 +165,12 @@ public class TimedSalesHandler : MonoSingletonSelfGenerating<TimedSalesHandler> 
 		string encodedTimedSales = PlayerPrefs.GetString(timedSalesKey, "[]");
 		List<object> decodedSales = Json.Deserialize(encodedTimedSales) as List<object>;
 		foreach(object o in decodedSales){
-			TimedSale tmpS = new TimedSale();
-			tmpS.Decode(Json.Deserialize(o as string) as Dictionary<string,object>);
+			TimedSale timedSale = new TimedSale();
+			timedSale.Decode(Json.Deserialize(o as string) as Dictionary<string,object>);
 			
 			//only add if sale is still active
-			if(tmpS.LimitedTimeActive()){
-				activeSales.Add(tmpS);
+			if(timedSale.LimitedTimeActive()){
+				activeSales.Add(timedSale);
 			}
 		}
 		return activeSales;
