@@ -62,7 +62,7 @@ public class UIEggTable : MonoBehaviour
     public void CheckEggs()
     {
         int crackEggs = 0;
-        int shell = 0;
+        int fullEggs = 0;
 
         foreach (UIEgg currentEgg in eggList)
         {
@@ -72,11 +72,11 @@ public class UIEggTable : MonoBehaviour
             }
             if (currentEgg.fullEgg.activeSelf)
             {
-                shell++;
+                fullEggs++;
             }
         }
 
-        if (shell + crackEggs < 7)
+        if (fullEggs + crackEggs < 7)
         {
             dragPanel.scale = new Vector3(0f, 0f, 0f);
             dragPanel.transform.localPosition = new Vector3(-30f, 0f, 0f);
@@ -152,11 +152,11 @@ public class UIEggTable : MonoBehaviour
     /// <summary>
     /// New views start inactive; Refresh activates them once they are bound to an egg.
     /// </summary>
-    void CreateEggs(int num)
+    void CreateEggs(int count)
     {
-        Debug.Log("Creating " + num + " coupons");
+        Debug.Log("Creating " + count + " coupons");
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
             GameObject eggObj = NGUITools.AddChild(this.gameObject, eggPrefab);
             UIEgg eggScript = eggObj.GetComponent<UIEgg>();
@@ -259,7 +259,7 @@ public class UIEggTable : MonoBehaviour
     public void RenderEggAmountLabel()
     {
         int crackEggs = 0;
-        int shell = 0;
+        int fullEggs = 0;
         foreach (UIEgg currentEgg in eggList)
         {
             if (currentEgg.crackEgg.activeSelf)
@@ -268,14 +268,14 @@ public class UIEggTable : MonoBehaviour
             }
             if (currentEgg.fullEgg.activeSelf)
             {
-                shell++;
+                fullEggs++;
             }
         }
-        if (shell + crackEggs > 0)
+        if (fullEggs + crackEggs > 0)
         {
             // The localized format takes the cracked count first and the total second, for example
             // 2 of 5.
-            eggCountLabel.text = string.Format(Localization.Localize("eggs_ready"), crackEggs.ToString(), (shell + crackEggs).ToString());
+            eggCountLabel.text = string.Format(Localization.Localize("eggs_ready"), crackEggs.ToString(), (fullEggs + crackEggs).ToString());
             NGUITools.SetActive(noEggsArrow.gameObject, false);
             scrollbarSlider.SetActive(true);
             
@@ -304,9 +304,9 @@ public class UIEggTable : MonoBehaviour
     /// <summary>
     /// Removes the oldest views first, then calls Refresh again so the counts match once more.
     /// </summary>
-    public void CleanItems(int num)
+    public void CleanItems(int count)
     {
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
             UIEgg egg = eggList[0];
 
@@ -341,9 +341,9 @@ public class UIEggTable : MonoBehaviour
     {
         Debug.Log("Removing egg...");
 
-        UIEgg UIE = egg.GetComponent<UIEgg>();
+        UIEgg uiEgg = egg.GetComponent<UIEgg>();
 
-        eggList.Remove(UIE);
+        eggList.Remove(uiEgg);
 
         yield return new WaitForSeconds(3f);
 
