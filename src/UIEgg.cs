@@ -67,8 +67,7 @@ public class UIEgg : MonoBehaviour
     private void updateTimerLabel()
     {
         // A negative difference means the hatch time is still in the future.
-        TimeSpan rightNow = DateTime.UtcNow - hatchDate;
-        double timeDiff = rightNow.TotalSeconds;
+        double timeDiff = (DateTime.UtcNow - hatchDate).TotalSeconds;
 
         if (timeDiff < 0.0)
         {
