@@ -23,8 +23,8 @@ public class StoreRoot : MonoBehaviour {
 	public static StoreRoot Instance {
 		get {
 			if (_instance == null) {
-				GameObject obj = new GameObject("StoreInstancer (self-instantiated)");
-				_instance = obj.AddComponent<StoreRoot>();
+				GameObject go = new GameObject("StoreInstancer (self-instantiated)");
+				_instance = go.AddComponent<StoreRoot>();
 			}
 			return _instance;
 		}
@@ -57,9 +57,9 @@ public class StoreRoot : MonoBehaviour {
 			return;
 		}
 		initialized = true;
-		GameObject obj = Instantiate(request.asset) as GameObject;
-		obj.name = "Store (instanced)";
-		DontDestroyOnLoad(obj);
+		GameObject store = Instantiate(request.asset) as GameObject;
+		store.name = "Store (instanced)";
+		DontDestroyOnLoad(store);
 
 		// Disabled once the store exists, since there is nothing left to poll.
 		enabled = false;

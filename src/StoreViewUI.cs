@@ -327,16 +327,16 @@ public class StoreViewUI : MonoSingleton<StoreViewUI>
     public ConsumableAmountPair[] testStoreReceipts;
     public void OpenStoreReceiptTest()
     {
-        List<ConsumableAmountPair> nums = new List<ConsumableAmountPair>();
+        List<ConsumableAmountPair> receipts = new List<ConsumableAmountPair>();
         for (int i = 0; i < testStoreReceipts.Length; i++)
         {
             ConsumableAmountPair cap = testStoreReceipts[i];
             // Test receipts get values 0, 1000, 2000 and so on, by index.
             cap.Value = i * 1000;
-            nums.Add(cap);
+            receipts.Add(cap);
         }
 
-        storeReceiptQueue.ShowStoreReceipts(nums);
+        storeReceiptQueue.ShowStoreReceipts(receipts);
     }
 
     /// <summary>

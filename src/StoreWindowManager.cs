@@ -131,12 +131,12 @@ public class StoreWindowManager : MonoBehaviour
     {
         get
         {
-            GameObject gm = null;
+            GameObject window = null;
             if (queuedWindows.Count > 0)
             {
-                gm = queuedWindows[0];
+                window = queuedWindows[0];
             }
-            return gm;
+            return window;
         }
     }
 
