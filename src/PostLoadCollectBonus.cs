@@ -139,20 +139,20 @@ public class PostLoadCollectBonus : MonoBehaviour
 			
 			System.TimeSpan timespan = collectTime - System.DateTime.UtcNow;
 			
-			TimeSpan second = timespan;
+			TimeSpan remaining = timespan;
 			
 			// Hours is only the hours component, so whole days are not shown.
-			LoginBonusLabel.text = second.Hours.ToString("00") + ":" + 
-				second.Minutes.ToString("00") + ":" + 
-					second.Seconds.ToString("00");
+			LoginBonusLabel.text = remaining.Hours.ToString("00") + ":" + 
+				remaining.Minutes.ToString("00") + ":" + 
+					remaining.Seconds.ToString("00");
 
-			VIPBonusLabel.text = second.Hours.ToString("00") + ":" + 
-				second.Minutes.ToString("00") + ":" + 
-					second.Seconds.ToString("00");
+			VIPBonusLabel.text = remaining.Hours.ToString("00") + ":" + 
+				remaining.Minutes.ToString("00") + ":" + 
+					remaining.Seconds.ToString("00");
 
-			MoreGamesBonusLabel.text = second.Hours.ToString("00") + ":" + 
-				second.Minutes.ToString("00") + ":" + 
-					second.Seconds.ToString("00");
+			MoreGamesBonusLabel.text = remaining.Hours.ToString("00") + ":" + 
+				remaining.Minutes.ToString("00") + ":" + 
+					remaining.Seconds.ToString("00");
 
 
 		}
