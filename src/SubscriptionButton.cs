@@ -97,7 +97,7 @@ public class SubscriptionButton : MonoBehaviour
 		//If you don't have subscription, show the subscription window
 		if (SubscriptionHandler.Instance.CurrentSubscription == null)
 		{
-			ConnectionlessPopupManager.EnableWindow<SubscriptionWindow>(128, true);
+			ConnectionlessPopupManager.EnableWindow<SubscriptionWindow>(Priority.Normal, true);
 			StoreViewUI.Instance.CloseStore();
 		}
 	}
