@@ -409,10 +409,10 @@ public class SubscriptionHandler : DefaultHandler {
 			return "0" + quantity;
 	}
 	
-	private static void Log( object obj )
+	private static void Log( object message )
 	{
         if (logging)
-            Debug.LogError(obj);
+            Debug.LogError(message);
 	}
 	
 	#endregion
