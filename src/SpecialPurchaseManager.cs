@@ -12,14 +12,14 @@ public class SerializableIAP : pririto.storage.SerializedKeyValuePair<string, Sp
 /// </summary>
 public class SpecialPurchaseManager : MonoSingleton<SpecialPurchaseManager>
 {
-	private SpecialPurchaseHandler[] SPHs;
+	private SpecialPurchaseHandler[] handlers;
 
 	private bool hasInitialized = false;
 	private void Awake()
 	{
 		NotificationCenter.DefaultCenter.AddObserver(this, "OnDataReady");
 
-		SPHs = this.gameObject.GetComponents<SpecialPurchaseHandler>();
+		handlers = this.gameObject.GetComponents<SpecialPurchaseHandler>();
 	}
 
 	/// <summary>
@@ -27,7 +27,7 @@ public class SpecialPurchaseManager : MonoSingleton<SpecialPurchaseManager>
 	/// </summary>
 	private SpecialPurchaseHandler GetHandler(string id)
 	{
-		return SPHs.First(b => b.CanHandlePurchase(id));
+		return handlers.First(b => b.CanHandlePurchase(id));
 	}
 
 	private void OnDataReady ()
@@ -50,9 +50,9 @@ public class SpecialPurchaseManager : MonoSingleton<SpecialPurchaseManager>
 
 		D.LogClientError("FAILED: "+errorMessage, null);
 
-		foreach(SpecialPurchaseHandler _handler in SPHs) {
+		foreach(SpecialPurchaseHandler handler in handlers) {
 
-			_handler.HandlePurchaseFailed();
+			handler.HandlePurchaseFailed();
 		}
 
 	}
