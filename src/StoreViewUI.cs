@@ -229,10 +229,10 @@ public class StoreViewUI : MonoSingleton<StoreViewUI>
     public void QueueWindow(GameObject originalWindow)
     {
         // A duplicate of the external window is queued, not the passed object itself.
-        GameObject storeDuper = externalWindowControl.GetDuplicateWindow(originalWindow);
+        GameObject duplicate = externalWindowControl.GetDuplicateWindow(originalWindow);
         EnableStoreCamera();
 
-        StoreWindowManager.Instance.Add(storeDuper);
+        StoreWindowManager.Instance.Add(duplicate);
     }
 
     /// <summary>
