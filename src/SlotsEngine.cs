@@ -1035,7 +1035,7 @@ public class SlotsEngine : MonoSingletonSelfGenerating<SlotsEngine>
             }
 
             ConnectionlessPopupManager
-                .EnableWindow<JackPotWinEffect>(windowIndex: 128, maintainSingleInstance: true);
+                .EnableWindow<JackPotWinEffect>(windowIndex: Priority.Normal, maintainSingleInstance: true);
 
             // The current total is paid before ClaimJackpot, which is assumed to reset it.
             PlayerScore.Instance.AddCredits(
