@@ -379,7 +379,7 @@ public class ReelsManager : MonoSingleton<ReelsManager>
 		}
 	}
 
-	public void OnSlotsEngine_SpinStarted(Notification notifications)
+	public void OnSlotsEngine_SpinStarted(Notification notification)
 	{
 		ChangeSpinState(SpinState.Windup);
 
@@ -485,12 +485,12 @@ public class ReelsManager : MonoSingleton<ReelsManager>
 	{
 		if (slotsEngine.machine.type == SlotMachine.MachineType.Casino)
 		{
-			CasinoSlotMachine slotlessMachine = slotsEngine.machine as CasinoSlotMachine;
-			if (slotlessMachine.winningStreak > 1)
+			CasinoSlotMachine casinoMachine = slotsEngine.machine as CasinoSlotMachine;
+			if (casinoMachine.winningStreak > 1)
 			{
 				// With 5 reels and a streak of 2, reel 3 turns fully wild; a streak of 3 turns
 				// reel 2. The machine holds the streak at the reel count, so reel 0 is the last.
-				int reelToPlay = slotsEngine.machine.numberOfReels - slotlessMachine.winningStreak;
+				int reelToPlay = slotsEngine.machine.numberOfReels - casinoMachine.winningStreak;
 				for (int row = 0; row < slotsEngine.machine.numberOfRows; row++)
 				{
 					SwapSymbol(reelToPlay, row, SlotMachine.SYMBOL_WILD, true);
@@ -1394,9 +1394,9 @@ public class ReelsManager : MonoSingleton<ReelsManager>
 				case SpinState.EndOfSpin: GUI.color = new Color(1f, 1f, 0.5f); spinStateText = "███████████"; break;
 			}
 
-			string currentSpinPattern = slotsEngine.machine.spinType.ToString();
+			string spinTypeText = slotsEngine.machine.spinType.ToString();
 
-			GUI.Box(new Rect(Screen.width / 2 - width / 2, 80, width, 160), spinState.ToString() + "\n" + spinStateText + "\n" + (reelsSpinning > 0 ? reelsSpinning.ToString() : string.Empty) + "\n" + currentSpinPattern);
+			GUI.Box(new Rect(Screen.width / 2 - width / 2, 80, width, 160), spinState.ToString() + "\n" + spinStateText + "\n" + (reelsSpinning > 0 ? reelsSpinning.ToString() : string.Empty) + "\n" + spinTypeText);
 		}
 	}
 }
