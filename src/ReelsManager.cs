@@ -973,8 +973,7 @@ public class ReelsManager : MonoSingleton<ReelsManager>
 			}
 			for (int i = 0; i < slotsEngine.machine.numberOfReels; i++)
 			{
-				int value = spinDirectionsNormal[currentPattern].pattern[i];
-				reels[i].SetSpinDirection(value);
+				reels[i].SetSpinDirection(spinDirectionsNormal[currentPattern].pattern[i]);
 			}
 		}
 	}
