@@ -52,14 +52,14 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 	{
 		if (goal.identifier == "goal_play_10_times")
 		{
-			string text = string.Empty;
+			string machine = string.Empty;
 			if (goal.parameters.ContainsKey("machine"))
 			{
-				text = (string)goal.parameters["machine"];
+				machine = (string)goal.parameters["machine"];
 			}
 			// Falls back to the machine key split at capitals, so "LuckySeven" shows as "Lucky
 			// Seven" when no translation exists.
-			return string.Format(Localization.Localize(goal.identifier, string.Empty), Localization.Localize(text, defaultMachineName(text)));
+			return string.Format(Localization.Localize(goal.identifier, string.Empty), Localization.Localize(machine, defaultMachineName(machine)));
 		}
 		if (goal.identifier == "goal_win_over_limit" || goal.identifier == "goal_make_bet_over")
 		{
@@ -68,12 +68,12 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 		}
 		if (goal.identifier == "goal_facebook_action" && goal.parameters != null && goal.parameters.ContainsKey("FacebookAvailableTask"))
 		{
-			string text2 = (string)goal.parameters["FacebookAvailableTask"];
-			if (text2 == "task_invite")
+			string task = (string)goal.parameters["FacebookAvailableTask"];
+			if (task == "task_invite")
 			{
 				return Localization.Localize("goal_facebook_invite", goal.defaultDescription);
 			}
-			if (text2 == "task_login")
+			if (task == "task_login")
 			{
 				return Localization.Localize("goal_facebook_connect", goal.defaultDescription);
 			}
@@ -87,9 +87,9 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 	{
 		if (goalId == "goal_post_tweet")
 		{
-			string text = App.Config.twitterViralText + " " + App.Config.recommenderUrl;
+			string tweet = App.Config.twitterViralText + " " + App.Config.recommenderUrl;
 			string pathToImage = SlotsGameplayGoalSet.TwitterPathToImage;
-			IntentPlugin.showIntent(IntentPlugin.Network.TWITTER, text, pathToImage, null);
+			IntentPlugin.showIntent(IntentPlugin.Network.TWITTER, tweet, pathToImage, null);
 			// The tweet goal counts as done as soon as the share intent opens.
 			DailyGoalsManager.sendEvent(GoalType.Action, 0, new decimal(0), "goal_post_tweet", true, null);
 		}
@@ -127,24 +127,24 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 		// alone.
 		if (parameterName == "machine_diff")
 		{
-			string text = (string)eventValue;
-			string[] array = ((string)goalValue).Split(',');
-			if (array != null)
+			string machine = (string)eventValue;
+			string[] played = ((string)goalValue).Split(',');
+			if (played != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < played.Length; i++)
 				{
-					if (array[i] == text)
+					if (played[i] == machine)
 					{
 						return false;
 					}
 				}
-				string[] array2 = new string[array.Length + 1];
-				array.CopyTo(array2, 0);
-				array2[array.Length] = text;
-				goalValue = string.Join(",", array2);
+				string[] extended = new string[played.Length + 1];
+				played.CopyTo(extended, 0);
+				extended[played.Length] = machine;
+				goalValue = string.Join(",", extended);
 				return true;
 			}
-			goalValue = text;
+			goalValue = machine;
 			return true;
 		}
 		return base.compareParameter(parameterName, ref goalValue, eventValue);
@@ -171,18 +171,18 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 
 	private string getRandomMachine()
 	{
-		List<LevelDefinition> list = new List<LevelDefinition>();
+		List<LevelDefinition> available = new List<LevelDefinition>();
 		foreach (LevelDefinition level in LevelManager.Instance.levels)
 		{
 			if (level.IsAvailableRightNow)
 			{
-				list.Add(level);
+				available.Add(level);
 			}
 		}
 		// Range with int bounds excludes the maximum, so any index into the list can be picked; an
 		// empty list makes the indexing throw.
-		int num = UnityEngine.Random.Range(0, list.Count);
-		string levelName = list[num].levelName;
+		int index = UnityEngine.Random.Range(0, available.Count);
+		string levelName = available[index].levelName;
 		return levelName;
 	}
 
