@@ -92,13 +92,10 @@ public class SlotsGameplayGoalSet : GoalSet
 			};
 			AddGoal(new GoalInfo("goal_heavenly_gate", GoalType.Play, 2, 25, 7, 0, rewards, "1", 1, false, GoalUIType.Text, null, null, string.Empty, false));
 		}
-		int[] rewards2 = PurchaseGoalRewards();
-		AddGoal(new GoalInfo("goal_purchase", GoalType.Purchase, 3, 10, 0, 0, rewards2, "1", 1, false, GoalUIType.DefaultButton, null, null, string.Empty, false));
-		int[] rewards3 = BigWinGoalRewards();
-		AddGoal(new GoalInfo("goal_big_win", GoalType.Get, 3, 35, 3, 0, rewards3, "1", 1, false, GoalUIType.Text, null, null, string.Empty, false));
+		AddGoal(new GoalInfo("goal_purchase", GoalType.Purchase, 3, 10, 0, 0, PurchaseGoalRewards(), "1", 1, false, GoalUIType.DefaultButton, null, null, string.Empty, false));
+		AddGoal(new GoalInfo("goal_big_win", GoalType.Get, 3, 35, 3, 0, BigWinGoalRewards(), "1", 1, false, GoalUIType.Text, null, null, string.Empty, false));
 		AddGoal(new GoalInfo("goal_bonus_spins", GoalType.Collect, 3, 25, 5, 0, BonusSpingsGoalRewards(), "10", 1, false, GoalUIType.Text, null, null, string.Empty, false));
-		string currentValue = WinOverLimitAmount();
-		AddGoal(new GoalInfo("goal_win_over_limit", GoalType.Get, 3, 5, 8, 0, WinOverLimitRewards(), currentValue, 1, false, GoalUIType.Text, null, null, string.Empty, false));
+		AddGoal(new GoalInfo("goal_win_over_limit", GoalType.Get, 3, 5, 8, 0, WinOverLimitRewards(), WinOverLimitAmount(), 1, false, GoalUIType.Text, null, null, string.Empty, false));
 		// The variable is reassigned for the Facebook goal after the email goal has already
 		// received its array.
 		conditions = new string[1]
