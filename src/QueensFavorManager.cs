@@ -84,7 +84,7 @@ public class QueensFavorManager : MonoBehaviour
 	
 	private void loadPlayerData()
 	{
-		playerLevel = (int)App.Player.Properties.queensFavorLevel;
+		playerLevel = App.Player.Properties.queensFavorLevel;
 		winnings = decimal.Parse(PlayerPrefs.GetString("QF_winnings", "0"));
 		// Stored spins are floored at 1 so a spin cycle never loads already finished.
 		spinsLeft = Math.Max(PlayerPrefs.GetInt("QF_spins_left", featureSpinCount), 1);
@@ -99,7 +99,7 @@ public class QueensFavorManager : MonoBehaviour
 		startingLevel = 1;
 		rewardsThisSession = 0;
 		// Resets the persisted level and both local copies to 1 in one step.
-		sliderLevel = playerLevel = (int)(App.Player.Properties.queensFavorLevel = 1);
+		sliderLevel = playerLevel = App.Player.Properties.queensFavorLevel = 1;
 		App.Player.SaveState();
 		savePlayerData();
 		setDataLevelToPlayerLevel();
