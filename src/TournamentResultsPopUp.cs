@@ -39,26 +39,26 @@ public class TournamentResultsPopUp : MonoBehaviour
 			payout = byocTournament.getPlayerPayout();
 
 			amountLabel.text = payout.ToString("#,##0");
-			int playerPos = byocTournament.totalPlayers;
+			int totalPlayers = byocTournament.totalPlayers;
 			
 			// The "top N" text depends on the field size: 100 players or fewer gives 10, 101 to
 			// 250 gives 25, and more gives 50.
-			int pos = 10;
+			int topPlaces = 10;
 			
-			if( playerPos <= 100 )
+			if( totalPlayers <= 100 )
 			{
-				pos = 10;
+				topPlaces = 10;
 			}
-			else if ( playerPos <= 250 )
+			else if ( totalPlayers <= 250 )
 			{
-				pos = 25;
+				topPlaces = 25;
 			}
 			else
 			{
-				pos = 50;
+				topPlaces = 50;
 			}
 			
-			detailLabel.text = string.Format(Localization.Localize("top_in_position", string.Empty), pos);
+			detailLabel.text = string.Format(Localization.Localize("top_in_position", string.Empty), topPlaces);
 			
 			// Exactly one of the two groups is shown: win when the payout is above zero, lose
 			// otherwise.
