@@ -228,9 +228,9 @@ public class TournamentGamePanel : MonoBehaviour
 		}
 		else
 		{
-			LevelManager androidManager = LevelManager.Instance;
+			LevelManager levelManager = LevelManager.Instance;
 			
-			if (androidManager == null)
+			if (levelManager == null)
 			{
 				Debug.LogError("Cannot switch machines when starting the game scene in editor, start from the main menu first");
 			}
@@ -238,10 +238,10 @@ public class TournamentGamePanel : MonoBehaviour
 			{
 				MonoSingletonSelfGenerating<SlotsEngine>.Instance.AddOverlay();
 				
-				androidManager.loadLevelDelay = 1.5f;
+				levelManager.loadLevelDelay = 1.5f;
 				
-				androidManager.SetCurrentLevel (machineNameList[index], true);
-				androidManager.StartTransitionToLevel ();
+				levelManager.SetCurrentLevel (machineNameList[index], true);
+				levelManager.StartTransitionToLevel ();
 				
 				// Hide the spin buttons since we want to leave the machine
 				MonoSingleton<GameControlUI>.Instance.HideSpinControls();
