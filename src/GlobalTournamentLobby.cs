@@ -29,8 +29,7 @@ public class GlobalTournamentLobby : MonoBehaviour
 	
 	TournamentGamePanel CreatePanel()
 	{
-		TournamentGamePanel panelPrefab = NGUITools.AddChild(grid.gameObject, tournamentPrefab.gameObject).GetComponent<TournamentGamePanel>();
-		return panelPrefab;
+		return NGUITools.AddChild(grid.gameObject, tournamentPrefab.gameObject).GetComponent<TournamentGamePanel>();
 	}
 	
 	void Refresh()
