@@ -20,14 +20,14 @@ public class SeasonalEvents
 		// Expects "MM-dd"; a string without a dash fails at dates[1], and non-numeric parts make
 		// Int32.Parse throw.
 		var dates = when.Split('-');
-		var title_ = Localization.Localize(title);
-		var message_ = Localization.Localize(message);
+		var localizedTitle = Localization.Localize(title);
+		var localizedMessage = Localization.Localize(message);
 		// Always uses the current year at 09:00 local time, so "02-14" becomes 14 February this
 		// year, even if that date has already passed.
 		var time = new DateTime(Int32.Parse(DateTime.Now.Year.ToString()), Int32.Parse((dates[0])), Int32.Parse((dates[1])), 9, 0, 0, DateTimeKind.Local);
-		DateTime otherTime = ConvertTimeToUtc(time);
+		DateTime utcTime = ConvertTimeToUtc(time);
 
-		LocalNotificationsPlugin.PostNotification (NotificationType.HAPPY_HOUR, otherTime, title_, message_);
+		LocalNotificationsPlugin.PostNotification (NotificationType.HAPPY_HOUR, utcTime, localizedTitle, localizedMessage);
 
 	}
 
