@@ -112,7 +112,7 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 		}
 		else if (goalId == "goal_subscribe_by_email")
 		{
-			ConnectionlessPopupManager.EnableWindow<EmailCollectionPopUp>(128, true);
+			ConnectionlessPopupManager.EnableWindow<EmailCollectionPopUp>(Priority.Normal, true);
 		}
 		else if (goalId == "goal_facebook_action")
 		{
@@ -160,7 +160,7 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 		}
 		else
 		{
-			ConnectionlessPopupManager.EnableWindow<DailyGoalsWindow>(128, true);
+			ConnectionlessPopupManager.EnableWindow<DailyGoalsWindow>(Priority.Normal, true);
 		}
 	}
 
