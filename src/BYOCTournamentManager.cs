@@ -309,25 +309,25 @@ public class BYOCTournamentDef
 	{
 		// The array order must match the field order read below. A missing element throws an index
 		// error, and a non-string machine name throws an invalid cast.
-		IList<object> o = (IList<object>)Json.Deserialize(defstr);
+		IList<object> fields = (IList<object>)Json.Deserialize(defstr);
 		int index = 0;
-		name = o[index++].ToString();
-		durationSeconds = Int32.Parse(o[index++].ToString());
-		cycleStartOffset = Int32.Parse(o[index++].ToString());
+		name = fields[index++].ToString();
+		durationSeconds = Int32.Parse(fields[index++].ToString());
+		cycleStartOffset = Int32.Parse(fields[index++].ToString());
 		// array  list of machine names 
-		IList<object> machines = (IList<object>)o[index++];
+		IList<object> machines = (IList<object>)fields[index++];
 		foreach (String s in machines) {
 			machineList.Add(s);
 		}
-		initialPrize = decimal.Parse(o[index++].ToString());
-		initialBotCountLow = Int32.Parse(o[index++].ToString());
-		initialBotCountHigh = Int32.Parse(o[index++].ToString());
-		botPlayRate = decimal.Parse(o[index++].ToString());
-		botDropOutChance = decimal.Parse(o[index++].ToString());
-		newBotCreateRate = decimal.Parse(o[index++].ToString());
-		newBotCreateBaseLow = Int32.Parse(o[index++].ToString());
-		newBotCreateBaseHigh = Int32.Parse(o[index++].ToString());
-		newBotCreateRange = Int32.Parse(o[index++].ToString());
+		initialPrize = decimal.Parse(fields[index++].ToString());
+		initialBotCountLow = Int32.Parse(fields[index++].ToString());
+		initialBotCountHigh = Int32.Parse(fields[index++].ToString());
+		botPlayRate = decimal.Parse(fields[index++].ToString());
+		botDropOutChance = decimal.Parse(fields[index++].ToString());
+		newBotCreateRate = decimal.Parse(fields[index++].ToString());
+		newBotCreateBaseLow = Int32.Parse(fields[index++].ToString());
+		newBotCreateBaseHigh = Int32.Parse(fields[index++].ToString());
+		newBotCreateRange = Int32.Parse(fields[index++].ToString());
 	}
 
 	public BYOCTournament createTourney()
