@@ -325,7 +325,7 @@ public class GlobalTournamentStatsUI : MonoBehaviour
 			return;
 		}
 		
-		decimal prizeDecimal = 0;
+		decimal lastPayout = 0;
 		int labelIndex = 0;
 		
 		// Places 1 to 49 are read, and a new label is filled only when the payout changes. Zero
@@ -334,12 +334,12 @@ public class GlobalTournamentStatsUI : MonoBehaviour
 		for (int i = 1; i < 50; i++)
 		{
 			decimal amount = currentTournament.getPayoutAtPlace(i);
-			if (amount != prizeDecimal || amount == 0)
+			if (amount != lastPayout || amount == 0)
 			{
 				if (labelIndex < prizeLabels.Length)
 				{
 					prizeLabels[labelIndex].text = amount.ToString("#,##0");
-					prizeDecimal = amount;
+					lastPayout = amount;
 					labelIndex++;
 				}
 			}
