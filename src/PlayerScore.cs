@@ -84,8 +84,8 @@ public class PlayerScore : MonoBehaviour
 	{
 		// The player's balance is clamped into [minCreds, maxCreds] before the percentage is
 		// taken, so a rich or broke player still gets a bet inside that range.
-		decimal val = System.Math.Max(System.Math.Min(App.Player.credits, maxCreds), minCreds);
-		decimal bet = val * percent / MonoSingletonSelfGenerating<SlotsEngine>.Instance.machine.betBaseMult;
+		decimal clampedCredits = System.Math.Max(System.Math.Min(App.Player.credits, maxCreds), minCreds);
+		decimal bet = clampedCredits * percent / MonoSingletonSelfGenerating<SlotsEngine>.Instance.machine.betBaseMult;
 		
 		int placesLeft = 0;
 		// Keeps only the two leading digits: 4567 becomes 45 with two places, truncates, then
@@ -107,13 +107,13 @@ public class PlayerScore : MonoBehaviour
 		displayCredits = amt;
 	}
 
-	public void AddCredits(decimal num, float updateDelay = 0f, bool tournamentMode = false, bool postNotification = true)
+	public void AddCredits(decimal amount, float updateDelay = 0f, bool tournamentMode = false, bool postNotification = true)
 	{
 		// Tournament credits go only to the tournament score and never touch the player's balance
 		// or analytics.
 		if (tournamentMode)
 		{
-			Game.tournamentPlayer.score += num;
+			Game.tournamentPlayer.score += amount;
 			return;
 		}
 		
@@ -121,20 +121,20 @@ public class PlayerScore : MonoBehaviour
 		// temporary hack to fix shopping credits not showing up. displayCredits gets changed at some point
 		displayCredits = App.Player.credits;
 		
-		App.Player.AddCredits(num);
+		App.Player.AddCredits(amount);
 		if (updateDelay > 0) {
-			StartCoroutine(yieldUpdatePlayerWithCredits(num, updateDelay, postNotification));
+			StartCoroutine(yieldUpdatePlayerWithCredits(amount, updateDelay, postNotification));
 		} else {
-			UpdatePlayerWithCredits(num, postNotification);
+			UpdatePlayerWithCredits(amount, postNotification);
 		}
 	}
 
-	private IEnumerator yieldUpdatePlayerWithCredits(decimal num, float updateDelay, bool postNotifcation) {
+	private IEnumerator yieldUpdatePlayerWithCredits(decimal amount, float updateDelay, bool postNotifcation) {
 		yield return new WaitForSeconds(updateDelay);
-		UpdatePlayerWithCredits(num, postNotifcation);
+		UpdatePlayerWithCredits(amount, postNotifcation);
 	}
 
-	private void UpdatePlayerWithCredits(decimal num, bool postNotification)
+	private void UpdatePlayerWithCredits(decimal amount, bool postNotification)
 	{
 		if (postNotification) {
 			NotificationCenter.DefaultCenter.PostNotification(this, "UpdatePlayerStats");
@@ -142,9 +142,9 @@ public class PlayerScore : MonoBehaviour
 		App.Tracker.superProperty(Events.CURRENT_CREDITS, App.Player.credits.ToString());
 	}
 
-	public void RemoveCredits (decimal num)
+	public void RemoveCredits (decimal amount)
 	{
-		App.Player.AddCredits(-num);
+		App.Player.AddCredits(-amount);
 
 		UpdateCreditsDisplays(false);
 
@@ -153,21 +153,21 @@ public class PlayerScore : MonoBehaviour
 			Dictionary<string, object> properties = new Dictionary<string, object>
 			{
 				{"Consumable Used", "Credits"},
-				{"Count", num.ToString()}
+				{"Count", amount.ToString()}
 			};
 			App.Tracker.track(Events.CREDITS_VALUE, properties);
 			App.Tracker.superProperty(Events.CURRENT_CREDITS, App.Player.credits.ToString());
 		}
 		catch(System.Exception e)
 		{
-			Debug.LogError("Error / Exception while tracking in PlayerScore.RemoveCredits(" + num + ")");
+			Debug.LogError("Error / Exception while tracking in PlayerScore.RemoveCredits(" + amount + ")");
 			Debug.LogException(e);
 		}
 	}
 
-	public void SetCredits(decimal num)
+	public void SetCredits(decimal amount)
 	{
-		App.Player.SetCredits(num);
+		App.Player.SetCredits(amount);
 		UpdateCreditsDisplays(false);
 	}
 	
@@ -223,9 +223,9 @@ public class PlayerScore : MonoBehaviour
 		return exp;
 	}
 	
-	public void SetExp(decimal num)
+	public void SetExp(decimal exp)
 	{
-		displayExp = num;
+		displayExp = exp;
 
 		if (Economy.rubySymbolsPerSpinPercent <= 0)
 		{
@@ -241,32 +241,32 @@ public class PlayerScore : MonoBehaviour
 	/// Order matters: the throttle cap is applied first, then rest, then the 2x/3x specials and
 	/// double-xp spins, so multipliers can push one award past the cap.
 	/// </summary>
-	public void AddExp(decimal num)
+	public void AddExp(decimal exp)
 	{
 		// This prevents skipping levels on large XP awards by limiting total xp earned in a single spin
 		// to the nextLevelReq * xpThrottle
-		num = System.Math.Min(num, Economy.xpNeeded * Economy.xpThrottle);
-		num = ApplyRest(num);
+		exp = System.Math.Min(exp, Economy.xpNeeded * Economy.xpThrottle);
+		exp = ApplyRest(exp);
 		if (SpecialsManager.IsActive(SpecialsManager.double_xp))
 		{
-			num *= 2;
+			exp *= 2;
 		}
 		if (SpecialsManager.IsActive(SpecialsManager.triple_xp))
 		{
-			num *= 3;
+			exp *= 3;
 		}
 		if (Game.double_xp_spins > 0) {
-			num *= 2;
+			exp *= 2;
 			// Each call consumes one double-xp spin, even when the award is zero.
 			Game.double_xp_spins--;
 		}
 		if (forceFastExp)
 		{
 			// Test override replaces the award outright, so about two calls always level up.
-			num = Economy.xpNeeded / 2 + 1;
+			exp = Economy.xpNeeded / 2 + 1;
 		}
 		
-		App.Player.experience += num;
+		App.Player.experience += exp;
 		decimal diff = App.Player.experience - Economy.xpNeeded;
 		if (diff >= 0)
 		{
