@@ -409,7 +409,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		else
 		if (Game.currentScene == Game.GameScenes.game)
 		{
-		    if (!(bool)maxBetButton)
+		    if (!maxBetButton)
 		    {
 		        GameObject maxBetButtonObjects = GameObject.FindGameObjectWithTag("MaxBet");
 
@@ -579,7 +579,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		if (powerUpSlider)
 		{
 			// power_up_charge runs 0-100; example: 40 gives a slider value of 0.4.
-			powerUpSlider.sliderValue = (float)slotsEngine.power_up_charge / 100f;
+			powerUpSlider.sliderValue = slotsEngine.power_up_charge / 100f;
 		}
 		
 		// Fires only at exactly 100, not above it, and only while the button is hidden and the

@@ -57,7 +57,7 @@ public class ProgressiveJackpot {
         // A 5x timed sale multiplies the total by 5; the text divides by 5 again and adds "(5x) ".
         int five_x_multiplier = (Five_X_Jackpot) ? 5 : 1;
         // Scales with initial credits, e.g. 1000 initial credits doubles the amount.
-        decimal credits_multiplier = ((decimal)Economy.initialCredits) / 500m;
+        decimal credits_multiplier = Economy.initialCredits / 500m;
         decimal total_jackpot = CurrentJackpot() * jackpotMultiplier * five_x_multiplier * credits_multiplier;
         return total_jackpot;
     }
