@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class FreeSpinStartBar : MonoBehaviour
@@ -29,12 +28,12 @@ public class FreeSpinStartBar : MonoBehaviour
 			
 			// Timing comes only from the first tween, with a small margin so it finishes before
 			// the object is turned off. With an empty array the bar stays active.
-			base.Invoke("ShutOff", tweenAlphas[0].delay + tweenAlphas[0].duration + 0.05f);
+			Invoke("ShutOff", tweenAlphas[0].delay + tweenAlphas[0].duration + 0.05f);
 		}
 	}
 	
 	private void ShutOff()
 	{
-		NGUITools.SetActive(base.gameObject, false);
+		NGUITools.SetActive(gameObject, false);
 	}
 }
