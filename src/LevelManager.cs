@@ -268,25 +268,25 @@ public class LevelManager : PersistentGameObject
 
 		for (int i = 0; i < Instance.levels.Length; ++i)
 		{
-			var curLevels = Instance.levels[i];
+			var level = Instance.levels[i];
 
-			if (curLevels == null)
+			if (level == null)
 				continue;
 			// SetupTimeDate runs before the filters, so even hidden levels get their dates
 			// prepared.
-			curLevels.SetupTimeDate();
-			if (!curLevels.showInLobby)
+			level.SetupTimeDate();
+			if (!level.showInLobby)
 				continue;
-			if (!curLevels.enabled)
+			if (!level.enabled)
 				continue;
-			if (!curLevels.isVersionOK)
+			if (!level.isVersionOK)
 				continue;
 
-			localLevels.Add(curLevels);
+			localLevels.Add(level);
 
-			if (!easyMachines.ContainsKey(curLevels.levelName))
+			if (!easyMachines.ContainsKey(level.levelName))
 			{
-				easyMachines.Add(curLevels.levelName, curLevels);
+				easyMachines.Add(level.levelName, level);
 			}
 		}
 
