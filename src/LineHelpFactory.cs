@@ -27,12 +27,12 @@ public class LineHelpFactory : MonoBehaviour
             {
                 break;	
             }
-            int[] value = MonoSingletonSelfGenerating<SlotsEngine>.Instance.machine.lineStrings[i];
+            int[] line = MonoSingletonSelfGenerating<SlotsEngine>.Instance.machine.lineStrings[i];
             GameObject go = NGUITools.AddChild(gameObject, lineBlockPrefab.gameObject);
             LineHelpBlock linehelp = go.GetComponent<LineHelpBlock>();
 
             // GetLineColor is given a 1-based line number, hence i + 1.
-            linehelp.Init(value, MonoSingleton<LinesManager>.Instance.GetLineColor(i + 1));
+            linehelp.Init(line, MonoSingleton<LinesManager>.Instance.GetLineColor(i + 1));
         }
 
         // Lays out the grid once, after all the blocks have been added.
