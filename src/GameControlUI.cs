@@ -734,13 +734,13 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		// special level 5 bonus
 		if (App.Player.level == 5)
 		{
-			ConnectionlessPopupManager.EnableWindow<Level5GiftAward>(128, true);
+			ConnectionlessPopupManager.EnableWindow<Level5GiftAward>(Priority.Normal, true);
 		}
 	}
 	
 	public void ShowFreeKeyEarnedWindow()
 	{
-		ConnectionlessPopupManager.EnableWindow<KeyEarnedWindow>(128, true);
+		ConnectionlessPopupManager.EnableWindow<KeyEarnedWindow>(Priority.Normal, true);
 	}
 
 	public void FinishSpinResults() 
@@ -1124,7 +1124,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		App.Tracker.track(Events.LOCATION_MINIGAME + " " + LevelManager.CurrentLevel.levelName, props, false);
 
 		// show sequence
-		ConnectionlessPopupManager.EnableWindow<WaitForMiniGameComplete>(128, true);
+		ConnectionlessPopupManager.EnableWindow<WaitForMiniGameComplete>(Priority.Normal, true);
 	}
 
 	public void OnMiniGameWasTriggered()
@@ -1260,7 +1260,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 		}
 		else
 		{
-			ConnectionlessPopupManager.EnableWindow<OutOfCreditsMessage>(128, true);
+			ConnectionlessPopupManager.EnableWindow<OutOfCreditsMessage>(Priority.Normal, true);
 		}
 	}
 

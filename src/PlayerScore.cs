@@ -289,7 +289,7 @@ public class PlayerScore : MonoBehaviour
 			p.level++;
 			if (FeatureLocker.Instance.HasFeature("SECRET GIFT") && p.level == Economy.nextSecretCreditBonusLevel)
 			{
-				ConnectionlessPopupManager.EnableWindow<SecretGiftAnimation>(128, true);
+				ConnectionlessPopupManager.EnableWindow<SecretGiftAnimation>(Priority.Normal, true);
 			}
 			
 			// Must run before the remainder is computed, because xpNeeded then refers to the new
