@@ -442,17 +442,17 @@ public class PlayerScore : MonoBehaviour
 
 		if (App.Player.level == 2)
 		{
-			Dictionary<string, object> properties2 = new Dictionary<string, object>
+			Dictionary<string, object> ftuxProperties = new Dictionary<string, object>
 			{
 				{"Count", "1"}
 			};
-			App.Tracker.track(Events.FTUX_COMPLETED, properties2);
+			App.Tracker.track(Events.FTUX_COMPLETED, ftuxProperties);
 		}
-		Dictionary<string, object> properties3 = new Dictionary<string, object>
+		Dictionary<string, object> creditsProperties = new Dictionary<string, object>
 		{
 			{"Amount", creditsRewarded.ToString()}
 		};
-		App.Tracker.track(Events.LEVELUP_CREDITS, properties3);
+		App.Tracker.track(Events.LEVELUP_CREDITS, creditsProperties);
 	}
 
 	public void ResetToDefaultLevel()
