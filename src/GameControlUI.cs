@@ -930,7 +930,7 @@ public class GameControlUI : MonoSingleton<GameControlUI>
 
 		// use powerups blindly, they get credited back in something goes wrong
 		string powerUpName = "pu" + multiplier + "x";
-		// The powerup is taken off the player before the mode starts; per the original comment it
+		// The powerup is taken off the player before the mode starts; as the comment above says, it
 		// is credited back elsewhere on failure.
 		App.Player.Properties.RemovePowerup(powerUpName);
 		

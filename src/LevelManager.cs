@@ -17,7 +17,7 @@ public class LevelManager : PersistentGameObject
 
 	public LevelDefinition[] levels;
 	/// <summary>
-	/// This stays -1 in the code shown, so allLevelsCount always returns levels.Length.
+	/// Nothing sets this, so it stays -1 and allLevelsCount always returns levels.Length.
 	/// </summary>
 	private int _allLevelsCount = -1;
 	private static LevelDefinition _currentLevel;
