@@ -42,8 +42,8 @@ public class CurrencyMode
 		creditBetSessions.Add(new Dictionary<string, int>());
 		if (PlayerPrefs.HasKey(prefkey))
 		{
-			string str = PlayerPrefs.GetString(prefkey);
-			List<object> buckets = (List<object>)Json.Deserialize(str);
+			string storedJson = PlayerPrefs.GetString(prefkey);
+			List<object> buckets = (List<object>)Json.Deserialize(storedJson);
 			foreach (Dictionary<string, object> sessions in buckets)
 			{
 				// At most mults.Length buckets are kept. Any older stored buckets are summed into
@@ -137,8 +137,7 @@ public class CurrencyMode
 		{
 			creditBetSessions[0].Add(curbet, 0);
 		}
-		int num = creditBetSessions[0][curbet] + 1;
-		creditBetSessions[0][curbet] = num;
+		creditBetSessions[0][curbet] = creditBetSessions[0][curbet] + 1;
 		prettyPrint(0);
 	}
 	
@@ -198,10 +197,10 @@ public class CurrencyMode
 				
 				// A bet's total is the sum of each bucket's count times that bucket's multiplier.
 				// For example, 2 plays now and 3 in bucket 7 gives 2×5 + 3×3 = 19.
-				int num = totals[curbet] + creditBetSessions[i][curbet] * mults[i];
-				totals[curbet] = num;
+				int runningTotal = totals[curbet] + creditBetSessions[i][curbet] * mults[i];
+				totals[curbet] = runningTotal;
 
-				int newmax = num; 
+				int newmax = runningTotal; 
 				// The check uses a running total, so a bet becomes the mode as soon as its total
 				// passes the maximum so far. On a tie, the bet that reached the total first stays.
 				if (newmax > max)
