@@ -200,8 +200,8 @@ public class PlayerProperties
 	{
 		chest_values = new int[9];
 		chest_states = new int[9];
-		IList chestValues = Json.Deserialize((string)PlayerPrefs.GetString("treasure_chest_values", "[]")) as IList;
-		IList chestStates = Json.Deserialize((string)PlayerPrefs.GetString("treasure_chest_states", "[]")) as IList;
+		IList chestValues = Json.Deserialize(PlayerPrefs.GetString("treasure_chest_values", "[]")) as IList;
+		IList chestStates = Json.Deserialize(PlayerPrefs.GetString("treasure_chest_states", "[]")) as IList;
 
 		if (chestValues.Count == 0 || (int)chestValues[0] <= 0)
 		{
@@ -381,8 +381,7 @@ public class PlayerProperties
 	{
 		Dictionary<string, object> scrapbookProperties = Scrapbooks[GetCurrentScrapbook()];
 		System.DateTime endDate = ((System.DateTime)scrapbookProperties["available"]).AddDays(7); //one week for scrapbook to finish
-		System.TimeSpan ret  = endDate - System.DateTime.UtcNow;
-		return ret;
+		return endDate - System.DateTime.UtcNow;
 	}
 
 	public List<int> GetPlayerScrapsForScrapbook(string id)

@@ -192,8 +192,7 @@ public class Player : ScriptableObject
     /// <param name="amount">Credits to add.</param>
     public void AddCredits(int amount)
     {
-        decimal prior = _credits + amount;
-        _credits = boundValue(prior);
+        _credits = boundValue(_credits + amount);
 
         if (_credits < GetMinimumBet())
         {
@@ -203,8 +202,7 @@ public class Player : ScriptableObject
 
     public void AddCredits(decimal amount)
     {
-        decimal prior = _credits + amount;
-        _credits = boundValue(prior);
+        _credits = boundValue(_credits + amount);
 
         if (_credits < GetMinimumBet())
         {
