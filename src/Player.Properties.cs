@@ -127,10 +127,10 @@ public class PlayerProperties
 
 		if(diff.Contains("season_gift"))
 		{
-			int newSlotCity = int.Parse(diff["season_gift"].ToString());
-			if(newSlotCity > SeasonGift)
+			int newSeasonGift = int.Parse(diff["season_gift"].ToString());
+			if(newSeasonGift > SeasonGift)
 			{
-				SeasonGift = newSlotCity;
+				SeasonGift = newSeasonGift;
 			}
 		}
 		
