@@ -34,7 +34,7 @@ public class BonusCollect : MonoSingleton<BonusCollect>
 
 	void OnCollectClicked(GameObject sender)
 	{
-		ConnectionlessPopupManager.EnableWindow<PostLoadCollectBonus>(128, true);
+		ConnectionlessPopupManager.EnableWindow<PostLoadCollectBonus>(Priority.Normal, true);
 	}
 
 	public void DisableButton()

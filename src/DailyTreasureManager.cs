@@ -526,7 +526,7 @@ public class DailyTreasureManager : FrameSkipper
 
         if (queueTheWindow)
         {
-            ConnectionlessPopupManager.EnableWindow<DailyTreasureWindow>(128);
+            ConnectionlessPopupManager.EnableWindow<DailyTreasureWindow>(Priority.Normal);
         }
         else
         {
