@@ -324,7 +324,7 @@ public class BonusWheelWindow : ConnectionlessPopupSingleton<BonusWheelWindow>
 		ToggleSpinCollider(false);
 
 		// Determine revolutions
-		float dRotations = ((float)360 * rotations);
+		float dRotations = (360f * rotations);
 		
 		// Create tween chain
 		tweenChain = new GoTweenChain();
