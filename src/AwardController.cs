@@ -57,8 +57,8 @@ public class AwardController : OnDataReadySubscriber
 			award.kind = Consumable.credits.ToString();
 		}
 
-		Consumable t = (Consumable) Enum.Parse(typeof(Consumable), award.kind);
-		ConsumableAmountPair newpair = new ConsumableAmountPair(t, award.amount, 4, ReceiptType.AWARD);
+		Consumable consumable = (Consumable) Enum.Parse(typeof(Consumable), award.kind);
+		ConsumableAmountPair newpair = new ConsumableAmountPair(consumable, award.amount, 4, ReceiptType.AWARD);
 		return newpair;
 	}
 }

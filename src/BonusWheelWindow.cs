@@ -238,9 +238,9 @@ public class BonusWheelWindow : ConnectionlessPopupSingleton<BonusWheelWindow>
 		timeLabel.text = Localization.Localize("next_free_spin")+ "\n" + BonusWheelManager.Instance.TimerMessage;
 	}
 
-	private void UpdateSpinCountLabel(int num)
+	private void UpdateSpinCountLabel(int spins)
 	{
-		numSpinsLabel.text = num.ToString();
+		numSpinsLabel.text = spins.ToString();
 
 		ChangeSpinButtonColor();
 	}

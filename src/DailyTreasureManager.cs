@@ -388,14 +388,14 @@ public class DailyTreasureManager : FrameSkipper
     /// Loads data first, so a purchase that arrives before OnDataReady adds to the saved count and
     /// does not overwrite it with a count based on zero.
     /// </summary>
-    public void AddChances(int num)
+    public void AddChances(int chances)
     {
         if (!initialized)
         {
             LoadData();
         }
 
-        numChances += num;
+        numChances += chances;
         SaveInfoToPlayerData();
         SendUpdateChanceUI();
     }
