@@ -1851,7 +1851,7 @@ public class Economy
 		currentLevel++;
 		
 		// This value is reused first as a ruby step and then as a bet step.
-		decimal ruby_mult = 1;
+		decimal step = 1;
 		
 		lastMaxRubyPerSymbol = bets[bets.Count-1] * rubyMults[rubyMults.Count-1] * idolRubyMult * 30;
 		
@@ -1987,47 +1987,47 @@ public class Economy
 		// max-bet level. The step sizes are keyed to the bet count before the new bet is added.
 		if (incRubyPerSymbol = incMaxBet)
 		{
-			ruby_mult = 1;
+			step = 1;
 			if(bets.Count < 18)
 			{
-				ruby_mult = 0.5m;
+				step = 0.5m;
 			}
 			if(bets.Count == 3)
 			{
-				ruby_mult = 1;
+				step = 1;
 			}
-			rubyMults.Add(rubyMults[rubyMults.Count - 1] + ruby_mult);
+			rubyMults.Add(rubyMults[rubyMults.Count - 1] + step);
 
-			ruby_mult = 250;
+			step = 250;
 			if(bets.Count < 21)
 			{
-				ruby_mult = 150;
+				step = 150;
 			}
 			if(bets.Count < 20)
 			{
-				ruby_mult = 100;
+				step = 100;
 			}
 			if(bets.Count < 19)
 			{
-				ruby_mult = 50;
+				step = 50;
 			}
 			if(bets.Count < 11)
 			{
-				ruby_mult = 25;
+				step = 25;
 			}
 			if(bets.Count < 8)
 			{
-				ruby_mult = 5;
+				step = 5;
 			}
 			if(bets.Count < 4)
 			{
-				ruby_mult = 2;
+				step = 2;
 			}
 			if(bets.Count < 3)
 			{
-				ruby_mult = 1;
+				step = 1;
 			}
-			bets.Add(bets[bets.Count - 1] + ruby_mult);
+			bets.Add(bets[bets.Count - 1] + step);
 		}
 		
 		maxRubyPerSymbol = (bets[bets.Count - 1] * rubyMults[rubyMults.Count - 1] * idolRubyMult * 30);
