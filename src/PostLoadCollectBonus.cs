@@ -309,7 +309,7 @@ public class PostLoadCollectBonus : MonoBehaviour
 		// The rate is per second and scaled by deltaTime, so the count takes about countDuration
 		// seconds at any frame rate. For example, 300 over 0.75 s is 400 per second.
 		var incrementPerFrame  = targetAmount/(decimal)countDuration;
-		var startAmt = new decimal(0);
+		var startAmt = 0m;
 		
 		// A target of 0 skips the loop and activates the group at once.
 		while (startAmt < targetAmount){

@@ -91,7 +91,7 @@ public class SlotsDailyGoalsHelper : DailyGoalHelper
 			string pathToImage = SlotsGameplayGoalSet.TwitterPathToImage;
 			IntentPlugin.showIntent(IntentPlugin.Network.TWITTER, tweet, pathToImage, null);
 			// The tweet goal counts as done as soon as the share intent opens.
-			DailyGoalsManager.sendEvent(GoalType.Action, 0, new decimal(0), "goal_post_tweet", true, null);
+			DailyGoalsManager.sendEvent(GoalType.Action, 0, 0m, "goal_post_tweet", true, null);
 		}
 		else if (goalId == "goal_sms_invite")
 		{
