@@ -209,7 +209,7 @@ public class SubscriptionHandler : DefaultHandler {
         CollectWithServer(true);
 		
 		//Show the receipt when we are done
-		ConnectionlessPopupManager.EnableWindow<SubscriptionReceipt>(128, true);
+		ConnectionlessPopupManager.EnableWindow<SubscriptionReceipt>(Priority.Normal, true);
 
 	}
 	
