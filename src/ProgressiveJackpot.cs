@@ -182,13 +182,13 @@ public class ProgressiveJackpot {
                 var rnd_range = RESET[1] + 1;
                 // Next excludes the upper bound, hence the +1: each interval falls between
                 // RESET[0] and RESET[1] seconds inclusive.
-                _jackpotInterval = _random.Next(RESET[0], rnd_range) / 1;      // first calculation for jackpot interval
+                _jackpotInterval = _random.Next(RESET[0], rnd_range);      // first calculation for jackpot interval
                 // Steps over whole past cycles until the current one is reached; the remainder is
                 // the seconds spent in this cycle.
                 while (_lastCalculationSeconds >= _jackpotInterval)
                 {
                     _lastCalculationSeconds -= _jackpotInterval; 
-                    _jackpotInterval = _random.Next(RESET[0], rnd_range) / 1;
+                    _jackpotInterval = _random.Next(RESET[0], rnd_range);
                     _jackpotIndex++;
                 }
                 // this is the date on which the current calculation of the jackpot *began* with its current interval.
