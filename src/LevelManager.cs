@@ -531,17 +531,17 @@ public class LevelManager : PersistentGameObject
 		{
 			if (Application.isEditor)
 			{
-				string pathToJackDef = "Assets/Game/LevelDefinitions/" + SlotsApp.GamePathName + "/" + levelName + ".asset";
-				LevelDefinition jackDef = Resources.LoadAssetAtPath(pathToJackDef, typeof(LevelDefinition)) as LevelDefinition;
+				string pathToLevelDef = "Assets/Game/LevelDefinitions/" + SlotsApp.GamePathName + "/" + levelName + ".asset";
+				LevelDefinition levelDef = Resources.LoadAssetAtPath(pathToLevelDef, typeof(LevelDefinition)) as LevelDefinition;
 
-				if (jackDef == null)
+				if (levelDef == null)
 				{
-					D.LogClientError("Level def not found (" + pathToJackDef + ")", null);
+					D.LogClientError("Level def not found (" + pathToLevelDef + ")", null);
 				}
 				else
 				{
-					AddLevelToArray(jackDef);
-					return jackDef;
+					AddLevelToArray(levelDef);
+					return levelDef;
 				}
 			}
 		}
