@@ -27,7 +27,7 @@ public class UIJackpot : FrameSkipper
 	private bool listenerAdded = false;
 	private UIPanel panel = null;
 
-	private decimal jackpotTotalInt = 0;
+	private decimal jackpotTotal = 0;
 	private string jackpotValue;
 	private Vector3 originalScale = Vector3.zero;
 
@@ -118,7 +118,7 @@ public class UIJackpot : FrameSkipper
 		
 		initialized = jackPot.DataReady();
 		jackpotLabel.text = jackPot.JackPotText;
-		jackpotTotalInt = jackPot.currentJackpotTotal();
+		jackpotTotal = jackPot.currentJackpotTotal();
 		
 		if(!shown && initialized)
 			Show(true, showDelay);
@@ -147,16 +147,16 @@ public class UIJackpot : FrameSkipper
 		if(initialized)
 		{
 			// A visual count-up of 1 to 19 per tick; it never reads the progressive total again.
-			jackpotTotalInt += UnityEngine.Random.Range (1, 20);
+			jackpotTotal += UnityEngine.Random.Range (1, 20);
 			if (jackPot.Five_X_Jackpot)
 			{
 				// The whole amount is divided by 5 so the label reads the base amount next to
 				// "(5x)".
-				jackpotLabel.text = "(5x) " + (jackpotTotalInt / 5).ToString(showWholeNumbers ? Game.numberFormatInt : Game.numberFormat);
+				jackpotLabel.text = "(5x) " + (jackpotTotal / 5).ToString(showWholeNumbers ? Game.numberFormatInt : Game.numberFormat);
 			}
 			else
 			{
-				jackpotLabel.text = jackpotTotalInt.ToString(showWholeNumbers ? Game.numberFormatInt : Game.numberFormat);
+				jackpotLabel.text = jackpotTotal.ToString(showWholeNumbers ? Game.numberFormatInt : Game.numberFormat);
 			}
 		}
 		else Init();
@@ -171,7 +171,7 @@ public class UIJackpot : FrameSkipper
 	public void OnJackPotClaimed() 
 	{
 		// Takes the base total, which ClaimJackpot has just set to zero.
-		jackpotTotalInt = jackPot.JackpotTotal;
+		jackpotTotal = jackPot.JackpotTotal;
 	}
 	
 	public void Show(bool state, float delay)
