@@ -117,7 +117,7 @@ public class Player : ScriptableObject
             }
             else
             {
-                D.LogClientError(string.Concat(new object[] { "Can't Serialize property ", field.Name, " because type ", fieldType, " is not supported." }));
+                D.LogClientError("Can't Serialize property " + field.Name + " because type " + fieldType + " is not supported.");
             }
         }
         PlayerPrefs.Save();
