@@ -140,7 +140,7 @@ public class BYOCTournamentManager : MonoSingleton<BYOCTournamentManager>
 		init();
 	}
 
-	#region Coins ......................................................................................
+	#region Tournaments ...............................................................................
 	// State manager will call these  as needed for save/load 
 	public void storeData()
 	{
@@ -285,7 +285,7 @@ public class BYOCTournamentManager : MonoSingleton<BYOCTournamentManager>
 	{
 		finishedTourneys.Remove(t);
 	}
-	#endregion  Coins 
+	#endregion  Tournaments 
 
 }
 
